@@ -1,0 +1,14 @@
+using SYRIVO.GameShared;
+using UnityEngine;
+
+public class BusinessProductionEffect : MonoBehaviour
+{
+	
+	void Start ()
+    {
+    }
+	
+	void Update ()
+    {
+	}
+}

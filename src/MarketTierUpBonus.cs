@@ -1,0 +1,20 @@
+using SYRIVO.GameShared;
+using DG.Tweening;
+using DG.Tweening.Core;
+using DG.Tweening.Core.Easing;
+using DG.Tweening.Plugins.Core.PathCore;
+using DG.Tweening.Plugins.Options;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+public class MarketTierUpBonus : MarketUIComponent
+{
+	/// <summary>
+	/// Computed once on start. Data must be present.
+	/// </summary>
+	protected override void OnStart()
+	{
+		int num = Economy.Model.EarningsPerMinuteMarketTierUpgradeWas(Data);
+		GetComponent<TextMeshProUGUI>().text = "+" + num + "%";
+	}
+}

@@ -1,0 +1,17 @@
+namespace SYRIVO.GameShared
+{
+    /// <summary>
+    /// A cost paired with the version it was computed for.
+    /// </summary>
+    public class CostCache
+    {
+        public long Cost;
+        public int Version;
+
+        public CostCache(long c, int v)
+        {
+            Cost = c;
+            Version = v;
+        }
+    }
+}
