@@ -44,6 +44,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GameRandomRepeatsForASeedAndStaysInRange()
+        {
+            GameRandom first = new GameRandom(42);
+            GameRandom second = new GameRandom(42);
+            for (int i = 0; i < 100; i++)
+            {
+                int value = first.Range(3, 9);
+                Assert.Equal(value, second.Range(3, 9));
+                Assert.InRange(value, 3, 8);
+            }
+            Assert.Equal(first.GetSeed(), second.GetSeed());
+            Assert.Equal(7, first.Range(7, 7));
+            Assert.Throws<ApplicationException>(() => first.Range(0, GameRandom.RandomMax + 1));
+            Assert.Equal(1, GameRandom.DistributedProbability(2, new List<int> { 1, 3 }));
+            Assert.Equal(0, GameRandom.DistributedProbability(5, new List<int> { 0, 0 }));
+        }
+
+        [Fact]
         public void SchedulerFindsTheNextListedTime()
         {
             long day = 86400;

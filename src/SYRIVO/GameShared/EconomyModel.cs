@@ -433,7 +433,7 @@ namespace SYRIVO.GameShared
 
             foreach (BusinessData bd in Player.Businesses)
             {
-                if ((bd.MarketCode == area.Code) == (bd.Level > 0))
+                if (bd.MarketCode == area.Code && bd.Level > 0)
                 {
                     count++;
                 }
@@ -1412,6 +1412,29 @@ namespace SYRIVO.GameShared
             }
 
             return customers;
+        }
+
+        /// <summary>
+        /// The level a business reaches by upgrading until the costs added up reach the cash
+        /// target or pass the customer target (the upgrade that does so included), or it is at its
+        /// maximum. totalCash and totalCustomers are those costs.
+        /// </summary>
+        public int UpgradeLevelTargetForCost(BusinessData business, BigInt targetCash, long targetCustomers, out BigInt totalCash, out long totalCustomers)
+        {
+            totalCash = new BigInt(0L);
+            totalCustomers = 0;
+
+            BusinessData preview = new BusinessData(business);
+            int maxLevel = MaxBusinessLevel(GetBusiness(business));
+
+            while (preview.Level < maxLevel && totalCash.Compare(targetCash) < 0 && totalCustomers <= targetCustomers)
+            {
+                totalCash.Add(CalculateUpgradeCashCost(preview));
+                totalCustomers += CalculateUpgradeCustomerCost(preview);
+                preview.Level++;
+            }
+
+            return preview.Level;
         }
 
         public override void StepTo(long timestamp)

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SYRIVO.Libraries;
 
 namespace SYRIVO.GameShared
 {
@@ -255,6 +254,66 @@ namespace SYRIVO.GameShared
             // For example, a 30 minute interval with 2 spins per reward gives 60 × (1/30) × 2 = 4
             // spins per hour. The float result is truncated toward zero.
             return (int)((60f * (1f / Engine.Configuration.GameConfiguration.SpinRewardIntervalMinutes)) * Engine.Configuration.GameConfiguration.SpinRewardAmount);
+        }
+
+
+        /// <summary>
+        /// The customers and the cash one spin of the current table gives on average: Customer
+        /// sectors and the Cash rewards of the Chance sector, weighted by Probability and by the
+        /// chance rows the player's level can draw.
+        /// </summary>
+        public void         CalculateAwerageReward(out long customers, out BigInt cash)
+        {
+            long        probabilitySum  = 0;
+            long        customerSum     = 0;
+            BigInt      cashSum         = new BigInt(0L);
+            BigInt      chanceCash      = AverageChanceCash();
+
+            foreach (SpinnerDataRow row in SpinnerConfig.Data)
+            {
+                probabilitySum += row.Probability;
+
+                if (row.Sector == "Customer")
+                {
+                    customerSum += row.Probability * row.Value;
+                }
+                else if (row.Sector == "Chance")
+                {
+                    cashSum.Add(new BigInt(chanceCash).Mult((long)row.Probability));
+                }
+            }
+
+            customers   = probabilitySum > 0 ? customerSum / probabilitySum : 0;
+            cash        = probabilitySum > 0 ? cashSum.Div(new BigInt(probabilitySum)) : new BigInt(0L);
+        }
+
+
+        /// <summary>
+        /// Average cash of one Chance sector hit, over the rows PickRandomRow could draw: those of
+        /// the highest level not above the player's.
+        /// </summary>
+        private BigInt      AverageChanceCash()
+        {
+            int         level           = -1;
+            foreach (ChanceSectorDataRow row in SpinnerConfig.ChanceData)
+            {
+                if (row.GetLevel() > Player.Level)  {break;}
+                level                   = row.GetLevel();
+            }
+
+            long        weightSum       = 0;
+            BigInt      cashSum         = new BigInt(0L);
+            foreach (ChanceSectorDataRow row in SpinnerConfig.ChanceData)
+            {
+                if (row.GetLevel() != level)        {continue;}
+                weightSum               += row.GetWeight();
+                if (row.Type == "Cash")
+                {
+                    cashSum.Add(new BigInt(Player.Earnings).Mult(row.Value * row.GetWeight()));
+                }
+            }
+
+            return weightSum > 0 ? cashSum.Div(new BigInt(weightSum)) : new BigInt(0L);
         }
 
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using SYRIVO.Libraries;
-using JsonFx.Json;
 
 
 

@@ -203,7 +203,7 @@ namespace SYRIVO.GameShared
 				{
 					foreach (string taskId in problemTaskIds)
 					{
-						Player.TaskData.Remove(taskId);
+						Player.TaskData.RemoveAll(entry => new TaskData(entry).Id == taskId);
 					}
 				}
 			}

@@ -142,10 +142,6 @@ namespace SYRIVO.GameShared
 			foreach(TutorialActionConfiguration c in configs)
 			{
 				TutorialAction a = ConvertAction(model, c);
-				if (a == null)
-				{
-					actions.Add(null);
-				}				
 				actions.Add(a);
 			}
 		}
@@ -162,10 +158,6 @@ namespace SYRIVO.GameShared
 			foreach(TutorialTriggerConfiguration c in configs)
 			{
 				Trigger a = ConvertTrigger(model, c);
-				if (a == null)
-				{
-					triggers.Add(null);
-				}				
 				triggers.Add(a);
 			}
 		}

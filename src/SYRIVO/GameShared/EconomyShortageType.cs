@@ -1,0 +1,10 @@
+namespace SYRIVO.GameShared
+{
+    /// <summary>
+    /// What an advisor's player lacks most.
+    /// </summary>
+    public enum EconomyShortageType
+    {
+        None,
+    }
+}

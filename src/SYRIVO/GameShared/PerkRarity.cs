@@ -1,0 +1,10 @@
+namespace SYRIVO.GameShared
+{
+    /// <summary>
+    /// Rarity of a perk. Its value weights the perk draw and indexes the card backgrounds; src/
+    /// names no value, so rarities are read from the configuration as numbers.
+    /// </summary>
+    public enum PerkRarity
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SYRIVO.GameShared
+{
+    /// <summary>
+    /// A tutorial step's activation or deactivation check.
+    /// </summary>
+    public delegate bool Trigger(TutorialTriggerConfiguration config);
+}
