@@ -68,6 +68,7 @@ namespace Simulator
         /// </summary>
         private long m_currentTime = 1;
         private SimPvP m_pvp;
+        private List<PvPEvent> m_pvpEvents = new List<PvPEvent>();
         public List<Entry> Entries;
         public bool SameStartingArea = true;
         private int m_claimedCampaigns = 0;
@@ -82,7 +83,8 @@ namespace Simulator
             SingletonPersistentBehaviour<GameData>.Instance.LoadConfigurations();
 
             Config = SingletonPersistentBehaviour<GameData>.Instance.Data;
-            Config.PvPEvents = new List<PvPEvent>();
+            // Every player's engine shares one event list, the one SimPvP adds to.
+            Config.PvPEvents = m_pvpEvents;
             PlayerData newPlayerSave = new PlayerData(Config.GameConfiguration);
 
             Engine engine = new Engine(Config, newPlayerSave, this, analyticsHandler, this);
@@ -147,6 +149,12 @@ namespace Simulator
             m_stealing = new Stealing(this, SimPlayers);
             m_pvp = new SimPvP(this);
 
+            // The event is created after the players exist, because the group is built from
+            // SimPlayers, and before the first turn; it starts with the simulated time.
+            long eventStart = CalendarTime ? TimeUtility.EpochSeconds() : 0;
+            m_pvp.StartEvent(PvPEventType.BusinessUpgradesDone, eventStart, eventStart + PvPEventLengthHours * 60 * 60);
+            m_joinEvent = true;
+
             if (CalendarTime)
             {
                 StartCoroutine(SimulateRealtime());
@@ -155,10 +163,6 @@ namespace Simulator
             {
                 StartCoroutine(Simulate());
             }
-            // The event is created after the players exist, because the group is built from
-            // SimPlayers.
-            m_pvp.StartEvent(PvPEventType.BusinessUpgradesDone, 0, PvPEventLengthHours * 60 * 60);
-            m_joinEvent = true;
         }
 
         private void OnDisable()

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -14,10 +13,8 @@ namespace UnityEngine
 		internal bool m_live;
 		internal bool m_placeholder;
 		internal bool m_dontDestroyOnLoad;
-		internal int m_sceneHandle;
 
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, new Type[0]) { }
@@ -25,7 +22,6 @@ namespace UnityEngine
 		{
 			this.name = name;
 			m_live = !Host.s_creatingDetached;
-			m_sceneHandle = Host.SceneForNewObjects;
 			bool rect = components.Contains(typeof(RectTransform));
 			m_transform = rect ? new RectTransform() : new Transform();
 			m_transform.m_gameObject = this;
@@ -40,7 +36,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return m_activeSelf; } }
 		public bool activeInHierarchy { get { return m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.m_gameObject.activeInHierarchy); } }
-		public Scene scene { get { return new Scene(m_dontDestroyOnLoad ? -1 : m_sceneHandle); } }
 		internal bool IsLive { get { return m_transform.root.m_gameObject.m_live; } }
 
 		public bool CompareTag(string tag) { return this.tag == tag; }
@@ -106,8 +101,6 @@ namespace UnityEngine
 					return c;
 			return m_placeholder ? Host.PlaceholderComponent(this, type) : null;
 		}
-
-		public Component GetComponent(string type) { return m_components.FirstOrDefault(c => c.GetType().Name == type); }
 
 		public T[] GetComponents<T>() { return m_components.OfType<T>().ToArray(); }
 		public Component[] GetComponents(Type type) { return m_components.Where(type.IsInstanceOfType).ToArray(); }

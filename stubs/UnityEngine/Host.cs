@@ -38,13 +38,13 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<string, Action>> s_scenes = new List<KeyValuePair<string, Action>>();
 		static readonly Dictionary<int, string> s_loadedScenes = new Dictionary<int, string>();
 		static readonly List<SceneLoad> s_pendingLoads = new List<SceneLoad>();
-		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 		internal static bool s_creatingDetached;
 		internal static bool s_quitRequested;
 		internal static int s_activeScene;
 		static bool s_building, s_quitSent;
 		static int s_holdSync;
-		static int s_buildingScene, s_nextScene, s_tick;
+		static int s_nextScene, s_tick;
 		static double s_lastFrameTime;
 
 		sealed class Invocation
@@ -67,7 +67,11 @@ namespace UnityEngine
 		// Scenes get build indexes in the order they are registered.
 		public static void RegisterScene(string name, Action builder) { s_scenes.Add(new KeyValuePair<string, Action>(name, builder)); }
 
-		public static void LoadFirstScene(string name) { LoadSceneNow(name, LoadSceneMode.Single); }
+		public static void LoadFirstScene(string name)
+		{
+			LoadSceneNow(name, LoadSceneMode.Single);
+			DestroyDue();
+		}
 
 		public static void RunFrame()
 		{
@@ -89,6 +93,7 @@ namespace UnityEngine
 			ResumeCoroutines(true);
 			DestroyDue();
 			RunSceneLoads();
+			DestroyDue(); // what the new scene's Awake destroyed goes before its Start
 			if (s_quitRequested && !s_quitSent)
 				Quit();
 		}
@@ -161,8 +166,6 @@ namespace UnityEngine
 		}
 
 		// ---- objects ----
-
-		internal static int SceneForNewObjects { get { return s_building ? s_buildingScene : s_activeScene; } }
 
 		internal static void ObjectCreated(GameObject go) { s_roots.Add(go); }
 
@@ -299,7 +302,7 @@ namespace UnityEngine
 		// A message method (any visibility, declared on the type or a base) with the given arguments.
 		static MethodInfo FindMethod(Type type, string name, int argCount)
 		{
-			string key = type.FullName + ":" + name + ":" + argCount;
+			var key = (type, name, argCount);
 			if (s_methods.TryGetValue(key, out MethodInfo found))
 				return found;
 			for (Type t = type; t != null && found == null; t = t.BaseType)
@@ -494,13 +497,11 @@ namespace UnityEngine
 
 		static void DestroyDue()
 		{
-			foreach (var pending in s_pendingDestroy.ToArray())
-				if (pending.Value <= Time.time)
-				{
-					s_pendingDestroy.Remove(pending);
-					if (Object.Alive(pending.Key))
-						DestroyNow(pending.Key);
-				}
+			var due = s_pendingDestroy.Where(p => p.Value <= Time.time).ToList();
+			s_pendingDestroy.RemoveAll(p => p.Value <= Time.time);
+			foreach (var pending in due)
+				if (Object.Alive(pending.Key))
+					DestroyNow(pending.Key);
 		}
 
 		// OnDisable and OnDestroy as the engine calls them; the object and its children then answer == null.
@@ -530,7 +531,7 @@ namespace UnityEngine
 			{
 				TurnOff(c);
 				Remove(c);
-				c.m_gameObject.m_components.Remove(c);
+				c.m_gameObject.m_components.RemoveAll(x => ReferenceEquals(x, c));
 			}
 			else
 				obj.m_destroyed = true;
@@ -556,24 +557,13 @@ namespace UnityEngine
 				return;
 			if (c.m_awoken)
 				Call(c, "OnDestroy", null);
-			c.m_destroyed = true;
 			s_live.Remove(c);
+			c.m_destroyed = true;
 		}
 
 		// ---- scenes ----
 
-		internal static string SceneName(int handle)
-		{
-			if (handle == -1)
-				return "DontDestroyOnLoad";
-			return s_loadedScenes.TryGetValue(handle, out string name) ? name : null;
-		}
-
-		internal static int SceneBuildIndex(int handle)
-		{
-			string name = SceneName(handle);
-			return s_scenes.FindIndex(s => s.Key == name);
-		}
+		internal static string SceneName(int handle) { return s_loadedScenes.TryGetValue(handle, out string name) ? name : null; }
 
 		internal static string SceneNameByIndex(int index) { return index >= 0 && index < s_scenes.Count ? s_scenes[index].Key : null; }
 
@@ -618,7 +608,6 @@ namespace UnityEngine
 				s_activeScene = handle;
 				Time.s_levelLoadTime = Time.s_time;
 			}
-			s_buildingScene = handle;
 			s_building = true;
 			try
 			{
@@ -663,6 +652,8 @@ namespace UnityEngine
 				s_creatingDetached = false;
 			}
 			root.name = source.name + "(Clone)";
+			if (source.m_placeholder)
+				root.m_activeSelf = true; // a placeholder stands for an active prefab
 			foreach (var pair in map.ToArray())
 				if (pair.Key is Component from && !(from is Transform))
 					CopyFields(from, (Component)pair.Value, map);
@@ -693,7 +684,6 @@ namespace UnityEngine
 			go.m_activeSelf = source.m_activeSelf;
 			go.m_placeholder = source.m_placeholder;
 			go.tag = source.tag;
-			go.layer = source.layer;
 			Transform ft = source.m_transform, tt = go.m_transform;
 			tt.m_localPosition = ft.m_localPosition;
 			tt.m_localRotation = ft.m_localRotation;

@@ -24,6 +24,5 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { Host.StopCoroutines(this, c => c.m_methodName == methodName); }
 		public void StopAllCoroutines() { Host.StopCoroutines(this, c => true); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for the host engine's UnityEngine.Object: names, the engine's null for destroyed objects, Destroy, Instantiate, Find.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine

@@ -4,7 +4,6 @@ namespace UnityEngine
 	public sealed class RectTransform : Transform
 	{
 		public enum Edge { Left, Right, Top, Bottom }
-		public enum Axis { Horizontal, Vertical }
 
 		internal RectTransform() { }
 
@@ -49,26 +48,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector2 offsetMin
-		{
-			get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
-			set { Vector2 d = value - offsetMin; sizeDelta -= d; anchoredPosition += Vector2.Scale(d, Vector2.one - pivot); }
-		}
-
-		public Vector2 offsetMax
-		{
-			get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-			set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
-		}
-
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			int i = (int)axis;
-			Vector2 s = sizeDelta;
-			s[i] = size - ParentSize[i] * (anchorMax[i] - anchorMin[i]);
-			sizeDelta = s;
-		}
-
 		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
 		{
 			int i = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
@@ -85,13 +64,13 @@ namespace UnityEngine
 			anchoredPosition = p;
 		}
 
-		public void GetLocalCorners(Vector3[] fourCornersArray)
+		void GetLocalCorners(Vector3[] fourCornersArray)
 		{
 			Rect r = rect;
-			fourCornersArray[0] = new Vector3(r.xMin, r.yMin);
-			fourCornersArray[1] = new Vector3(r.xMin, r.yMax);
-			fourCornersArray[2] = new Vector3(r.xMax, r.yMax);
-			fourCornersArray[3] = new Vector3(r.xMax, r.yMin);
+			fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0);
+			fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0);
+			fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0);
+			fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0);
 		}
 
 		public void GetWorldCorners(Vector3[] fourCornersArray)

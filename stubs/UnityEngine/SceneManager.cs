@@ -12,8 +12,6 @@ namespace UnityEngine.SceneManagement
 		internal Scene(int handle) { m_handle = handle; }
 
 		public string name { get { return Host.SceneName(m_handle); } }
-		public int buildIndex { get { return Host.SceneBuildIndex(m_handle); } }
-		public int handle { get { return m_handle; } }
 		public bool isLoaded { get { return Host.SceneName(m_handle) != null; } }
 		public bool IsValid() { return isLoaded; }
 

@@ -1,4 +1,4 @@
-// Stand-in for the host engine's coroutine waits: YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction, AsyncOperation.
+// Stand-in for the host engine's coroutine waits: YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame, WaitForSecondsRealtime, CustomYieldInstruction, AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,8 +31,6 @@ namespace UnityEngine
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
-
 	// Yielded, it is run as a nested routine: it waits while keepWaiting is true.
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -47,20 +45,6 @@ namespace UnityEngine
 		readonly float m_until;
 		public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
 		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_until; } }
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-		public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-		public override bool keepWaiting { get { return !m_predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-		public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-		public override bool keepWaiting { get { return m_predicate(); } }
 	}
 
 	// Yielded, the coroutine waits until isDone.
