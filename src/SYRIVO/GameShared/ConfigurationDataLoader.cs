@@ -77,9 +77,17 @@ namespace SYRIVO.GameShared
         /// </summary>
         private List<T> Table<T>(string fileName) where T : BaseRow, new()
         {
+            return Convert(fileName, () => new DataTable<T>(FileHandler.Load(fileName)).Data);
+        }
+
+        /// <summary>
+        /// Runs one conversion of a table's data; any failure is rethrown naming the file.
+        /// </summary>
+        private static T Convert<T>(string fileName, Func<T> convert)
+        {
             try
             {
-                return new DataTable<T>(FileHandler.Load(fileName)).Data;
+                return convert();
             }
             catch (Exception e)
             {
@@ -115,7 +123,7 @@ namespace SYRIVO.GameShared
                     model = config.Data.Count;
                     config.Data.Add(new BusinessEconomyConfiguration(row.Model));
                 }
-                config.Data[model].Data.Add(new BusinessEconomyRow(row.CustomersRequired, BigInt.Parse(row.CashRequired), row.EarnRate, row.CycleTime));
+                config.Data[model].Data.Add(new BusinessEconomyRow(row.CustomersRequired, Convert("business_economy.csv", () => BigInt.Parse(row.CashRequired)), row.EarnRate, row.CycleTime));
             }
 
             config.Levels = new BusinessLevels(Table<BusinessLevelRow>("business_levels.csv"));
@@ -140,7 +148,7 @@ namespace SYRIVO.GameShared
                 {
                     throw new Exception("Configuration table markets.csv failed to load: market code " + row.Code + " is not " + markets.Areas.Count);
                 }
-                markets.Areas.Add(new Area(row.Name, row.Code, row.CashCost, row.MapIndex, row.LandConnections, row.SeaConnections));
+                markets.Areas.Add(Convert("markets.csv", () => new Area(row.Name, row.Code, row.CashCost, row.MapIndex, row.LandConnections, row.SeaConnections)));
             }
 
             foreach (BusinessCsvRow row in Table<BusinessCsvRow>("businesses.csv"))
