@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using SYRIVO.GameShared;
 
 public class AllPlayersLeaderboard : MonoBehaviour
 {

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Rcs;
+using Application = UnityEngine.Application;
 using SYRIVO.GameShared;
 
 public class AssetServer : SingletonBehaviour<AssetServer>

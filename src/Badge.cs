@@ -106,7 +106,7 @@ public class Badge : MonoBehaviour
             m_lastStatus = count;
             // Shows only once the UpgradesBadgeCleared flag is set; counts above 9 display as
             // "9+".
-            if (m_lastStatus > 0 && Economy.Model.Player.IsFlagSet(GameProgress.PlayerFlags.UpgradesBadgeCleared))
+            if (m_lastStatus > 0 && Economy.Model.Player.IsFlagSet(SYRIVO.GameShared.PlayerFlags.UpgradesBadgeCleared))
                 ShowBadge(m_lastStatus > 9 ? "9+" : m_lastStatus.ToString());
             else
                 HideBadge();

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using SYRIVO.GameShared;
+using Flags = SYRIVO.GameShared.PlayerFlags;
 
 [RequireComponent(typeof(Button))]
 public class BusinessButton : BusinessUIComponent
@@ -76,7 +77,7 @@ public class BusinessButton : BusinessUIComponent
             {
                 // Captured before purchasing so the callback can detect whether the purchase set
                 // the tutorial flag or raised the bonus.
-                var synergyTutorialShown = GameProgress.Current.IsFlagSet(Flags.SynergyTutorialShown);
+                var synergyTutorialShown = GameProgress.Current.IsFlagSet(Flags.StrategicTipGiven);
                 var currentStrategicBonusLevel = Economy.Synergies.GetSynergyBonusPercentage(Business.Key);
 
                 Audio.Instance.Event("ui/market/business_unlock");
@@ -85,7 +86,7 @@ public class BusinessButton : BusinessUIComponent
                 rowAnimator.StartAnimation(Economy.Synergies.HasSynergies(Business.Key), () => { 
                     Economy.Model.PurchaseBusiness(Area, Business);
 
-                    if (!synergyTutorialShown && GameProgress.Current.IsFlagSet(Flags.SynergyTutorialShown))
+                    if (!synergyTutorialShown && GameProgress.Current.IsFlagSet(Flags.StrategicTipGiven))
                     {
                         Economy.Engine.Tutorial.StartSequence("FirstBusinessSynergy");
                     }
@@ -113,7 +114,7 @@ public class BusinessButton : BusinessUIComponent
                 // Without a row animator they upgrade instantly, like minor levels.
                 if (Economy.Model.BusinessLevels.IsMajorUpgrade(Data.Level + 1) && rowAnimator != null)
                 {
-                    var synergyTutorialShown = GameProgress.Current.IsFlagSet(Flags.SynergyTutorialShown);
+                    var synergyTutorialShown = GameProgress.Current.IsFlagSet(Flags.StrategicTipGiven);
                     var currentStrategicBonusLevel = Economy.Synergies.GetSynergyBonusPercentage(Data.Key);
 
                     Audio.Instance.Event("ui/general/ui_levelup");
@@ -121,7 +122,7 @@ public class BusinessButton : BusinessUIComponent
                     {
                         Economy.Model.UpgradeBusiness(Data);
 
-                        if (!synergyTutorialShown && GameProgress.Current.IsFlagSet(Flags.SynergyTutorialShown))
+                        if (!synergyTutorialShown && GameProgress.Current.IsFlagSet(Flags.StrategicTipGiven))
                         {
                             MarketViewGuideFinger.Instance.BusinessIndex = Key.Business(Data.Key);
                             Economy.Engine.Tutorial.StartSequence("FirstBusinessSynergy");

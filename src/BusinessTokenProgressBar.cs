@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
-using Economy;
-using Economy.Data;
-using BT.GameActions;
+using static Economy;
+using SYRIVO.GameShared;
 
 /// <summary>
 /// Fill shows progress through the current production cycle, measured from the business's last

@@ -84,7 +84,7 @@ public class ChangeAvatar : MonoBehaviour
         GameProgress.Current.AvatarData = m_avatarInfo.ToString();
         AvatarIcon.SetImage(m_avatarInfo.ToString());
         // Called directly, so it throws when nothing is subscribed.
-        GameProgress.OnAvatarUpdated();
+        GameProgress.OnAvatarUpdated.Invoke();
     }
 
     void RefreshButtons()

@@ -225,7 +225,7 @@ public class CheatMenu : MonoBehaviour
 	/// </summary>
 	private void RefreshButtonStates()
 	{
-		if (SingletonPersistentBehaviour<GameProgress>.Instance.Server == ServeEndpointCategory.DEVELOPMENT) {
+		if (SingletonPersistentBehaviour<GameProgress>.Instance.Server == ServerType.Development) {
 			if (GameProgress.Current.CheatsUsed) {
 				Cheats.interactable = true;
 				EnableCheatsButton.SetActive (false);
@@ -248,7 +248,7 @@ public class CheatMenu : MonoBehaviour
 	}
 
 	public void ShowLevelUpPopup() {
-		GameProgress.OnPlayerLevelUp (Economy.PlayerLevel.PlayerLevelConfiguration.Levels[3]);
+		GameProgress.OnPlayerLevelUp.Invoke (Economy.PlayerLevel.PlayerLevelConfiguration.Levels[3]);
 	}
 
 	public void Reset()

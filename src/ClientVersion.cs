@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using SYRIVO.GameShared;
 
 public class ClientVersion
 {

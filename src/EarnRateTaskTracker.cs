@@ -13,16 +13,16 @@ public class EarnRateTaskTracker : TaskTracker
     /// </summary>
     public EarnRateTaskTracker(Engine engine, TaskConfiguration config, TaskData data) : base(engine, config, data)
     {
-		Value = Player.Earnings;
+		Value = Player.Earnings.LongValue();
     }
 
 	public override void OnRecalculateEarnings(BusinessData business)
 	{
-		Value = Player.Earnings;
+		Value = Player.Earnings.LongValue();
 	}
 	
     public override void OnPlayerLevelUp(PlayerLevelConfigurationRow levelUpData)
     {
-    	Value = Player.Earnings;
+    	Value = Player.Earnings.LongValue();
     }
 }

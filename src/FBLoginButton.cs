@@ -26,7 +26,7 @@ public class FBLoginButton : MonoBehaviour
 		// been given; with no progress loaded it is treated as not given.
 		if (ShowBenefitsPopup)
 		{
-			GameProgress current = GameProgress.Current;
+			var current = GameProgress.Current;
 			if (current == null || !current.FacebookLoginRewardGiven)
 			{
 				PopupFactory.Instance.ShowFacebookBenefitsPopup();

@@ -1,4 +1,4 @@
-using Economy.Engine.Rewards;
+using SYRIVO.GameShared;
 using TMPro;
 using UnityEngine;
 
@@ -14,7 +14,7 @@ public class FacebookBenefitsCanvas : MonoBehaviour
 
 	public void OnEnable()
 	{
-		GameProgress current = GameProgress.Current;
+		PlayerData current = GameProgress.Current;
 		// The one-time panel is only hidden, never shown again here, so the prefab has to start
 		// with it active.
 		if (current != null && current.FacebookLoginRewardGiven)

@@ -6,7 +6,6 @@ using System.IO;
 using Facebook.Unity;
 using SYRIVO.GameShared;
 using Rcs;
-using Economy.Engine;
 
 public class FacebookConnect : SingletonBehaviour<FacebookConnect>
 {
@@ -80,7 +79,7 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
             IDictionary<string, object> resultDictionary = result.ResultDictionary;
             // Throws if the reply has no "name" key.
             m_ownName = resultDictionary["name"].ToString();
-            GameProgress.OnFBOwnNameUpdated();
+            GameProgress.OnFBOwnNameUpdated.Invoke();
             // The friend list is only synced while a game-server session exists.
             if (GameClient.Instance.IsLoggedIn)
             {
@@ -109,7 +108,7 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
             int nameSkipper = Animator.StringToHash(id + "fd&#GD8");
             string path = JsonUtil.LocalFullname(nameSkipper + ".png");
             File.WriteAllBytes(path, data);
-            GameProgress.OnFBProfilePictureUpdated(id);
+            GameProgress.OnFBProfilePictureUpdated.Invoke(id);
         }
         else
         {
@@ -191,7 +190,7 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
                             if (GameProgress.Current != null && !GameProgress.Current.FacebookLoginRewardGiven)
                             {
                                 BTAdjust.SendEvent("vnul60");
-                                Rewards.ClaimFacebookLoginRewards();
+                                Economy.Engine.Rewards.ClaimFacebookLoginRewards();
                                 PopupFactory.Instance.ShowConnectedToFacebookPopup();
                             }
                             Logging.Log("Logging in with FB for the first time while in game");

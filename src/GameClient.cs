@@ -8,6 +8,7 @@ using System.IO;
 using System.Security.Cryptography;
 using UnityToolbag;
 using Rcs;
+using Application = UnityEngine.Application;
 
 /// <summary>
 /// Singleton that signs in to the identity service, sends authenticated game-server requests and

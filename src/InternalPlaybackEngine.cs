@@ -1,9 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
-using SYRIVO.GameShared.Shared;
 using System;
-using BT.Client.Analytics;
+using SYRIVO.GameShared;
 
 /// <summary>
 /// This replays operations on the client with a local Engine instead of the server. It returns the

@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using SYRIVO.GameShared;
 using DG.Tweening;
-using Economy;
-using Economy.Engine;
-using Fabric;
-using JetBrains.Annotations;
 using Spine;
 using Spine.Unity;
-using Spine.Unity.Examples;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -81,7 +76,7 @@ public class LevelUp : MonoBehaviour
 		if (reward.RevenueMinutes > 0 && activeButtons < maxRewards)
 		{
 			ClaimButtons[activeButtons].gameObject.SetActive(true);
-			BigInt rewardMoney = new BigInt(Player.Earnings);
+			BigInt rewardMoney = new BigInt(Economy.Model.Player.Earnings);
 			rewardMoney.Mult(reward.RevenueMinutes);
 			ClaimButtons[activeButtons].SetCashReward(rewardMoney);
 			activeButtons++;

@@ -1,12 +1,10 @@
 using System;
 using SYRIVO.GameShared;
 using DG.Tweening;
-using Economy.Engine;
 using UnityEngine;
 using UnityEngine.UI;
 using Spine;
 using Spine.Unity;
-using Spine.Unity.Examples;
 
 /// <summary>
 /// One reward envelope. It shows an icon and amount, and on claim it flies to the envelope target,

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using TMPro;
 using UnityEngine.UI;
+using SYRIVO.GameShared;
 
 public class MainMenu : MonoBehaviour
 {

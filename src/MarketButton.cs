@@ -15,7 +15,7 @@ public class MarketButton : MarketUIComponent, IDragHandler
 		if (m_dragging == false) {
 			// Only connected or owned markets open; others only play a punch to show they are
 			// locked.
-			if (Economy.Model.GetConnectionToArea(Market.Code) != AreaConnection.None || Economy.Model.OwnsArea(Market.Code)) {
+			if (Economy.Model.GetConnectionToArea(Market.Code) != SYRIVO.GameShared.ConnectionType.None || Economy.Model.OwnsArea(Market.Code)) {
 				GetComponentInParent<WorldMap>().ShowMarketInfo(Market.Code);
 			} else if (m_animating == false) {
 				m_animating = true;

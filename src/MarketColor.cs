@@ -36,7 +36,7 @@ public class MarketColor : MarketUIComponent
 			}
 		} else if (Economy.Model.CanPurchase(Market)) {
 			color = SingletonPersistentBehaviour<CommonPrefabs>.Instance.Colors.RegionCanAfford;
-		} else if (Economy.Model.GetConnectionToArea(Market.Code) != AreaConnection.None) {
+		} else if (Economy.Model.GetConnectionToArea(Market.Code) != ConnectionType.None) {
 			color = SingletonPersistentBehaviour<CommonPrefabs>.Instance.Colors.RegionCannotAfford;
 		} else {			
 			color = SingletonPersistentBehaviour<CommonPrefabs>.Instance.Colors.RegionLocked;

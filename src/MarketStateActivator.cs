@@ -2,8 +2,6 @@ using SYRIVO.GameShared;
 using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Core.Easing;
-using DG.Tweening.Plugins.Core.PathCore;
-using DG.Tweening.Plugins.Options;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>
@@ -83,15 +81,15 @@ public class MarketStateActivator : MarketUIComponent
 		{
 			num++;
 		}
-		if (NotOwnedCanPurchase && Data == null && Economy.Model.CanPurchase(Market) && Economy.Model.GetConnectionToArea(Market.Code) != Area.AdjacencyType.None)
+		if (NotOwnedCanPurchase && Data == null && Economy.Model.CanPurchase(Market) && Economy.Model.GetConnectionToArea(Market.Code) != ConnectionType.None)
 		{
 			num++;
 		}
-		if (NotOwnedCannotPurchase && Data == null && !Economy.Model.CanPurchase(Market) && Economy.Model.GetConnectionToArea(Market.Code) != Area.AdjacencyType.None)
+		if (NotOwnedCannotPurchase && Data == null && !Economy.Model.CanPurchase(Market) && Economy.Model.GetConnectionToArea(Market.Code) != ConnectionType.None)
 		{
 			num++;
 		}
-		if (NotOwnedTooFarToPurchase && Data == null && Economy.Model.GetConnectionToArea(Market.Code) == Area.AdjacencyType.None)
+		if (NotOwnedTooFarToPurchase && Data == null && Economy.Model.GetConnectionToArea(Market.Code) == ConnectionType.None)
 		{
 			num++;
 		}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SYRIVO.GameShared;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Keeps the news ticker state: items this client posts, items fetched and not yet shown, and a

@@ -1,11 +1,7 @@
-using BT.GameClient.Asset;
-using BT.GameClient.MinigameBase;
-using SYRIVO.GameShared.Shared;
 using System;
 using UnityEngine;
 using System.Collections.Generic;
 using SYRIVO.GameShared;
-using BT.Client.Analytics;
 
 /// <summary>
 /// Helper class for posting request to server posting bunch of operations

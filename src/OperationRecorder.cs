@@ -57,7 +57,7 @@ public class OperationRecorder : SingletonBehaviour<OperationRecorder>, IEvents,
 		// Publish a heartbeat operation to ensure that the server knows the game is running
 		// when the player is idle
 		if (m_ops != null && m_ops.Count == 0 && Time.time - m_lastOperationSaved > HEARTBEAT_INTERVAL) {
-			m_ops.Add(new Operation(Economy.Engine.EpochSeconds, Operation.OperationType.StepTime));
+			m_ops.Add(new Operation(Economy.Engine.EpochSeconds, Operation.OperationType.StepTime, -1, -1, null));
 		}
 
 		// Resetting the time here stops a post on every frame after the pause.
@@ -80,7 +80,7 @@ public class OperationRecorder : SingletonBehaviour<OperationRecorder>, IEvents,
         if (m_ops != null) {
             Logging.Log("Publishing operations : " + m_ops.Count);
             if (OperationPublisher.Instance != null && m_ops.Count > 0) {
-                m_ops.Add(new Operation(Timestamp, Operation.OperationType.StepTime));
+                m_ops.Add(new Operation(Timestamp, Operation.OperationType.StepTime, -1, -1, null));
                 OperationPublisher.Instance.PostOperations(m_ops);
             }
             m_ops = new List<Operation>();

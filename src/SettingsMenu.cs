@@ -94,7 +94,7 @@ public class SettingsMenu : MonoBehaviour
 			YesNoPopup popup = SingletonPersistentBehaviour<PopupFactory>.Instance.CreateYesNoPopup ();
 			popup.Body.GetComponent<TextMeshProUGUI>().text = "Are you sure you want to disconnect from Facebook?";
 			popup.Setup("Disconnect", Localization.Get("Yes"), Localization.Get("No"), delegate(YesNoPopup.Result result) {
-				if(result == YesNoPopup.Result.ACCEPT) {
+				if(result == YesNoPopup.Result.Yes) {
 					SingletonBehaviour<FacebookHandler>.Instance.Logout();
 				}
 				SingletonPersistentBehaviour<PopupFactory>.Instance.ShowSettingsMenu();

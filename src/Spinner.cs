@@ -6,7 +6,6 @@ using System.Collections;
 using UnityEngine.UI;
 using DG.Tweening;
 using TMPro;
-using SYRIVO.Unity;
 using SYRIVO.GameShared;
 using Spine.Unity;
 using Spine;
@@ -472,7 +471,7 @@ public class Spinner : SingletonBehaviour<Spinner>
                     GameProgress.Current.SetFlag(1024L);
                     long ready = Economy.Engine.AddOperation(
                         SYRIVO.GameShared.Operation.OperationType.SetAttribute, 
-                        (long)PlayerAttribute.Flags, 1024L);
+                        Operation.Attribute_Flag, 1024L);
 
                     Economy.Engine.Tutorial.StartSequence("FirstJackpot");
 
@@ -506,7 +505,7 @@ public class Spinner : SingletonBehaviour<Spinner>
 
                 long ready = Economy.Engine.AddOperation(
                     SYRIVO.GameShared.Operation.OperationType.SetAttribute, 
-                    (long)PlayerAttribute.Flags, 512L);
+                    Operation.Attribute_Flag, 512L);
 
 				Economy.Engine.Tutorial.StartSequence ("FirstChanceSector");
 
@@ -612,7 +611,7 @@ public class Spinner : SingletonBehaviour<Spinner>
 
 				long ready = Economy.Engine.AddOperation(
                     SYRIVO.GameShared.Operation.OperationType.SetAttribute, 
-                    (long)PlayerAttribute.Flags, 
+                    Operation.Attribute_Flag, 
                     32L);
 
 
@@ -625,7 +624,7 @@ public class Spinner : SingletonBehaviour<Spinner>
                     {
                         // Either answer sets the flag, so the question is never repeated.
                         GameProgress.Current.SetFlag(32L);
-                        long ready = Economy.Engine.AddOperation(SYRIVO.GameShared.Operation.OperationType.SetAttribute, (long)PlayerAttribute.Flags, 32L);
+                        long ready = Economy.Engine.AddOperation(SYRIVO.GameShared.Operation.OperationType.SetAttribute, Operation.Attribute_Flag, 32L);
 
                         switch (result)
                         {
@@ -643,7 +642,7 @@ public class Spinner : SingletonBehaviour<Spinner>
 		}
         
         // Invokes the delegate directly, which throws if there are no subscribers.
-        GameProgress.OnSpinsUpdate();
+        GameProgress.OnSpinsUpdate.Invoke();
         m_spinning = false;
 
         SetGearAnimation(false);

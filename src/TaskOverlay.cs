@@ -208,8 +208,8 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
 
         // Countdowns appear only after the initial task is complete, or always in test mode; one
         // object shows both.
-        bool showDailyHardTimer = !scheduledHardTaskPresent && (TestMode || GameProgress.Current.IsFlagSet(GameProgress.PlayerFlags.InitialTaskComplete));
-        bool showDailyEasyTimer = !scheduledEasyTaskPresent && (TestMode || GameProgress.Current.IsFlagSet(GameProgress.PlayerFlags.InitialTaskComplete));
+        bool showDailyHardTimer = !scheduledHardTaskPresent && (TestMode || GameProgress.Current.IsFlagSet(PlayerFlags.InitialTaskComplete));
+        bool showDailyEasyTimer = !scheduledEasyTaskPresent && (TestMode || GameProgress.Current.IsFlagSet(PlayerFlags.InitialTaskComplete));
         DailyHardTimer.SetActive(showDailyHardTimer || showDailyEasyTimer);
         // Dialogs and timers count as content too, and ToggleDetails refuses to open while there
         // is none.
@@ -284,7 +284,7 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
 
         // The tutorial icon stays until the initial task is complete and no tutorial task is
         // running.
-        HeadIcon.sprite = GameProgress.Current.IsFlagSet(GameProgress.PlayerFlags.InitialTaskComplete) && !IsTutorialTaskActive() ? NormalTaskIcon : TutorialTaskIcon;
+        HeadIcon.sprite = GameProgress.Current.IsFlagSet(PlayerFlags.InitialTaskComplete) && !IsTutorialTaskActive() ? NormalTaskIcon : TutorialTaskIcon;
     }
 
 

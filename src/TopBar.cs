@@ -1,7 +1,5 @@
-using AnimationOrTween;
 using SYRIVO.GameShared;
 using DG.Tweening;
-using Economy;
 using System;
 using System.Runtime.CompilerServices;
 using TMPro;
@@ -584,7 +582,7 @@ public class TopBar : SingletonBehaviour<TopBar>
         LeaderboardButton.interactable = false;
         SelectedTab = TopBar.TabType.League;
         SingletonBehaviour<Audio>.Instance.Event("ambiences/amb_leaderboard");
-        GameProgress.OnViewLeadeboard();
+        GameProgress.OnViewLeadeboard.Invoke();
         highlightButton(LeaderboardButton);
     }
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Singular;
 using TMPro;
 using SYRIVO.GameShared;
+using Flags = SYRIVO.GameShared.PlayerFlags;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
@@ -320,7 +320,7 @@ public class WorldMap : SingletonBehaviour<WorldMap>
             if (!GameProgress.Current.IsFlagSet(Flags.MarketUnlockTutorialSeen))
             {
                 GameProgress.Current.SetFlag(Flags.MarketUnlockTutorialSeen);
-                var opIdSeenTutorial = Economy.Engine.AddOperation(Operation.OperationType.SetAttribute, Key.Player(0), (long)Flags.MarketUnlockTutorialSeen);
+                var opIdSeenTutorial = Economy.Engine.AddOperation(Operation.OperationType.SetAttribute, Operation.Attribute_Flag, (long)Flags.MarketUnlockTutorialSeen);
                 Economy.Engine.Tutorial.StartSequence("NewMarketTutorial");
             }
         });

@@ -20,6 +20,16 @@ namespace UnityEngine
 			this.height = height;
 		}
 
+		// Takes the size of a PNG (from its header); the pixels stay clear. False for other data.
+		public bool LoadImage(byte[] data)
+		{
+			if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G')
+				return false;
+			width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+			height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+			return true;
+		}
+
 		// An 8-bit RGBA PNG of the texture's size, every pixel transparent black.
 		public byte[] EncodeToPNG()
 		{

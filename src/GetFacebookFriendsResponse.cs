@@ -1,0 +1,5 @@
+/// <summary>
+/// Answer to RequestGetFacebookFriends; only its outcome is read.
+/// </summary>
+public class GetFacebookFriendsResponse : ResponseBase {
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Answer to RequestMessages.
+/// </summary>
+public class MessagesResponse : ResponseBase {
+	public List<Message> messages;
+}

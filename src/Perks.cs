@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The perks screen; its PerkButtons refer to it.
+/// </summary>
+public class Perks : MonoBehaviour
+{
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Answer to RequestPostFacebookFriends; only its outcome is read.
+/// </summary>
+public class PostFacebookFriendsResponse : ResponseBase {
+}
