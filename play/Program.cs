@@ -4,9 +4,13 @@
 //   dotnet run --project play -- [Splash|Simulator] [--offline] [--seconds N] [--players N] [--turns N]
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using SYRIVO.GameShared;
 using Simulator;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Play
 {
@@ -70,17 +74,174 @@ namespace Play
             Host.RegisterScene("Simulator", () => BuildSimulator(args));
         }
 
-        // Splash: the persistent objects and InitializationProgress, which starts everything
-        // (EnvironmentSettings.NoNetwork from --offline). Not yet written.
+        // Splash: the persistent objects and InitializationProgress, which starts everything. The
+        // services that are not persistent themselves sit under GameProgress's object, so they last
+        // as long as it does. --offline sets EnvironmentSettings.NoNetwork; otherwise the client
+        // talks to the game server stand-in on this machine (LocalServer). ServerAuthority stays off,
+        // as the class ships it.
         public static void BuildSplash(Arguments args)
         {
-            Console.WriteLine("The Splash scene is not yet available.");
-            s_ends["Splash"] = () => true;
+            var progress = Root<GameProgress>("GameProgress");
+            var env = Child<EnvironmentSettings>(progress.transform, "EnvironmentSettings");
+            env.NoNetwork = args.Offline;
+            env.LocalServer = true;
+            foreach (Type service in new[] { typeof(GameClient), typeof(Analytics), typeof(OperationRecorder),
+                typeof(GameProgress).Assembly.GetType("OperationPublisher"), // internal to the scripts
+                typeof(Audio), typeof(FacebookHandler), typeof(FacebookConnect), typeof(LocalNotifications), typeof(AssetServer), typeof(AdsSystem) })
+                Obj(progress.transform, service.Name, service);
+            foreach (Type persistent in new[] { typeof(GameData), typeof(BuildInfo), typeof(UIEventHandler) })
+                Obj(null, persistent.Name, persistent);
+
+            // The popups' prefabs; those left out are placeholders. The welcome popup is opened as an IPopup.
+            var popups = Root<PopupFactory>("PopupFactory");
+            var welcome = Child<WelcomePopup>(Prefabs(popups), "WelcomePopup");
+            popups.WelcomePopup = welcome.gameObject;
+            welcome.RevenueReport = Obj(welcome.transform, "RevenueReport");
+            welcome.EarningsText = Counter(welcome.RevenueReport.transform, "EarningsText", true).GetComponent<TextMeshProUGUI>();
+            welcome.StealReport = Obj(welcome.transform, "StealReport");
+            welcome.AttackPanel = Obj(welcome.StealReport.transform, "AttackPanel");
+            welcome.CustomersStolenText = Text(welcome.AttackPanel.transform, "CustomersStolenText");
+
+            var init = Root<InitializationProgress>("InitializationProgress");
+            init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
+            Transform canvas = Obj(init.ProgressCamera.transform, "Canvas").transform;
+            init.StatusText = Text(canvas, "StatusText");
+            init.PercentageText = Text(canvas, "PercentageText");
+            init.DetailText = Text(canvas, "DetailText");
+            init.Slider = Child<Image>(canvas, "Slider");
+            init.Spinner = Child<Image>(canvas, "Spinner").transform;
+
+            // The splash animation tells InitializationProgress when it ends, and then removes CytavikSplash.
+            var logo = Child<CytavikLogoAnimation>(Obj(Obj(null, "CytavikSplash").transform, "Canvas").transform, "Logo");
+            logo.OnAnimationEnd.AddListener(init.SplashAnimationComplete);
         }
 
-        // Main: the roots of the main scene. Not yet written.
+        // Main: the roots of the main scene. Prefabs that code instantiates are kept under an inactive
+        // "Prefabs" child of their owner, so they stay out of the scene until copied.
         public static void BuildMain(Arguments args)
         {
+            var common = Root<CommonPrefabs>("CommonPrefabs", typeof(Icons), typeof(AvatarImages));
+            Transform shared = Prefabs(common);
+            common.Regions.Add(Obj(shared, "World"));
+            common.MarketButton = Obj(shared, "MarketButton", typeof(MarketButton));
+
+            var topBar = Root<TopBar>("TopBar", typeof(TopBarGuideFinger));
+            Transform panel = Obj(topBar.transform, "TopPanel").transform;
+            topBar.TopPanel = panel.gameObject;
+            topBar.CashText = Counter(panel, "CashText", true);
+            topBar.CustomersText = Counter(panel, "CustomersText", false);
+            topBar.HardCurrencyText = Counter(panel, "HardCurrencyText", false);
+            topBar.PlayerLevelBar = Obj(panel, "PlayerLevelBar", typeof(PulsateObject));
+            topBar.PlayerLevelText = Child<Text>(topBar.PlayerLevelBar.transform, "PlayerLevelText");
+            topBar.PlayerLevelProgressText = Text(topBar.PlayerLevelBar.transform, "PlayerLevelProgressText");
+            topBar.ButtonGroup = Child<CanvasGroup>(topBar.transform, "Buttons");
+            Button TabButton(string name) { var b = Child<Button>(topBar.ButtonGroup.transform, name); Obj(b.transform, "selection"); return b; }
+            topBar.MapButton = TabButton("MapButton");
+            topBar.SpinnerButton = TabButton("SpinnerButton");
+            topBar.LeaderboardButton = TabButton("LeaderboardButton");
+            topBar.PerksButton = TabButton("PerksButton");
+            topBar.MainMenuButton = TabButton("MainMenuButton");
+
+            // The map: the world map with one region and one token per market, and the market view
+            // with a row per business. The views' roots stay active; the tabs switch their children.
+            List<Area> areas = GameData.Instance.Data.MarketConfiguration.Areas;
+            var mapView = Root<MapView>("MapView", typeof(FullScreenView));
+            Transform map = Obj(mapView.transform, "Map").transform;
+            mapView.RegionView = Child<RegionView>(map, "RegionView");
+            mapView.RegionPlaceholder = Obj(mapView.RegionView.transform, "RegionPlaceholder");
+            var worldMap = Child<WorldMap>(mapView.RegionView.transform, "WorldMap");
+            foreach (Type type in new[] { typeof(MapCamera), typeof(CameraTarget), typeof(MapParticlesManager) })
+                worldMap.gameObject.AddComponent(type);
+            worldMap.WorldCamera = Child<Camera>(worldMap.transform, "WorldCamera");
+            Transform regions = Obj(worldMap.transform, "Regions").transform;
+            Transform tokens = Obj(worldMap.transform, "CanvasMarketTokens").transform;
+            foreach (Area area in areas.Where(a => a.Code != 0))
+            {
+                Transform region = Obj(regions, area.Name, typeof(MarketInfoManager)).transform;
+                region.GetComponent<MarketInfoManager>().MarketCode = area.Code;
+                Obj(Obj(region, "RegionBackground").transform, "bg", typeof(Image));
+                Obj(Obj(region, "Decorations").transform, "Props");
+                Transform token = Obj(tokens, area.Name, typeof(MarketInfoManager)).transform;
+                token.GetComponent<MarketInfoManager>().MarketCode = area.Code;
+                Obj(token, "ButtonPlaceholder");
+                Obj(token, "LockPlaceholder");
+                Obj(token, "MarketTokenPlaceholder");
+            }
+            worldMap.MarketInfo = Child<MarketInfoManager>(worldMap.transform, "MarketInfo");
+            Text(worldMap.MarketInfo.transform, "MarketName").gameObject.AddComponent<MarketName>();
+
+            mapView.MarketViewPanel = Child<MarketInfoManager>(map, "MarketView");
+            var marketView = mapView.MarketViewPanel.gameObject.AddComponent<MarketView>();
+            var finger = mapView.MarketViewPanel.gameObject.AddComponent<MarketViewGuideFinger>();
+            Text(marketView.transform, "MarketName").gameObject.AddComponent<MarketName>();
+            marketView.BusinessList = Child<RectTransform>(marketView.transform, "BusinessList");
+            for (int i = 0; i < areas.Max(a => a.Businesses.Count); i++)
+            {
+                Transform row = Obj(marketView.BusinessList, "Business" + (i + 1), typeof(BusinessInfoManager)).transform;
+                Text(row, "Name").gameObject.AddComponent<BusinessName>();
+                Text(row, "Level").gameObject.AddComponent<BusinessLevel>();
+                Text(row, "Earnings").gameObject.AddComponent<BusinessEarnsPer>();
+                Transform button = Obj(row, "UpgradeButton", typeof(Button), typeof(BusinessButton)).transform;
+                Text(button, "CostValue").gameObject.AddComponent<BusinessUpgradeCost>();
+            }
+            finger.BusinessRowList = marketView.BusinessList.gameObject;
+            marketView.DetailPanel = Child<RectTransform>(marketView.transform, "DetailPanel");
+            marketView.DetailPanel.gameObject.AddComponent<BusinessInfoManager>().AutomaticBusinessKey = false;
+            Text(marketView.DetailPanel, "Name").gameObject.AddComponent<BusinessName>();
+
+            // The wheel: one spoke per sector name, its reward handler (if the sector has one) on the spoke's prefab.
+            var spinner = Child<Spinner>(Obj(null, "Spinner", typeof(FullScreenView)).transform, "Wheel");
+            spinner.Hub = Obj(spinner.transform, "Hub", typeof(RectTransform));
+            spinner.SpinButton = Child<Button>(spinner.transform, "SpinButton");
+            spinner.SpinsLeftText = Text(spinner.SpinButton.transform, "SpinsLeftText");
+            spinner.SpinsInText = Text(spinner.SpinButton.transform, "SpinsInText");
+            Transform spokes = Prefabs(spinner);
+            spinner.SectorTemplate = Child<SpinnerSector>(spokes, "Sector");
+            spinner.SectorTemplate.ValueText = Text(spinner.SectorTemplate.transform, "ValueText");
+            var handlers = new Dictionary<string, Type> { { "Respin", typeof(RespinSector) }, { "Shield", typeof(ShieldSector) }, { "Steal", typeof(StealSector) } };
+            spinner.Spokes = new[] { "Customer", "Respin", "Steal", "Shield", "Chance", "Boost" }.Select(sector => new SpokeConfiguration { Name = sector,
+                Prefab = Obj(spokes, sector, handlers.TryGetValue(sector, out Type handler) ? new[] { handler } : new Type[0]) }).ToList();
+
+            var leaderboard = Child<Leaderboard>(Obj(null, "Leaderboard", typeof(FullScreenView), typeof(LeaderboardData)).transform, "Board");
+            leaderboard.AllPlayersPanel = Obj(leaderboard.transform, "AllPlayersPanel", typeof(AllPlayersLeaderboard));
+            leaderboard.FriendsPanel = Obj(leaderboard.transform, "FriendsPanel", typeof(FriendsLeaderboard));
+            Child<Perks>(Obj(null, "Perks", typeof(FullScreenView)).transform, "Board");
+
+            // The task panel: a template row per running task, the dialog line and the next tasks' countdown.
+            var tasks = Root<TaskOverlay>("TaskOverlay");
+            tasks.TaskPanelDetails = Obj(tasks.transform, "TaskPanelDetails");
+            tasks.TaskContainer = Obj(tasks.transform, "TaskContainer");
+            var task = Child<TaskDetails>(tasks.TaskContainer.transform, "Task");
+            task.Description = Text(task.transform, "Description");
+            task.ProgressText = Text(task.transform, "ProgressText");
+            tasks.Dialog = Obj(tasks.transform, "Dialog");
+            Text(tasks.Dialog.transform, "Text");
+            tasks.OkDialog = Obj(tasks.transform, "OkDialog");
+            tasks.OkDialogText = Text(tasks.OkDialog.transform, "OkDialogText");
+            tasks.OkDialogButton = Child<Button>(tasks.OkDialog.transform, "OkDialogButton");
+            tasks.OkDialogButtonText = Text(tasks.OkDialogButton.transform, "OkDialogButtonText");
+            tasks.DailyHardTimer = Obj(tasks.transform, "DailyHardTimer");
+            var wait = Child<TaskWaitTime>(tasks.DailyHardTimer.transform, "WaitTime");
+            wait.DescriptionText = Text(wait.transform, "DescriptionText");
+
+            var tutorial = Root<ClientViewState>("ClientViewState");
+            Transform tutorialPrefabs = Prefabs(tutorial);
+            var dialogue = Child<TutorialDialogue>(tutorialPrefabs, "TutorialWithAssistant");
+            dialogue.TextPanel = Obj(dialogue.transform, "TextPanel");
+            dialogue.Text = Text(dialogue.TextPanel.transform, "Text");
+            tutorial.Dialogues = new[] { dialogue };
+            tutorial.NameQuestionPopup = Child<NameQuestionPopup>(tutorialPrefabs, "NameQuestionPopup");
+            tutorial.NameQuestionPopup.QuestionText = Text(tutorial.NameQuestionPopup.transform, "QuestionText");
+
+            var drops = Root<MapDropHandler>("MapDropHandler");
+            drops.Drop = Obj(drops.transform, "Drop");
+            drops.ValueText = Text(drops.Drop.transform, "ValueText");
+            var blocker = Root<TouchBlocker>("TouchBlocker");
+            blocker.Blocker = Obj(blocker.transform, "Blocker");
+            foreach (Type root in new[] { typeof(WorldMapGuideFinger), typeof(NewsHandler), typeof(MessageHandler),
+                typeof(PvPEventHandler), typeof(PlayerRankings), typeof(EffectContainer), typeof(BusinessIconCatalog),
+                typeof(FlagImageCatalog), typeof(EventSystem) })
+                Obj(null, root.Name, root);
         }
 
         // Simulator: GameData and the Runner with its two texts; the Runner keeps its class
@@ -100,9 +261,42 @@ namespace Play
 
         static TextMeshProUGUI Text(Transform parent, string name)
         {
+            return Child<TextMeshProUGUI>(parent, name);
+        }
+
+        static T Root<T>(string name, params Type[] more) where T : Component
+        {
+            return Obj(null, name, more.Prepend(typeof(T)).ToArray()).GetComponent<T>();
+        }
+
+        static GameObject Obj(Transform parent, string name, params Type[] components)
+        {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
-            return go.AddComponent<TextMeshProUGUI>();
+            foreach (Type type in components)
+                go.AddComponent(type);
+            return go;
+        }
+
+        // A holder for prefabs: inactive, so what it holds is not live until copied.
+        static Transform Prefabs(Component owner)
+        {
+            GameObject holder = Obj(owner.transform, "Prefabs");
+            holder.SetActive(false);
+            return holder.transform;
+        }
+
+        // A counter of the top bar: a text that NumericTextAnimator counts (as money or as a number).
+        static NumericTextAnimator Counter(Transform parent, string name, bool money)
+        {
+            var counter = Text(parent, name).gameObject.AddComponent<NumericTextAnimator>();
+            counter.Money = money;
+            return counter;
+        }
+
+        static T Child<T>(Transform parent, string name) where T : Component
+        {
+            return Obj(parent, name, typeof(T)).GetComponent<T>();
         }
     }
 }
