@@ -1,0 +1,37 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Game.Tests
+{
+    // Starts the game server stand-in (stubs/GameServer) on this machine, at the port the client's
+    // LocalServer setting names, with the given options; Dispose stops it.
+    public sealed class GameServerProcess : IDisposable
+    {
+        readonly Process m_process;
+
+        public GameServerProcess(params string[] options)
+        {
+            // The server is built beside the tests: tests/Game.Tests/bin/... becomes stubs/GameServer/bin/...
+            string dll = Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), Path.Combine("stubs", "GameServer")), "GameServer.dll");
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+            start.ArgumentList.Add(dll);
+            start.ArgumentList.Add("--port");
+            start.ArgumentList.Add("8082");
+            foreach (string option in options)
+                start.ArgumentList.Add(option);
+            m_process = Process.Start(start);
+            string line = m_process.StandardOutput.ReadLine();
+            if (line == null || !line.Contains("listening"))
+                throw new InvalidOperationException("The game server stand-in did not start: " + m_process.StandardError.ReadToEnd());
+            m_process.OutputDataReceived += (sender, e) => { };
+            m_process.BeginOutputReadLine();
+        }
+
+        public void Dispose()
+        {
+            m_process.Kill();
+            m_process.WaitForExit();
+        }
+    }
+}
