@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 
 namespace Game.Tests
 {
@@ -14,7 +15,7 @@ namespace Game.Tests
         {
             // The server is built beside the tests: tests/Game.Tests/bin/... becomes stubs/GameServer/bin/...
             string dll = Path.Combine(AppContext.BaseDirectory.Replace(Path.Combine("tests", "Game.Tests"), Path.Combine("stubs", "GameServer")), "GameServer.dll");
-            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+            var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
             start.ArgumentList.Add(dll);
             start.ArgumentList.Add("--port");
             start.ArgumentList.Add("8082");
@@ -23,14 +24,17 @@ namespace Game.Tests
             m_process = Process.Start(start);
             string line = m_process.StandardOutput.ReadLine();
             if (line == null || !line.Contains("listening"))
-                throw new InvalidOperationException("The game server stand-in did not start: " + m_process.StandardError.ReadToEnd());
-            m_process.OutputDataReceived += (sender, e) => { };
-            m_process.BeginOutputReadLine();
+            {
+                Dispose();
+                throw new InvalidOperationException("The game server stand-in did not start: " + line);
+            }
+            new Thread(() => m_process.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
         }
 
         public void Dispose()
         {
-            m_process.Kill();
+            if (!m_process.HasExited)
+                m_process.Kill();
             m_process.WaitForExit();
         }
     }
