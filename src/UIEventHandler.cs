@@ -1,4 +1,5 @@
 using UnityEngine;
+using UIEvent = BusinessEvent;
 
 /// <summary>
 /// Persistent singleton that lets callers hold back top-bar refreshes while an animation plays; a
