@@ -4,8 +4,7 @@ using SYRIVO.GameShared;
 using UnityEngine;
 
 /// <summary>
-/// The game's configuration: the engine's tables and the settings links, read through DataLoader
-/// from the files that ship with the game.
+/// The game's configuration: the engine's tables and the settings links, read through DataLoader.
 /// </summary>
 public class GameData : SingletonPersistentBehaviour<GameData> {
 
@@ -16,7 +15,18 @@ public class GameData : SingletonPersistentBehaviour<GameData> {
 		public string Url;
 	}
 
-	public ConfigurationDataLoader DataLoader { get; } = new ConfigurationDataLoader(new LocalConfigurationFileHandler());
+	/// <summary>
+	/// Online, the client reads the files the asset service downloaded; without network, and in the
+	/// balance simulator (no EnvironmentSettings), the files that ship with the game.
+	/// </summary>
+	public ConfigurationDataLoader DataLoader { get; private set; }
+
+	protected override void Awake() {
+		base.Awake();
+		EnvironmentSettings environment = EnvironmentSettings.Instance;
+		DataLoader = new ConfigurationDataLoader(environment != null && !environment.NoNetwork
+			? (IConfigurationFileHandler)new AssetConfigurationFileHandler() : new LocalConfigurationFileHandler());
+	}
 
 	/// <summary>
 	/// Null until LoadConfigurations succeeds.
