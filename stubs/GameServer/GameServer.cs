@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -50,6 +51,8 @@ class GameServer
 	// The Facebook stand-in's access tokens are this prefix and the user id.
 	const string FacebookTokenPrefix = "local-test-token-";
 	static readonly string[] PvPTypes = { "BusinessUpgradesDone", "EarningRateIncreased", "CustomersStolen" };
+	// The country a new player is placed in (a real server would tell it from the connection).
+	const string Country = "US";
 
 	int m_port = 8082;
 	bool m_refuseLogin, m_noPvP, m_noPlaceholders;
@@ -60,6 +63,10 @@ class GameServer
 	readonly Dictionary<string, ServerPlayer> m_players = new Dictionary<string, ServerPlayer>();
 	readonly Dictionary<long, PvPGroup> m_groups = new Dictionary<long, PvPGroup>();
 	readonly List<JObject> m_news = new List<JObject>();
+	readonly Random m_random = new Random();
+	// From the game's configuration (StreamingAssets, copied beside the server): a new player's spins and the markets but the World.
+	int m_spinMax;
+	List<long> m_marketCodes;
 
 	static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
@@ -93,6 +100,8 @@ class GameServer
 	{
 		// Event 1 started an hour ago and ends in m_pvpHours hours; each next event follows it with the same length.
 		m_pvpStart = Now - 3600;
+		m_spinMax = (int)Table("gameconfiguration.csv")[0]["SpinMax"];
+		m_marketCodes = Table("markets.csv").Select(row => (long)row["Code"]).Where(code => code != 0).ToList();
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + m_port + "/");
 		listener.Prefixes.Add("http://localhost:" + m_port + "/");
@@ -198,13 +207,36 @@ class GameServer
 		return null;
 	}
 
-	// A uid seen for the first time gets a new player: a blank PlayerData and a welcome message.
+	// A configuration table's rows, each a field per column.
+	static List<JObject> Table(string file)
+	{
+		string[] lines = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "StreamingAssets", file)).Where(l => l.Length > 0).ToArray();
+		string[] columns = lines[0].Split(',');
+		return lines.Skip(1).Select(line =>
+		{
+			string[] fields = Regex.Split(line, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)");
+			var row = new JObject();
+			for (int i = 0; i < columns.Length; i++)
+				row[columns[i]] = fields[i].Trim('"');
+			return row;
+		}).ToList();
+	}
+
+	// A uid seen for the first time gets a new player and a welcome message. Under ServerAuthority a new client takes the server's
+	// copy of its player, so the server makes it as the client would (GameProgress.CreatePlayerData, AddPlayerStartingMarket):
+	// level 1, full spins, the seeds from the clock and one market but the World, at random; and the player's country.
 	ServerPlayer Player(string uid)
 	{
 		ServerPlayer p;
 		if (!m_players.TryGetValue(uid, out p))
 		{
-			p = new ServerPlayer { Uid = uid, Data = new JObject { ["UID"] = uid, ["Name"] = "", ["Level"] = 1 } };
+			long now = Now;
+			p = new ServerPlayer { Uid = uid, Data = new JObject
+			{
+				["UID"] = uid, ["Name"] = "", ["Level"] = 1, ["Spins"] = m_spinMax, ["LastSpinsRewarded"] = now,
+				["SpinSeed"] = now, ["PerkSeed"] = now, ["MapDropSeed"] = now, ["Locale"] = Country,
+				["Markets"] = new JArray(new JObject { ["Code"] = m_marketCodes[m_random.Next(m_marketCodes.Count)], ["PurchaseOrder"] = 0 })
+			} };
 			p.Messages.Add(Now);
 			m_players[uid] = p;
 		}
