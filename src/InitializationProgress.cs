@@ -78,11 +78,11 @@ public class InitializationProgress : SingletonPersistentBehaviour<Initializatio
 				}
 				break;
 			
-			// Failed is never left here, so the error dialog is requested again on every frame
-			// until something else changes m_status.
+			// Failed is never left, so the error dialog is shown once and Update stops here.
 			case Status.Failed:
 				var popuplFactory = PopupFactory.Instance as PopupFactory;
 				popuplFactory.ShowServerErrorDialog("Initialization error!\n" + m_errorStatus);
+				enabled = false;
 				break;
 
 			case Status.WaitingForSplashAnimation:
