@@ -1,6 +1,7 @@
 // The start: does the host's part for the scripts and no more (DESIGN.md "The start"). It registers
 // one builder per scene, loads the first scene, runs frames until the scene's end or --seconds N,
-// then prints the screen: the text of every active text component, by object path.
+// then prints the screen: the text of every active text component, by object path. As the player,
+// it only closes the first-time Facebook prompt.
 //   dotnet run --project play -- [Splash|Simulator] [--offline] [--seconds N] [--players N] [--turns N]
 using System;
 using System.Collections.Generic;
@@ -62,8 +63,16 @@ namespace Play
             RegisterScenes(args);
             Host.LoadFirstScene(args.Scene);
             s_ends.TryGetValue(args.Scene, out Func<bool> end);
-            Host.RunUntil(end, args.Seconds);
+            Host.RunUntil(() => { DeclineFirstTimePrompt(); return end != null && end(); }, args.Seconds);
             return Host.TextsOnScreen();
+        }
+
+        // The one answer the start gives as the player: a new player declines the first-time Facebook
+        // prompt (its close button), so that the first online start goes on without Facebook.
+        static void DeclineFirstTimePrompt()
+        {
+            foreach (FTUEFacebookPopup prompt in UnityEngine.Object.FindObjectsOfType<FTUEFacebookPopup>())
+                prompt.Close();
         }
 
         public static void RegisterScenes(Arguments args)
@@ -77,14 +86,15 @@ namespace Play
         // Splash: the persistent objects and InitializationProgress, which starts everything. The
         // services that are not persistent themselves sit under GameProgress's object, so they last
         // as long as it does. --offline sets EnvironmentSettings.NoNetwork; otherwise the client
-        // talks to the game server stand-in on this machine (LocalServer). ServerAuthority stays off,
-        // as the class ships it.
+        // talks to the game server stand-in on this machine (LocalServer) under ServerAuthority, as the
+        // game ships: the server's copy of the player wins and a failed sign-in stops the game.
         public static void BuildSplash(Arguments args)
         {
             var progress = Root<GameProgress>("GameProgress");
             var env = Child<EnvironmentSettings>(progress.transform, "EnvironmentSettings");
             env.NoNetwork = args.Offline;
             env.LocalServer = true;
+            env.ServerAuthority = !args.Offline;
             foreach (Type service in new[] { typeof(GameClient), typeof(Analytics), typeof(OperationRecorder),
                 typeof(GameProgress).Assembly.GetType("OperationPublisher"), // internal to the scripts
                 typeof(Audio), typeof(FacebookHandler), typeof(FacebookConnect), typeof(LocalNotifications), typeof(AssetServer), typeof(AdsSystem) })
@@ -94,13 +104,24 @@ namespace Play
 
             // The popups' prefabs; those left out are placeholders. The welcome popup is opened as an IPopup.
             var popups = Root<PopupFactory>("PopupFactory");
-            var welcome = Child<WelcomePopup>(Prefabs(popups), "WelcomePopup");
+            Transform popupPrefabs = Prefabs(popups);
+            var welcome = Child<WelcomePopup>(popupPrefabs, "WelcomePopup");
             popups.WelcomePopup = welcome.gameObject;
             welcome.RevenueReport = Obj(welcome.transform, "RevenueReport");
             welcome.EarningsText = Counter(welcome.RevenueReport.transform, "EarningsText", true).GetComponent<TextMeshProUGUI>();
             welcome.StealReport = Obj(welcome.transform, "StealReport");
             welcome.AttackPanel = Obj(welcome.StealReport.transform, "AttackPanel");
             welcome.CustomersStolenText = Text(welcome.AttackPanel.transform, "CustomersStolenText");
+            popups.FTUEFacebookPopup = Obj(popupPrefabs, "FTUEFacebookPopup", typeof(FTUEFacebookPopup));
+            popups.ServerErrorPopup = Child<ServerErrorPopup>(popupPrefabs, "ServerErrorPopup");
+            popups.ServerErrorPopup.ErrorText = Text(popups.ServerErrorPopup.transform, "ErrorText");
+            popups.ServerErrorPopup.CodeText = Text(popups.ServerErrorPopup.transform, "CodeText");
+            popups.ServerErrorPopup.PleaseReconnectText = Text(popups.ServerErrorPopup.transform, "PleaseReconnectText");
+            popups.ServerErrorPopup.ButtonText = Text(popups.ServerErrorPopup.transform, "ButtonText");
+            popups.ClientUpdateRequired = Child<ClientUpdateRequired>(popupPrefabs, "ClientUpdateRequired");
+            popups.ClientUpdateRequired.TitleText = Text(popups.ClientUpdateRequired.transform, "TitleText");
+            popups.ClientUpdateRequired.BodyText = Text(popups.ClientUpdateRequired.transform, "BodyText");
+            popups.ClientUpdateRequired.VersionText = Text(popups.ClientUpdateRequired.transform, "VersionText");
 
             var init = Root<InitializationProgress>("InitializationProgress");
             init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
