@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
+using Play;
+using SYRIVO.GameShared;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J1 and J33: the online start, from the Splash scene as play loads it (LocalServer, ServerAuthority), against the game server
+    // stand-in on this machine.
+    [Collection("Host")]
+    public class OnlineStartTests
+    {
+        // Loads the Splash scene online and runs frames until the condition holds, closing the first-time Facebook prompt as the
+        // player's close button does; answers whether the prompt was shown.
+        static bool StartOnline(Func<bool> until)
+        {
+            bool prompted = false;
+            Program.RegisterScenes(Arguments.Parse(new string[0]));
+            Host.LoadFirstScene("Splash");
+            Assert.True(Host.RunUntil(() =>
+            {
+                foreach (FTUEFacebookPopup prompt in UnityEngine.Object.FindObjectsOfType<FTUEFacebookPopup>())
+                {
+                    prompted = true;
+                    prompt.Close();
+                }
+                return until();
+            }, 30));
+            return prompted;
+        }
+
+        static bool Initialized() { return GameProgress.Instance != null && GameProgress.Instance.IsInitialized; }
+
+        static void NewDevice()
+        {
+            Host.Reset();
+            Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "online-test-" + Guid.NewGuid().ToString("N"));
+        }
+
+        [Fact]
+        public void FirstStartSignsUpANewPlayerAndTheNextStartGetsTheSameUid()
+        {
+            NewDevice();
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Assert.True(StartOnline(Initialized));
+                string uid = GameClient.Instance.UserId, account = GameClient.Instance.GetHatchAccountId();
+                AreaData market = Assert.Single(GameProgress.Current.Markets);
+                Assert.True(Economy.Model.OwnsArea(market.Code));
+                Assert.Equal(uid, GameProgress.Instance.GetCurrentAccount().UID);
+                Assert.Equal(Format.Money(GameProgress.Current.Cash), Host.TextsOnScreen().Single(t => t.Key == "TopBar/TopPanel/CashText").Value);
+
+                using (var http = new HttpClient())
+                {
+                    var request = new HttpRequestMessage(HttpMethod.Get, "http://localhost:8082/players");
+                    request.Headers.Add("uid", uid);
+                    JToken stored = JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result)["d"]["users"]
+                        .Select(u => u["playerData"]).Single(p => (string)p["UID"] == uid);
+                    Assert.Equal(market.Code, (int)stored["Markets"][0]["Code"]);
+                }
+
+                Host.Reset(); // the second start, on the same device
+                Assert.False(StartOnline(Initialized));
+                Assert.Equal(account, GameClient.Instance.GetHatchAccountId());
+                Assert.Equal(uid, GameClient.Instance.UserId);
+                Assert.Equal(market.Code, Assert.Single(GameProgress.Current.Markets).Code);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void RefusedLoginShowsTheServerErrorPopup()
+        {
+            NewDevice();
+            using (new GameServerProcess("--refuse-login"))
+            {
+                StartOnline(() => UnityEngine.Object.FindObjectOfType<ServerErrorPopup>() != null);
+                Host.RunUntil(null, 0.5);
+            }
+            var screen = Host.TextsOnScreen();
+            Assert.Contains(screen, t => t.Key == "ServerErrorPopup(Clone)/ErrorText" && t.Value == "There was an issue communicating with the server.");
+            Assert.Contains(screen, t => t.Key == "InitializationProgress/ProgressCamera/Canvas/StatusText" && t.Value == "Server connect...");
+            Assert.False(GameProgress.Instance.IsInitialized);
+        }
+
+        [Fact]
+        public void NewerClientRequiredShowsTheUpdateDialogAndStops()
+        {
+            NewDevice();
+            string folder = Path.Combine(Host.PersistentDataPath, "assets");
+            Directory.CreateDirectory(folder);
+            foreach (string file in Directory.GetFiles(Application.streamingAssetsPath))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            File.WriteAllText(Path.Combine(folder, "clientversion.json"), "{\"clientVersion\":\"2.0.0\",\"title\":\"Update required\",\"body\":\"Get the new version.\"}");
+            Rcs.Assets.Folder = folder;
+            try
+            {
+                StartOnline(() => UnityEngine.Object.FindObjectOfType<ClientUpdateRequired>() != null);
+                Host.RunUntil(null, 0.5);
+            }
+            finally
+            {
+                Rcs.Assets.Folder = null;
+            }
+            var screen = Host.TextsOnScreen();
+            Assert.Contains(screen, t => t.Key == "ClientUpdateRequired(Clone)/TitleText" && t.Value == "Update required");
+            Assert.Contains(screen, t => t.Key == "ClientUpdateRequired(Clone)/VersionText" && t.Value == "Required version 2.0.0, yours is 1.0.0");
+            Assert.Contains(screen, t => t.Key == "InitializationProgress/ProgressCamera/Canvas/StatusText" && t.Value == "Checking for updates...");
+            Assert.False(GameProgress.Instance.IsInitialized);
+        }
+    }
+}
