@@ -102,6 +102,48 @@ namespace Play
             welcome.AttackPanel = Obj(welcome.StealReport.transform, "AttackPanel");
             welcome.CustomersStolenText = Text(welcome.AttackPanel.transform, "CustomersStolenText");
 
+            // The main menu, the settings (switches and Facebook buttons as labelled objects, the
+            // credits), the avatar popup (its Facebook login button is an FBLoginButton), the yes/no
+            // question and the connected-to-Facebook popup with its benefits canvas.
+            Transform popupPrefabs = welcome.transform.parent;
+            var menu = Child<MainMenu>(popupPrefabs, "MainMenu");
+            popups.MainMenuView = menu;
+            menu.PlayerName = Text(menu.transform, "PlayerName");
+            menu.PlayerLevel = Text(menu.transform, "PlayerLevel");
+            menu.PlayerExperience = Text(menu.transform, "PlayerExperience");
+            menu.VersionNumber = Text(menu.transform, "VersionNumber");
+            menu.BeaconId = Text(menu.transform, "BeaconId");
+            var settings = Child<SettingsMenu>(popupPrefabs, "SettingsMenu");
+            popups.SettingsMenu = settings.gameObject;
+            settings.SoundOn = Label(settings.transform, "SoundOn", "On");
+            settings.SoundOff = Label(settings.transform, "SoundOff", "Off");
+            settings.MusicOn = Label(settings.transform, "MusicOn", "On");
+            settings.MusicOff = Label(settings.transform, "MusicOff", "Off");
+            settings.NotificationsOn = Label(settings.transform, "NotificationsOn", "On");
+            settings.NotificationsOff = Label(settings.transform, "NotificationsOff", "Off");
+            settings.FacebookLoginButton = Label(settings.transform, "FacebookLoginButton", "Connect");
+            settings.FacebookLogoutButton = Label(settings.transform, "FacebookLogoutButton", "Disconnect");
+            settings.CreditsMenu = Obj(popupPrefabs, "CreditsMenu", typeof(CreditsMenu));
+            var avatar = Child<ChangeAvatar>(popupPrefabs, "ChangeAvatar");
+            popups.ChangeAvatarPopup = avatar.gameObject;
+            avatar.AvatarIcon = Child<AvatarIcon>(avatar.transform, "AvatarIcon");
+            avatar.FacebookLogin = Label(avatar.transform, "FacebookLogin", "Connect");
+            avatar.FacebookLogin.AddComponent<FBLoginButton>();
+            avatar.UseFacebookButton = Label(avatar.transform, "UseFacebookButton", "Use Facebook picture");
+            avatar.UseAvatarButton = Label(avatar.transform, "UseAvatarButton", "Use avatar");
+            avatar.ChangeAvatarButton = Label(avatar.transform, "ChangeAvatarButton", "Change");
+            popups.YesNoPopup = Child<YesNoPopup>(popupPrefabs, "YesNoPopup");
+            popups.YesNoPopup.Title = Text(popups.YesNoPopup.transform, "Title");
+            popups.YesNoPopup.Body = Text(popups.YesNoPopup.transform, "Body").gameObject;
+            popups.YesNoPopup.YesText = Text(popups.YesNoPopup.transform, "YesText");
+            popups.YesNoPopup.NoText = Text(popups.YesNoPopup.transform, "NoText");
+            popups.ConnectedToFacebookPopup = Obj(popupPrefabs, "ConnectedToFacebookPopup");
+            var benefits = Child<FacebookBenefitsCanvas>(popups.ConnectedToFacebookPopup.transform, "Canvas");
+            benefits.OneTimeRewardsPanel = Obj(benefits.transform, "OneTimeRewardsPanel");
+            benefits.SpinText = Text(benefits.OneTimeRewardsPanel.transform, "SpinText");
+            benefits.HardCurrencyText = Text(benefits.OneTimeRewardsPanel.transform, "HardCurrencyText");
+            benefits.CashText = Text(benefits.OneTimeRewardsPanel.transform, "CashText");
+
             var init = Root<InitializationProgress>("InitializationProgress");
             init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
             Transform canvas = Obj(init.ProgressCamera.transform, "Canvas").transform;
@@ -124,6 +166,11 @@ namespace Play
             Transform shared = Prefabs(common);
             common.Regions.Add(Obj(shared, "World"));
             common.MarketButton = Obj(shared, "MarketButton", typeof(MarketButton));
+            // Blank avatar parts, three of each per gender, that avatars are drawn from.
+            foreach (AvatarImages.AvatarPart part in Enum.GetValues(typeof(AvatarImages.AvatarPart)))
+                common.GetComponent<AvatarImages>().Parts.Add(new AvatarImages.PartImages { Part = part,
+                    Male = Enumerable.Range(0, 3).Select(i => new Sprite { name = part + "Male" + i }).ToList(),
+                    Female = Enumerable.Range(0, 3).Select(i => new Sprite { name = part + "Female" + i }).ToList() });
 
             var topBar = Root<TopBar>("TopBar", typeof(TopBarGuideFinger));
             Transform panel = Obj(topBar.transform, "TopPanel").transform;
@@ -262,6 +309,14 @@ namespace Play
         static TextMeshProUGUI Text(Transform parent, string name)
         {
             return Child<TextMeshProUGUI>(parent, name);
+        }
+
+        // A text object with its label: the scene's switches and buttons, shown while active.
+        static GameObject Label(Transform parent, string name, string label)
+        {
+            var text = Text(parent, name);
+            text.text = label;
+            return text.gameObject;
         }
 
         static T Root<T>(string name, params Type[] more) where T : Component
