@@ -69,7 +69,7 @@ namespace Play
 
         // The one answer the start gives as the player: a new player declines the first-time Facebook
         // prompt (its close button), so that the first online start goes on without Facebook.
-        static void DeclineFirstTimePrompt()
+        public static void DeclineFirstTimePrompt()
         {
             foreach (FTUEFacebookPopup prompt in UnityEngine.Object.FindObjectsOfType<FTUEFacebookPopup>())
                 prompt.Close();
@@ -126,7 +126,6 @@ namespace Play
             // The main menu, the settings (switches and Facebook buttons as labelled objects, the
             // credits), the avatar popup (its Facebook login button is an FBLoginButton), the yes/no
             // question and the connected-to-Facebook popup with its benefits canvas.
-            Transform popupPrefabs = welcome.transform.parent;
             var menu = Child<MainMenu>(popupPrefabs, "MainMenu");
             popups.MainMenuView = menu;
             menu.PlayerName = Text(menu.transform, "PlayerName");

@@ -26,7 +26,7 @@ namespace Game.Tests
             Adjust.TrackedEvents.Clear();
             Program.RegisterScenes(Arguments.Parse(new string[0]));
             Host.LoadFirstScene("Splash");
-            Assert.True(Host.RunUntil(() => GameProgress.Instance != null && GameProgress.Instance.IsInitialized, 30));
+            Assert.True(Host.RunUntil(() => { Program.DeclineFirstTimePrompt(); return GameProgress.Instance != null && GameProgress.Instance.IsInitialized; }, 30));
             TopBar.Instance.ShowMainMenu();
             return Object.FindObjectOfType<MainMenu>();
         }
