@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SYRIVO.GameShared;
 using Simulator;
+using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -102,6 +103,39 @@ namespace Play
             welcome.AttackPanel = Obj(welcome.StealReport.transform, "AttackPanel");
             welcome.CustomersStolenText = Text(welcome.AttackPanel.transform, "CustomersStolenText");
 
+            // The steal popup: three target cards over the preparation view (the headline and the no-targets
+            // notice), then the success or shield view with its result; each animation has its skeleton.
+            // The spinner's out-of-spins popup shows only its text.
+            Transform held = popups.transform.Find("Prefabs");
+            var steal = Child<StealPopup>(held, "StealPopup");
+            popups.StealPopup = steal.gameObject;
+            steal.PreparationView = Obj(steal.transform, "PreparationView");
+            steal.CustomersAvailableText = Text(steal.PreparationView.transform, "CustomersAvailableText");
+            steal.NoTargetsFound = Obj(steal.PreparationView.transform, "NoTargetsFound");
+            Text(steal.NoTargetsFound.transform, "Text").text = "No competitors found";
+            steal.NoTargetsFound.SetActive(false);
+            steal.SuccessView = Obj(steal.transform, "SuccessView");
+            steal.StolenCustomerCount = Text(steal.SuccessView.transform, "StolenCustomerCount");
+            steal.ShieldView = Obj(steal.transform, "ShieldView");
+            steal.ConsolationPrizeText = Text(steal.ShieldView.transform, "ConsolationPrizeText");
+            steal.StealAnimation = Obj(steal.transform, "StealAnimation");
+            steal.ShieldAnimation = Obj(steal.transform, "ShieldAnimation");
+            steal.WinAnimation = Obj(steal.transform, "WinAnimation");
+            Obj(steal.StealAnimation.transform, "Steal", typeof(SkeletonGraphic));
+            Obj(steal.ShieldAnimation.transform, "HitInTheFace", typeof(SkeletonGraphic));
+            Obj(steal.WinAnimation.transform, "Win", typeof(SkeletonGraphic));
+            steal.Targets = Enumerable.Range(1, 3).Select(i =>
+            {
+                var card = Obj(steal.transform, "Target" + i, typeof(RectTransform), typeof(Button), typeof(Animator), typeof(StealTargetSelector)).GetComponent<StealTargetSelector>();
+                card.PlayerName = Text(card.transform, "PlayerName");
+                card.CustomerDetails = Obj(card.transform, "CustomerDetails", typeof(RectTransform));
+                card.CustomerCount = Text(card.CustomerDetails.transform, "CustomerCount");
+                card.AvatarIcon = Child<AvatarIcon>(card.transform, "AvatarIcon");
+                return card;
+            }).ToArray();
+            popups.BuyMoreSpinsPopup = Obj(held, "BuyMoreSpinsPopup");
+            Text(popups.BuyMoreSpinsPopup.transform, "Text").text = "Out of spins! Get more spins?";
+
             var init = Root<InitializationProgress>("InitializationProgress");
             init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
             Transform canvas = Obj(init.ProgressCamera.transform, "Canvas").transform;
@@ -190,14 +224,35 @@ namespace Play
             Text(marketView.DetailPanel, "Name").gameObject.AddComponent<BusinessName>();
 
             // The wheel: one spoke per sector name, its reward handler (if the sector has one) on the spoke's prefab.
-            var spinner = Child<Spinner>(Obj(null, "Spinner", typeof(FullScreenView)).transform, "Wheel");
+            // The view's camera is the one the sectors' reward effects start from. The wheel turns by button or by
+            // swipe (SwipeToSpin, with its hidden debug text); the trainee plays the spinner's Spine animations.
+            var spinner = Child<Spinner>(Obj(null, "Spinner", typeof(FullScreenView), typeof(Camera)).transform, "Wheel");
             spinner.Hub = Obj(spinner.transform, "Hub", typeof(RectTransform));
-            spinner.SpinButton = Child<Button>(spinner.transform, "SpinButton");
+            spinner.SwipeSpinner = spinner.gameObject.AddComponent<SwipeToSpin>();
+            spinner.SwipeSpinner.Hub = spinner.Hub;
+            spinner.SwipeSpinner.SpinningTimeMin = 1.5f;
+            spinner.SwipeSpinner.SpinningTimeMax = 2.5f;
+            Text(spinner.transform, "DebugText").gameObject.SetActive(false);
+            spinner.SpinButton = Obj(spinner.transform, "SpinButton", typeof(Button), typeof(Animator)).GetComponent<Button>();
             spinner.SpinsLeftText = Text(spinner.SpinButton.transform, "SpinsLeftText");
             spinner.SpinsInText = Text(spinner.SpinButton.transform, "SpinsInText");
+            spinner.SpinButtonTextSpinsLeftTime = 3f;
+            spinner.SpinButtonTextSpinsInTime = 2f;
+            spinner.CustomerGainAnimation = Obj(spinner.transform, "Trainee", typeof(SkeletonGraphic), typeof(TraineeAnimator)).GetComponent<SkeletonGraphic>();
+            spinner.DoublerSign = Obj(spinner.transform, "DoublerSign");
             Transform spokes = Prefabs(spinner);
-            spinner.SectorTemplate = Child<SpinnerSector>(spokes, "Sector");
+            spinner.SectorTemplate = Obj(spokes, "Sector", typeof(RectTransform), typeof(SpinnerSector), typeof(SectorAnimator)).GetComponent<SpinnerSector>();
             spinner.SectorTemplate.ValueText = Text(spinner.SectorTemplate.transform, "ValueText");
+            spinner.NotificationQuestionPopup = YesNo(spokes, "NotificationQuestionPopup");
+            spinner.JackpotCongratulationsPrefab = Obj(spokes, "JackpotCongratulations", typeof(JackpotEffects), typeof(Camera)).GetComponent<JackpotEffects>();
+            spinner.JackpotCongratulationsPrefab.RewardText = Text(spinner.JackpotCongratulationsPrefab.transform, "RewardText");
+            spinner.BoostSectorJackpotCongratulations = Child<MarketingCampaignCongratulations>(spokes, "BoostCongratulations");
+            spinner.BoostSectorJackpotCongratulations.RewardAmount = Text(spinner.BoostSectorJackpotCongratulations.transform, "RewardAmount");
+            var doubler = Obj(spinner.transform, "Doubler", typeof(Button), typeof(SpinnerDoubler)).GetComponent<SpinnerDoubler>();
+            doubler.Active = Obj(doubler.transform, "Active");
+            doubler.TimerText = Text(doubler.Active.transform, "TimerText");
+            doubler.Inactive = Obj(doubler.transform, "Inactive");
+            doubler.DoublerPurchasePopup = YesNo(spokes, "DoublerPurchasePopup");
             var handlers = new Dictionary<string, Type> { { "Respin", typeof(RespinSector) }, { "Shield", typeof(ShieldSector) }, { "Steal", typeof(StealSector) } };
             spinner.Spokes = new[] { "Customer", "Respin", "Steal", "Shield", "Chance", "Boost" }.Select(sector => new SpokeConfiguration { Name = sector,
                 Prefab = Obj(spokes, sector, handlers.TryGetValue(sector, out Type handler) ? new[] { handler } : new Type[0]) }).ToList();
@@ -292,6 +347,17 @@ namespace Play
             var counter = Text(parent, name).gameObject.AddComponent<NumericTextAnimator>();
             counter.Money = money;
             return counter;
+        }
+
+        // A yes/no question with its title and the two answers' texts.
+        static YesNoPopup YesNo(Transform parent, string name)
+        {
+            var popup = Child<YesNoPopup>(parent, name);
+            popup.Title = Text(popup.transform, "Title");
+            popup.YesButton = Child<Button>(popup.transform, "YesButton");
+            popup.YesText = Text(popup.YesButton.transform, "YesText");
+            popup.NoText = Text(Obj(popup.transform, "NoButton").transform, "NoText");
+            return popup;
         }
 
         static T Child<T>(Transform parent, string name) where T : Component

@@ -540,11 +540,11 @@ public class Spinner : SingletonBehaviour<Spinner>
         // defer activation on enabling/disabling boosts
         s.InsertCallback(insertionPoint, () =>
         {
-            // Boost just ended: sectors fold away in reverse, are rebuilt as normal, then fold
-            // back in before spinning is allowed again.
-            if (m_boostActive)
+            // Boost just ended: once its congratulations close, sectors fold away in reverse, are
+            // rebuilt as normal, then fold back in before spinning is allowed again.
+            if (m_boostActive && !GameProgress.Current.SpinnerBoostActive)
             {
-                AnimateSectorsAway(m_winSector, true, () =>
+                ShowBoostSectorJackpotCongratulations(() => AnimateSectorsAway(m_winSector, true, () =>
                 {
                     m_boostActive = false;
 
@@ -556,7 +556,7 @@ public class Spinner : SingletonBehaviour<Spinner>
 
                         ActivateSpinnerAfterSpin();
                     });
-                });
+                }));
             }
             else if (GameProgress.Current.SpinnerBoostActive)
             {

@@ -112,6 +112,7 @@ public class StealPopup : MonoBehaviour
 	/// when it is still held.
 	/// </summary>
 	bool m_uiLocked;
+	bool m_taskCompletionLocked;
 	bool m_allowBoxingGloveSkipping;
 	public System.Action<bool> OnClose;
 
@@ -335,13 +336,14 @@ public class StealPopup : MonoBehaviour
 
 	/// <summary>
 	/// p is a screen slot from 0 to 2. It locks top bar refresh and task completion, and Close
-	/// always releases the TaskCompletion lock.
+	/// releases the TaskCompletion lock taken here.
 	/// </summary>
 	public void SelectPlayer(int p)
 	{
 		SingletonPersistentBehaviour<UIEventHandler>.Instance.LockTopBarRefresh();
 		SingletonPersistentBehaviour<UIEventHandler>.Instance.Lock(UIEventHandler.LockType.TaskCompletion);
 		m_uiLocked = true;
+		m_taskCompletionLocked = true;
 		//Remove listeners, button commited
 		for (int i = 0; i < 3; ++i)
 		{
@@ -572,7 +574,7 @@ public class StealPopup : MonoBehaviour
 		}
 
 		//Got something?
-		if (Economy.Model.Player.StealTargets != null)
+		if (Economy.Model.Player.StealTargets != null && Economy.Model.Player.StealTargets.Count > 0)
 		{
 			m_stealTargets = Economy.Model.Player.StealTargets;
 			PrepareTargetSelection();
@@ -710,7 +712,10 @@ public class StealPopup : MonoBehaviour
 		{
 			SingletonPersistentBehaviour<UIEventHandler>.Instance.ReleaseTopBarRefresh();
 		}
-		SingletonPersistentBehaviour<UIEventHandler>.Instance.Release(UIEventHandler.LockType.TaskCompletion);
+		if (m_taskCompletionLocked)
+		{
+			SingletonPersistentBehaviour<UIEventHandler>.Instance.Release(UIEventHandler.LockType.TaskCompletion);
+		}
 		Destroy(gameObject);
 	}
 

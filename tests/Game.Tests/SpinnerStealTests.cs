@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
+using Play;
+using SYRIVO.GameShared;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J11 to J13 as the player starts them: the game started as play starts it, the spinner tab opened, then the
+    // spin button (the wheel set to land on a sector as the cheat menu sets it), the doubler button and its
+    // question, the steal popup's target cards and its close button.
+    [Collection("Host")]
+    public class SpinnerStealTests
+    {
+        const string Wheel = "Spinner/Wheel/Hub/Sector(Clone)/ValueText";
+
+        // Starts the game as play does, offline or with the server stand-in; "before" sets the player's state
+        // before the tab opens (the tutorial unlocks the tab with flag 256).
+        static void OpenSpinner(bool offline, Action<PlayerData> before = null)
+        {
+            Host.Reset();
+            Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "spinner-test-" + Guid.NewGuid().ToString("N"));
+            Program.RegisterScenes(Arguments.Parse(offline ? new[] { "--offline" } : new string[0]));
+            Host.LoadFirstScene("Splash");
+            Assert.True(Host.RunUntil(() => GameProgress.Instance != null && GameProgress.Instance.IsInitialized, 30));
+            GameProgress.Current.SetFlag(256L);
+            before?.Invoke(GameProgress.Current);
+            TopBar.Instance.ShowSpinner();
+            Host.RunUntil(null, 0.2);
+            Host.Exceptions.Clear();
+        }
+
+        static int Sector(string name) { return Economy.Spinner.SpinnerConfig.Data.FindIndex(r => r.Sector == name); }
+
+        // The spin button, landing on the sector; waits until the spin has ended (or the given condition).
+        static void Spin(int sector, Func<bool> until = null)
+        {
+            Economy.Spinner.SetCheatResult(sector);
+            Spinner.Instance.Spin();
+            Assert.True(Host.RunUntil(until ?? (() => !Spinner.Instance.IsSpinning), 8));
+        }
+
+        static string Screen(string path) { return Host.TextsOnScreen().FirstOrDefault(t => t.Key == path).Value; }
+
+        static List<string> Screens(string path) { return Host.TextsOnScreen().Where(t => t.Key == path).Select(t => t.Value).ToList(); }
+
+        // A player stored on the server stand-in: posted as its own client would, or read back.
+        static JObject Server(string uid, string path, object data = null)
+        {
+            using (var http = new HttpClient())
+            {
+                var request = new HttpRequestMessage(HttpMethod.Post, "http://localhost:8082/" + path);
+                request.Headers.Add("uid", uid);
+                request.Content = new StringContent(JObject.FromObject(new { playerData = data }).ToString());
+                return (JObject)JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result)["d"];
+            }
+        }
+
+        // Waits for the target's card and picks it; answers the card's path.
+        static string PickTarget(string name)
+        {
+            Assert.True(Host.RunUntil(() => Host.TextsOnScreen().Any(t => t.Key.StartsWith("StealPopup") && t.Value == name), 8));
+            var popup = UnityEngine.Object.FindObjectOfType<StealPopup>();
+            int slot = Array.FindIndex(popup.Targets, t => t.PlayerName.text == name);
+            popup.SelectPlayer(slot);
+            return "StealPopup(Clone)/Target" + (slot + 1);
+        }
+
+        static bool Shows(string path, string text) { return Host.RunUntil(() => Screen(path) == text, 5); }
+
+        [Fact]
+        public void SpinOnBoostUsesASpinAndTheBoostedSpinsCustomersAreCongratulated()
+        {
+            OpenSpinner(true);
+            long customers = GameProgress.Current.Customers;
+            Spin(Sector("Boost"));
+            Spin(Sector("Boost")); // the boost wheel's own boost sector keeps it
+            Assert.Equal(GameData.Config.SpinMax - 1, GameProgress.Current.Spins);
+            Assert.True(GameProgress.Current.SpinnerBoostActive);
+            List<SpinnerDataRow> boosted = Economy.Spinner.SpinnerConfig.Data;
+            Assert.Equal(boosted.Select(r => r.Sector == "Customer" ? Format.Customers(r.Value) : string.Empty), Screens(Wheel));
+
+            long reward = boosted[Sector("Customer")].Value;
+            Spin(Sector("Customer"), () => UnityEngine.Object.FindObjectOfType<MarketingCampaignCongratulations>() != null);
+            Assert.Equal(reward.ToString(), Screen("BoostCongratulations(Clone)/RewardAmount"));
+            Assert.True(Shows("TopBar/TopPanel/CustomersText", Format.Customers(customers + reward)));
+            Assert.Equal(GameData.Config.SpinMax - 1, GameProgress.Current.Spins);
+
+            UnityEngine.Object.FindObjectOfType<MarketingCampaignCongratulations>().Close();
+            Assert.True(Host.RunUntil(() => !Spinner.Instance.IsSpinning, 3));
+            Assert.False(GameProgress.Current.SpinnerBoostActive);
+            Assert.Contains(Format.Customers(100), Screens(Wheel));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void SpinWithNoSpinsLeftOffersMoreSpinsInstead()
+        {
+            OpenSpinner(true, p => p.Spins = 0);
+            long customers = GameProgress.Current.Customers;
+            Spinner.Instance.Spin();
+            Host.RunUntil(null, 0.2);
+            Assert.False(Spinner.Instance.IsSpinning);
+            Assert.Equal(0, GameProgress.Current.Spins);
+            Assert.Equal(customers, GameProgress.Current.Customers);
+            Assert.Equal("0/" + GameData.Config.SpinMax, Screen("Spinner/Wheel/SpinButton/SpinsLeftText"));
+            Assert.Equal("Out of spins! Get more spins?", Screen("BuyMoreSpinsPopup(Clone)/Text"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void ShieldSectorGivesCustomersWhenShieldsAreAtTheirMaximum()
+        {
+            int max = GameData.Config.MaxShields;
+            OpenSpinner(true, p => { p.SetFlag(PlayerFlags.StealTargetShieldFound); p.Shields = max; });
+            long customers = GameProgress.Current.Customers, replacement = GameData.Config.MaxShieldsReplacementCustomers;
+            Assert.Equal(Format.Customers(replacement), Screens(Wheel)[Sector("Shield")]);
+            Spin(Sector("Shield"));
+            Assert.Equal(max, GameProgress.Current.Shields);
+            Assert.True(Shows("TopBar/TopPanel/CustomersText", Format.Customers(customers + replacement)));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void DoublerBoughtWithHardCurrencyCountsDownAndDoublesTheCustomerSectors()
+        {
+            OpenSpinner(true, p => p.HardCurrencyFree = 25);
+            long cost = Economy.Spinner.DoublerHardCurrencyCost();
+            UnityEngine.Object.FindObjectOfType<SpinnerDoubler>().OnClick();
+            Host.RunUntil(null, 0.1);
+            Assert.Equal(cost.ToString(), Screen("DoublerPurchasePopup(Clone)/NoButton/NoText"));
+
+            UnityEngine.Object.FindObjectOfType<YesNoPopup>().NoButtonClick();
+            Host.RunUntil(null, 1.5); // the doubled values show one sector after another
+            Assert.Equal(25 - cost, GameProgress.Current.HardCurrency);
+            Assert.Matches(@"^(00:59:\d\d|01:00:00)$", Screen("Spinner/Wheel/Doubler/Active/TimerText"));
+            List<string> wheel = Screens(Wheel);
+            foreach (int i in Enumerable.Range(0, wheel.Count).Where(i => Economy.Spinner.SpinnerConfig.Data[i].Sector == "Customer"))
+                Assert.Equal(Format.Customers(Economy.Spinner.SpinnerConfig.Data[i].Value * 2), wheel[i]);
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void StealSectorTakesAnotherPlayersCustomersOnTheServerAndClosesBackToTheSpinner()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Server("rival", "player", new { Name = "Rival", Customers = 40000 });
+                OpenSpinner(false);
+                long customers = GameProgress.Current.Customers;
+                Spin(Sector("Steal"), () => UnityEngine.Object.FindObjectOfType<StealPopup>() != null);
+                // The server offers half of a player's customers; the chosen card turns over to show them.
+                Assert.True(Shows(PickTarget("Rival") + "/CustomerDetails/CustomerCount", Format.Customers(20000)));
+                Assert.Equal(Format.Customers(20000), Screen("StealPopup(Clone)/SuccessView/StolenCustomerCount"));
+                Assert.Equal(customers + 20000, GameProgress.Current.Customers);
+                Assert.Equal(20000L, (long)Server("rival", "login")["state"]["playerData"]["Customers"]);
+
+                UnityEngine.Object.FindObjectOfType<StealPopup>().Close();
+                Assert.True(Host.RunUntil(() => !Host.TextsOnScreen().Any(t => t.Key.StartsWith("StealPopup")), 2));
+                Assert.True(Shows("TopBar/TopPanel/CustomersText", Format.Customers(customers + 20000)));
+                Assert.True(Spinner.Instance.SpinButton.interactable && !Spinner.Instance.IsSpinning);
+            }
+        }
+
+        [Fact]
+        public void StealFromAShieldedTargetBreaksItsShieldForTheConsolationPrize()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Server("rival", "player", new { Name = "Rival", Customers = 40000, Shields = 1 });
+                OpenSpinner(false);
+                long customers = GameProgress.Current.Customers, prize = GameData.Config.StealConsolationPrize;
+                PopupFactory.Instance.ShowStealPopup();
+                PickTarget("Rival");
+                Assert.True(Shows("StealPopup(Clone)/ShieldView/ConsolationPrizeText", Format.Customers(prize)));
+                Assert.Equal(customers + prize, GameProgress.Current.Customers);
+                JObject rival = (JObject)Server("rival", "login")["state"]["playerData"];
+                Assert.Equal(0, (int)rival["Shields"]);
+                Assert.Equal(40000L, (long)rival["Customers"]);
+            }
+        }
+
+        [Fact]
+        public void StealWithNoOtherPlayersShowsNoTargetsAndCloses()
+        {
+            using (new GameServerProcess("--no-pvp", "--no-placeholders"))
+            {
+                OpenSpinner(false);
+                var popup = PopupFactory.Instance.ShowStealPopup().GetComponent<StealPopup>();
+                Assert.True(Host.RunUntil(() => Screen("StealPopup(Clone)/PreparationView/NoTargetsFound/Text") != null, 5));
+                Assert.DoesNotContain(Host.TextsOnScreen(), t => t.Key.StartsWith("StealPopup(Clone)/Target"));
+                popup.Close();
+                Host.RunUntil(null, 0.1);
+                Assert.DoesNotContain(Host.TextsOnScreen(), t => t.Key.StartsWith("StealPopup"));
+                UIEventHandler.Instance.Lock(UIEventHandler.LockType.TaskCompletion); // not undone by an unmatched release
+                Assert.True(UIEventHandler.Instance.IsTaskCompletionLocked());
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+    }
+}
