@@ -27,7 +27,7 @@ namespace Game.Tests
             Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "spinner-test-" + Guid.NewGuid().ToString("N"));
             Program.RegisterScenes(Arguments.Parse(offline ? new[] { "--offline" } : new string[0]));
             Host.LoadFirstScene("Splash");
-            Assert.True(Host.RunUntil(() => GameProgress.Instance != null && GameProgress.Instance.IsInitialized, 30));
+            Assert.True(Host.RunUntil(() => { Program.DeclineFirstTimePrompt(); return GameProgress.Instance != null && GameProgress.Instance.IsInitialized; }, 30));
             GameProgress.Current.SetFlag(256L);
             before?.Invoke(GameProgress.Current);
             TopBar.Instance.ShowSpinner();
