@@ -1,6 +1,6 @@
 // The start: does the host's part for the scripts and no more (DESIGN.md "The start"). It registers
 // one builder per scene, loads the first scene, runs frames until the scene's end or --seconds N,
-// then prints the screen: the text of every active text component, by object path.
+// then quits and prints the screen: the text of every active text component, by object path.
 //   dotnet run --project play -- [Splash|Simulator] [--offline] [--seconds N] [--players N] [--turns N]
 using System;
 using System.Collections.Generic;
@@ -63,6 +63,7 @@ namespace Play
             Host.LoadFirstScene(args.Scene);
             s_ends.TryGetValue(args.Scene, out Func<bool> end);
             Host.RunUntil(end, args.Seconds);
+            Host.Quit(); // the program ends: the scripts get OnApplicationQuit, and the game saves
             return Host.TextsOnScreen();
         }
 
@@ -101,6 +102,16 @@ namespace Play
             welcome.StealReport = Obj(welcome.transform, "StealReport");
             welcome.AttackPanel = Obj(welcome.StealReport.transform, "AttackPanel");
             welcome.CustomersStolenText = Text(welcome.AttackPanel.transform, "CustomersStolenText");
+            // The hard-currency offers of a business purchase and upgrade, which close themselves.
+            var unlock = Child<UnlockBusiness>(welcome.transform.parent, "UnlockBusinessPopup");
+            unlock.gameObject.AddComponent<ClosePopup>();
+            unlock.PriceText = Text(unlock.transform, "PriceText");
+            popups.UnlockBusinessPopup = unlock.gameObject;
+            var upgrade = Child<BuyBusinessUpgrade>(welcome.transform.parent, "BuyBusinessUpgradePopup");
+            upgrade.gameObject.AddComponent<ClosePopup>();
+            upgrade.PriceText = Text(upgrade.transform, "PriceText");
+            upgrade.MissingCashText = Text(upgrade.transform, "MissingCashText");
+            popups.BuyBusinessUpgradePopup = upgrade.gameObject;
 
             var init = Root<InitializationProgress>("InitializationProgress");
             init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
@@ -138,6 +149,7 @@ namespace Play
             Button TabButton(string name) { var b = Child<Button>(topBar.ButtonGroup.transform, name); Obj(b.transform, "selection"); return b; }
             topBar.MapButton = TabButton("MapButton");
             topBar.SpinnerButton = TabButton("SpinnerButton");
+            Child<Text>(Obj(topBar.SpinnerButton.transform, "Badge", typeof(Image), typeof(Badge)).transform, "Text"); // the spins
             topBar.LeaderboardButton = TabButton("LeaderboardButton");
             topBar.PerksButton = TabButton("PerksButton");
             topBar.MainMenuButton = TabButton("MainMenuButton");
@@ -160,7 +172,7 @@ namespace Play
                 Transform region = Obj(regions, area.Name, typeof(MarketInfoManager)).transform;
                 region.GetComponent<MarketInfoManager>().MarketCode = area.Code;
                 Obj(Obj(region, "RegionBackground").transform, "bg", typeof(Image));
-                Obj(Obj(region, "Decorations").transform, "Props");
+                Obj(Obj(region.Find("RegionBackground"), "Decorations").transform, "Props");
                 Transform token = Obj(tokens, area.Name, typeof(MarketInfoManager)).transform;
                 token.GetComponent<MarketInfoManager>().MarketCode = area.Code;
                 Obj(token, "ButtonPlaceholder");
@@ -169,6 +181,8 @@ namespace Play
             }
             worldMap.MarketInfo = Child<MarketInfoManager>(worldMap.transform, "MarketInfo");
             Text(worldMap.MarketInfo.transform, "MarketName").gameObject.AddComponent<MarketName>();
+            Obj(worldMap.MarketInfo.transform, "PurchaseButton", typeof(Button), typeof(MarketPurchaseButton));
+            Obj(worldMap.transform, "WorldZoom", typeof(Button), typeof(WorldZoom));
 
             mapView.MarketViewPanel = Child<MarketInfoManager>(map, "MarketView");
             var marketView = mapView.MarketViewPanel.gameObject.AddComponent<MarketView>();
@@ -177,12 +191,16 @@ namespace Play
             marketView.BusinessList = Child<RectTransform>(marketView.transform, "BusinessList");
             for (int i = 0; i < areas.Max(a => a.Businesses.Count); i++)
             {
-                Transform row = Obj(marketView.BusinessList, "Business" + (i + 1), typeof(BusinessInfoManager)).transform;
+                Transform row = Obj(marketView.BusinessList, "Business" + (i + 1), typeof(BusinessInfoManager), typeof(Animator), typeof(BusinessRowAnimator)).transform;
                 Text(row, "Name").gameObject.AddComponent<BusinessName>();
                 Text(row, "Level").gameObject.AddComponent<BusinessLevel>();
                 Text(row, "Earnings").gameObject.AddComponent<BusinessEarnsPer>();
                 Transform button = Obj(row, "UpgradeButton", typeof(Button), typeof(BusinessButton)).transform;
                 Text(button, "CostValue").gameObject.AddComponent<BusinessUpgradeCost>();
+                Text(row, "SynergyBonus").gameObject.AddComponent<BusinessSynergyBonus>();
+                var notification = Child<NotificationBar>(row, "LevelUpNotification");
+                notification.gameObject.AddComponent<BusinessLevelUpNotification>();
+                notification.Text = Text(notification.transform, "Text");
             }
             finger.BusinessRowList = marketView.BusinessList.gameObject;
             marketView.DetailPanel = Child<RectTransform>(marketView.transform, "DetailPanel");
@@ -196,7 +214,7 @@ namespace Play
             spinner.SpinsLeftText = Text(spinner.SpinButton.transform, "SpinsLeftText");
             spinner.SpinsInText = Text(spinner.SpinButton.transform, "SpinsInText");
             Transform spokes = Prefabs(spinner);
-            spinner.SectorTemplate = Child<SpinnerSector>(spokes, "Sector");
+            spinner.SectorTemplate = Obj(spokes, "Sector", typeof(RectTransform), typeof(SpinnerSector)).GetComponent<SpinnerSector>();
             spinner.SectorTemplate.ValueText = Text(spinner.SectorTemplate.transform, "ValueText");
             var handlers = new Dictionary<string, Type> { { "Respin", typeof(RespinSector) }, { "Shield", typeof(ShieldSector) }, { "Steal", typeof(StealSector) } };
             spinner.Spokes = new[] { "Customer", "Respin", "Steal", "Shield", "Chance", "Boost" }.Select(sector => new SpokeConfiguration { Name = sector,

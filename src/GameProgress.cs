@@ -106,6 +106,7 @@ public class GameProgress : SingletonPersistentBehaviour<GameProgress> {
 
         GameStartTime = TimeUtility.EpochMilliSeconds();
         OnSaveProgress = new BusinessEvent();
+        OnSaveProgress += () => JsonUtil.Save(Player, SaveFilename);
         OnPurchaseBusiness = new BusinessEvent <BusinessData>();
         OnUpgradeBusiness = new BusinessEvent <BusinessData>();
         OnPurchaseMarket = new BusinessEvent <AreaData>();
