@@ -469,7 +469,8 @@ public class InitializationProgress : SingletonPersistentBehaviour<Initializatio
 
 	/// <summary>
 	/// This offline setup uses local player data, device time as server time, and an empty PvP
-	/// event list, so code that reads these still has values.
+	/// event list, so code that reads these still has values. The analytics session starts when
+	/// initialization completes, as it does after the online login, so a pause can end it.
 	/// </summary>
 	IEnumerator NoNetworkSetup()
 	{
@@ -478,6 +479,7 @@ public class InitializationProgress : SingletonPersistentBehaviour<Initializatio
 		GameProgress.Instance.ValidatePlayerData();
 		GameProgress.Instance.SetServerTime (TimeUtility.EpochMilliSeconds ());
 		GameData.Instance.Data.PvPEvents = new List<SYRIVO.GameShared.PvPEvent> ();
+		GameProgress.Instance.AddInitializationCompleteListener (SingletonBehaviour<Analytics>.Instance.SessionStart);
 
 		yield return null;
 	}
