@@ -501,8 +501,10 @@ namespace SYRIVO.GameShared
 
             if (RemoveHardCurrency(price, "market", "businesspurchase"))
             {
-                Analytics.Session.CashSpent.Add(Player.Cash);
-                Player.Cash = new BigInt(0L);
+                // Hard currency pays the cash missing; a player short only of customers pays the cash cost.
+                BigInt cashSpent = cash_missing > 0L ? new BigInt(Player.Cash) : PurchaseCashCost(area, business);
+                Analytics.Session.CashSpent.Add(cashSpent);
+                Player.Cash.Sub(cashSpent);
                 AddPurchasedBusiness(area, business);
                 Economy.Engine.AddOperation(Operation.OperationType.PurchaseBusiness, (long)business.Key, 1L);
                 return true;
