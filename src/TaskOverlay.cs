@@ -234,7 +234,7 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
         // TaskContainer is the template cloned for each task; it stays inactive and each clone is
         // activated after parenting.
         TaskContainer.SetActive(false);
-        DailyHardTimer.GetComponentInChildren<TaskWaitTime>().TestMode = TestMode;
+        DailyHardTimer.GetComponentInChildren<TaskWaitTime>(true).TestMode = TestMode;
         DailyHardTimer.SetActive(false);
 
         // Only the children after the first four are removed
