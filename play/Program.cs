@@ -1,7 +1,7 @@
 // The start: does the host's part for the scripts and no more (DESIGN.md "The start"). It registers
 // one builder per scene, loads the first scene, runs frames until the scene's end or --seconds N,
-// then prints the screen: the text of every active text component, by object path. As the player,
-// it only closes the first-time Facebook prompt.
+// then quits and prints the screen: the text of every active text component, by object path. As
+// the player, it only closes the first-time Facebook prompt.
 //   dotnet run --project play -- [Splash|Simulator] [--offline] [--seconds N] [--players N] [--turns N]
 using System;
 using System.Collections.Generic;
@@ -65,6 +65,7 @@ namespace Play
             Host.LoadFirstScene(args.Scene);
             s_ends.TryGetValue(args.Scene, out Func<bool> end);
             Host.RunUntil(() => { DeclineFirstTimePrompt(); return end != null && end(); }, args.Seconds);
+            Host.Quit(); // the program ends: the scripts get OnApplicationQuit, and the game saves
             return Host.TextsOnScreen();
         }
 
@@ -197,6 +198,16 @@ namespace Play
             }).ToArray();
             popups.BuyMoreSpinsPopup = Obj(held, "BuyMoreSpinsPopup");
             Text(popups.BuyMoreSpinsPopup.transform, "Text").text = "Out of spins! Get more spins?";
+            // The hard-currency offers of a business purchase and upgrade, which close themselves.
+            var unlock = Child<UnlockBusiness>(welcome.transform.parent, "UnlockBusinessPopup");
+            unlock.gameObject.AddComponent<ClosePopup>();
+            unlock.PriceText = Text(unlock.transform, "PriceText");
+            popups.UnlockBusinessPopup = unlock.gameObject;
+            var upgrade = Child<BuyBusinessUpgrade>(welcome.transform.parent, "BuyBusinessUpgradePopup");
+            upgrade.gameObject.AddComponent<ClosePopup>();
+            upgrade.PriceText = Text(upgrade.transform, "PriceText");
+            upgrade.MissingCashText = Text(upgrade.transform, "MissingCashText");
+            popups.BuyBusinessUpgradePopup = upgrade.gameObject;
 
             var init = Root<InitializationProgress>("InitializationProgress");
             init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
@@ -239,6 +250,7 @@ namespace Play
             Button TabButton(string name) { var b = Child<Button>(topBar.ButtonGroup.transform, name); Obj(b.transform, "selection"); return b; }
             topBar.MapButton = TabButton("MapButton");
             topBar.SpinnerButton = TabButton("SpinnerButton");
+            Child<Text>(Obj(topBar.SpinnerButton.transform, "Badge", typeof(Image), typeof(Badge)).transform, "Text"); // the spins
             topBar.LeaderboardButton = TabButton("LeaderboardButton");
             topBar.PerksButton = TabButton("PerksButton");
             topBar.MainMenuButton = TabButton("MainMenuButton");
@@ -261,7 +273,7 @@ namespace Play
                 Transform region = Obj(regions, area.Name, typeof(MarketInfoManager)).transform;
                 region.GetComponent<MarketInfoManager>().MarketCode = area.Code;
                 Obj(Obj(region, "RegionBackground").transform, "bg", typeof(Image));
-                Obj(Obj(region, "Decorations").transform, "Props");
+                Obj(Obj(region.Find("RegionBackground"), "Decorations").transform, "Props");
                 Transform token = Obj(tokens, area.Name, typeof(MarketInfoManager)).transform;
                 token.GetComponent<MarketInfoManager>().MarketCode = area.Code;
                 Obj(token, "ButtonPlaceholder");
@@ -270,6 +282,8 @@ namespace Play
             }
             worldMap.MarketInfo = Child<MarketInfoManager>(worldMap.transform, "MarketInfo");
             Text(worldMap.MarketInfo.transform, "MarketName").gameObject.AddComponent<MarketName>();
+            Obj(worldMap.MarketInfo.transform, "PurchaseButton", typeof(Button), typeof(MarketPurchaseButton));
+            Obj(worldMap.transform, "WorldZoom", typeof(Button), typeof(WorldZoom));
 
             mapView.MarketViewPanel = Child<MarketInfoManager>(map, "MarketView");
             var marketView = mapView.MarketViewPanel.gameObject.AddComponent<MarketView>();
@@ -278,12 +292,16 @@ namespace Play
             marketView.BusinessList = Child<RectTransform>(marketView.transform, "BusinessList");
             for (int i = 0; i < areas.Max(a => a.Businesses.Count); i++)
             {
-                Transform row = Obj(marketView.BusinessList, "Business" + (i + 1), typeof(BusinessInfoManager)).transform;
+                Transform row = Obj(marketView.BusinessList, "Business" + (i + 1), typeof(BusinessInfoManager), typeof(Animator), typeof(BusinessRowAnimator)).transform;
                 Text(row, "Name").gameObject.AddComponent<BusinessName>();
                 Text(row, "Level").gameObject.AddComponent<BusinessLevel>();
                 Text(row, "Earnings").gameObject.AddComponent<BusinessEarnsPer>();
                 Transform button = Obj(row, "UpgradeButton", typeof(Button), typeof(BusinessButton)).transform;
                 Text(button, "CostValue").gameObject.AddComponent<BusinessUpgradeCost>();
+                Text(row, "SynergyBonus").gameObject.AddComponent<BusinessSynergyBonus>();
+                var notification = Child<NotificationBar>(row, "LevelUpNotification");
+                notification.gameObject.AddComponent<BusinessLevelUpNotification>();
+                notification.Text = Text(notification.transform, "Text");
             }
             finger.BusinessRowList = marketView.BusinessList.gameObject;
             marketView.DetailPanel = Child<RectTransform>(marketView.transform, "DetailPanel");

@@ -6,9 +6,10 @@ namespace Rcs
 {
 	public static class RCSSDK
 	{
-		// The services here are local and need no operation or project set-up.
+		// The services here are local and need no operation or project set-up; the SDK starts afresh, not suspended.
 		public static void Initialize(string operationName, string projectName)
 		{
+			Application.Activate();
 		}
 	}
 
