@@ -101,6 +101,20 @@ namespace Play
             welcome.StealReport = Obj(welcome.transform, "StealReport");
             welcome.AttackPanel = Obj(welcome.StealReport.transform, "AttackPanel");
             welcome.CustomersStolenText = Text(welcome.AttackPanel.transform, "CustomersStolenText");
+            // The level-up popup: its texts and three envelopes, inactive until a reward fills one.
+            var levelUp = Child<LevelUp>(welcome.transform.parent, "LevelUp");
+            popups.PlayerLevelUpPopup = levelUp;
+            // The open popup's field is empty in the scene: the engine's null, an object that compares equal to null.
+            popups.LevelUpPopupInstance = new GameObject("None");
+            UnityEngine.Object.DestroyImmediate(popups.LevelUpPopupInstance);
+            levelUp.LevelText = Text(levelUp.transform, "LevelText");
+            levelUp.TargetReachedText = Text(levelUp.transform, "TargetReachedText");
+            levelUp.ClaimButtons = Enumerable.Range(1, 3).Select(i => Obj(levelUp.transform, "Envelope" + i, typeof(RectTransform), typeof(LevelUpClaimButton)).GetComponent<LevelUpClaimButton>()).ToList();
+            foreach (LevelUpClaimButton envelope in levelUp.ClaimButtons)
+            {
+                envelope.AmountText = Text(envelope.transform, "AmountText");
+                envelope.gameObject.SetActive(false);
+            }
 
             var init = Root<InitializationProgress>("InitializationProgress");
             init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
@@ -183,11 +197,17 @@ namespace Play
                 Text(row, "Earnings").gameObject.AddComponent<BusinessEarnsPer>();
                 Transform button = Obj(row, "UpgradeButton", typeof(Button), typeof(BusinessButton)).transform;
                 Text(button, "CostValue").gameObject.AddComponent<BusinessUpgradeCost>();
+                GameObject taskMarker = Obj(row, "TaskMarker", typeof(BusinessTaskStateActivator));
+                taskMarker.GetComponent<BusinessTaskStateActivator>().TaskActive = true;
+                Obj(taskMarker.transform, "Icon");
             }
             finger.BusinessRowList = marketView.BusinessList.gameObject;
             marketView.DetailPanel = Child<RectTransform>(marketView.transform, "DetailPanel");
             marketView.DetailPanel.gameObject.AddComponent<BusinessInfoManager>().AutomaticBusinessKey = false;
             Text(marketView.DetailPanel, "Name").gameObject.AddComponent<BusinessName>();
+            Text(Obj(marketView.DetailPanel, "SynergyProgress", typeof(Image), typeof(BusinessSynergyProgress)).transform, "Text");
+            foreach (Type widget in new[] { typeof(BusinessSynergyBonus), typeof(BusinessCombinationName), typeof(BusinessPerkBonus) })
+                Text(marketView.DetailPanel, widget.Name).gameObject.AddComponent(widget);
 
             // The wheel: one spoke per sector name, its reward handler (if the sector has one) on the spoke's prefab.
             var spinner = Child<Spinner>(Obj(null, "Spinner", typeof(FullScreenView)).transform, "Wheel");
@@ -205,7 +225,22 @@ namespace Play
             var leaderboard = Child<Leaderboard>(Obj(null, "Leaderboard", typeof(FullScreenView), typeof(LeaderboardData)).transform, "Board");
             leaderboard.AllPlayersPanel = Obj(leaderboard.transform, "AllPlayersPanel", typeof(AllPlayersLeaderboard));
             leaderboard.FriendsPanel = Obj(leaderboard.transform, "FriendsPanel", typeof(FriendsLeaderboard));
-            Child<Perks>(Obj(null, "Perks", typeof(FullScreenView)).transform, "Board");
+
+            // The perks screen: a card and a button per configured perk; a card opens the perk's detail view.
+            var perks = Child<Perks>(Obj(null, "Perks", typeof(FullScreenView)).transform, "Board");
+            var perkDetail = Child<PerkDetailView>(Prefabs(perks), "PerkDetailView");
+            perkDetail.Backgrounds = new Sprite[4]; // one per rarity
+            perkDetail.PerkName = Text(perkDetail.transform, "PerkName");
+            perkDetail.EffectText = Text(perkDetail.transform, "EffectText");
+            perkDetail.LevelText = Text(perkDetail.transform, "LevelText");
+            for (int i = 1; i <= GameData.Instance.Data.PerkDataConfiguration.Perks.Count; i++)
+            {
+                var card = Child<PerkCard>(perks.transform, "Card" + i);
+                card.Backgrounds = perkDetail.Backgrounds;
+                card.LevelText = Text(card.transform, "LevelText");
+                card.PerkDetailView = perkDetail;
+                Obj(perks.transform, "PerkButton" + i, typeof(Button), typeof(PerkButton));
+            }
 
             // The task panel: a template row per running task, the dialog line and the next tasks' countdown.
             var tasks = Root<TaskOverlay>("TaskOverlay");
@@ -214,6 +249,9 @@ namespace Play
             var task = Child<TaskDetails>(tasks.TaskContainer.transform, "Task");
             task.Description = Text(task.transform, "Description");
             task.ProgressText = Text(task.transform, "ProgressText");
+            task.ProgressBar = Child<Image>(task.transform, "ProgressBar");
+            task.ShineImage = Child<Image>(task.transform, "ShineImage");
+            task.ShineImage.gameObject.SetActive(false);
             tasks.Dialog = Obj(tasks.transform, "Dialog");
             Text(tasks.Dialog.transform, "Text");
             tasks.OkDialog = Obj(tasks.transform, "OkDialog");
@@ -229,6 +267,7 @@ namespace Play
             var dialogue = Child<TutorialDialogue>(tutorialPrefabs, "TutorialWithAssistant");
             dialogue.TextPanel = Obj(dialogue.transform, "TextPanel");
             dialogue.Text = Text(dialogue.TextPanel.transform, "Text");
+            Obj(dialogue.transform, "UpgradeButton").SetActive(false); // the highlight step M05 shows
             tutorial.Dialogues = new[] { dialogue };
             tutorial.NameQuestionPopup = Child<NameQuestionPopup>(tutorialPrefabs, "NameQuestionPopup");
             tutorial.NameQuestionPopup.QuestionText = Text(tutorial.NameQuestionPopup.transform, "QuestionText");

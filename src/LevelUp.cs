@@ -69,7 +69,7 @@ public class LevelUp : MonoBehaviour
 		if (reward.Cash > 0 && activeButtons < maxRewards)
 		{
 			ClaimButtons[activeButtons].gameObject.SetActive(true);
-			ClaimButtons[activeButtons].SetRewards(PlayerLevelModel.LevelUpRewardType.Cash, reward.Cash * 100);
+			ClaimButtons[activeButtons].SetCashReward(new BigInt(reward.Cash * 100));
 			activeButtons++;
 		}
 

@@ -192,7 +192,8 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
             if (!taskShown)
             {
                 var taskObject = Instantiate(TaskContainer);
-                var details = taskObject.GetComponentInChildren<TaskDetails>();
+                // The copy of the inactive template is inactive until it is parented below.
+                var details = taskObject.GetComponentInChildren<TaskDetails>(true);
                 var reward = GetRewardForTask(task);
                 
                 details.SetTask(task, reward);
