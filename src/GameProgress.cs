@@ -377,12 +377,14 @@ public class GameProgress : SingletonPersistentBehaviour<GameProgress> {
     }
 
     /// <summary>
-    /// Saving is done by listeners of OnSaveProgress. Nothing is written while Player is null.
+    /// Saving is done by listeners of OnSaveProgress, and the player data is posted to the server.
+    /// Nothing is written while Player is null.
     /// </summary>
     public void Save() {
         if (Player != null) {
             OnSaveProgress.Invoke();
             SaveSettings();
+            PostPlayerData();
             m_lastSave = TimeUtility.EpochSeconds();
         }
     }

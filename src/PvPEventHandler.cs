@@ -123,6 +123,7 @@ public class PvPEventHandler : SingletonBehaviour<PvPEventHandler>
             {
                 // Player has not participated in this iteration of this event type yet so make a new request and add player to a group.
                 RequestPvPEventPost request = new RequestPvPEventPost(currentEvent.id);
+                m_requestSent = true; // so that Update does not join too while the reply is pending
 
                 GameClient.Instance.Submit<PvPEventJoinResponse>(gameObject, request,
                     (error, response) => {
@@ -138,6 +139,7 @@ public class PvPEventHandler : SingletonBehaviour<PvPEventHandler>
                         {
                             // No internet connection etc.
                         }
+                        m_requestSent = false;
 
                         m_initializationStepsComplete++;
                         if (m_initializationStepsComplete >= INITIALIZATION_STEPS)
@@ -165,6 +167,10 @@ public class PvPEventHandler : SingletonBehaviour<PvPEventHandler>
                         {
                             Economy.PvPEvents.SetGroup(response);
                             SetGroupFinalData(response.groupId);
+                            if (Economy.PvPEvents.GetUnclaimedReward(pastEvent.id) != null)
+                            {
+                                PopupFactory.Instance.ShowPvPRewardPopup(pastEvent);
+                            }
                         }
                         else
                         {

@@ -116,6 +116,86 @@ namespace SYRIVO.GameShared
             StartTracking();
         }
 
+        /// <summary>
+        /// The player's place in the event's group, 1 the best: a higher value, or the same value
+        /// reached earlier, goes first. 0 when the player's group is not known.
+        /// </summary>
+        public int GetRank(int eventId)
+        {
+            PvPGroup group;
+            PvPPlayer own = m_groups.TryGetValue(eventId, out group) ? FindPlayer(group) : null;
+            if (own == null)
+            {
+                return 0;
+            }
+
+            PvPGroupData mine = Decode(own);
+            int rank = 1;
+            foreach (PvPPlayer p in group.players)
+            {
+                PvPGroupData d = Decode(p);
+                if (p != own && (d.Value > mine.Value || (d.Value == mine.Value && d.Timestamp < mine.Timestamp)))
+                {
+                    rank++;
+                }
+            }
+            return rank;
+        }
+
+        /// <summary>
+        /// The reward of the player's rank in the event, or null when the rank earns none or it
+        /// was claimed already.
+        /// </summary>
+        public PvPEventRewardRow GetUnclaimedReward(int eventId)
+        {
+            PvPGroup group;
+            PvPPlayer own = m_groups.TryGetValue(eventId, out group) ? FindPlayer(group) : null;
+            if (own == null || Decode(own).RewardClaimed)
+            {
+                return null;
+            }
+
+            int rank = GetRank(eventId);
+            foreach (PvPEventRewardRow row in RewardConfiguration.Rewards)
+            {
+                if (row.Rank == rank)
+                {
+                    return row;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Gives the unclaimed reward of an ended event and saves in the group that it was
+        /// claimed. Answers the reward given, or null.
+        /// </summary>
+        public PvPEventRewardRow ClaimReward(int eventId)
+        {
+            PvPEventRewardRow reward = GetUnclaimedReward(eventId);
+            if (reward == null)
+            {
+                return null;
+            }
+
+            Economy.AddInnovationTokens(reward.InnovationTokens);
+            Economy.AddCustomers(reward.Customers);
+            Economy.AddHardCurrencyFree(reward.HardCurrency, "pvp_event");
+
+            PvPGroup group = m_groups[eventId];
+            PvPPlayer own = FindPlayer(group);
+            PvPGroupData data = Decode(own);
+            data.RewardClaimed = true;
+            own.SetData(data);
+            Engine.ServerData.SavePvPGroupData(group.groupId, data);
+            return reward;
+        }
+
+        private static PvPGroupData Decode(PvPPlayer player)
+        {
+            return string.IsNullOrEmpty(player.data) ? new PvPGroupData() : JsonUtil.Decode<PvPGroupData>(player.data);
+        }
+
         private PvPPlayer FindPlayer(PvPGroup group)
         {
             if (group.players != null)
