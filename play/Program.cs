@@ -102,6 +102,22 @@ namespace Play
             welcome.AttackPanel = Obj(welcome.StealReport.transform, "AttackPanel");
             welcome.CustomersStolenText = Text(welcome.AttackPanel.transform, "CustomersStolenText");
 
+            // The PvP event popups: a new event has started; an ended event's reward waits, with the panel
+            // that shows, once claimed, what the rank earned.
+            Transform pvpPopups = popups.transform.Find("Prefabs");
+            popups.PvPEventStartedPopup = Obj(pvpPopups, "PvPEventStartedPopup", typeof(ClosePopup));
+            Text(popups.PvPEventStartedPopup.transform, "Text").text = "A new event has started!";
+            var pvpReward = Child<PvPEventRewardPopup>(pvpPopups, "PvPEventRewardPopup");
+            pvpReward.gameObject.AddComponent<ClosePopup>();
+            popups.PvPEventRewardPopup = pvpReward.gameObject;
+            pvpReward.EventNameText = Text(pvpReward.transform, "EventNameText");
+            var pvpClaim = pvpReward.ClaimPanel = Child<PvPEventClaimPopup>(pvpReward.transform, "ClaimPanel");
+            pvpClaim.gameObject.SetActive(false);
+            pvpClaim.RankText = Text(pvpClaim.transform, "RankText");
+            pvpClaim.InnovationReward = Text(pvpClaim.transform, "InnovationReward").gameObject;
+            pvpClaim.CustomerReward = Text(pvpClaim.transform, "CustomerReward").gameObject;
+            pvpClaim.CurrencyReward = Text(pvpClaim.transform, "CurrencyReward").gameObject;
+
             var init = Root<InitializationProgress>("InitializationProgress");
             init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
             Transform canvas = Obj(init.ProgressCamera.transform, "Canvas").transform;
@@ -169,6 +185,7 @@ namespace Play
             }
             worldMap.MarketInfo = Child<MarketInfoManager>(worldMap.transform, "MarketInfo");
             Text(worldMap.MarketInfo.transform, "MarketName").gameObject.AddComponent<MarketName>();
+            Text(worldMap.MarketInfo.transform, "Ranking").gameObject.AddComponent<MarketRanking>();
 
             mapView.MarketViewPanel = Child<MarketInfoManager>(map, "MarketView");
             var marketView = mapView.MarketViewPanel.gameObject.AddComponent<MarketView>();
@@ -205,6 +222,50 @@ namespace Play
             var leaderboard = Child<Leaderboard>(Obj(null, "Leaderboard", typeof(FullScreenView), typeof(LeaderboardData)).transform, "Board");
             leaderboard.AllPlayersPanel = Obj(leaderboard.transform, "AllPlayersPanel", typeof(AllPlayersLeaderboard));
             leaderboard.FriendsPanel = Obj(leaderboard.transform, "FriendsPanel", typeof(FriendsLeaderboard));
+            // The boards' rows: five neighbours around the player per board, and the top-100 list that the
+            // global and local buttons open (a row prefab per player); the friends tab's list or Facebook benefits.
+            Transform boardPrefabs = Prefabs(leaderboard);
+            PlayerRow BoardRow(Transform parent, string name)
+            {
+                var row = Child<PlayerRow>(parent, name);
+                row.RankText = Text(row.transform, "RankText");
+                row.NameText = Text(row.transform, "NameText");
+                row.EarningsText = Text(row.transform, "EarningsText");
+                return row;
+            }
+            LeaderboardList BoardList(Transform parent, string name)
+            {
+                var list = Child<LeaderboardList>(parent, name);
+                list.gameObject.AddComponent<ScrollRect>();
+                list.ListItemPrefab = BoardRow(Prefabs(list), "PlayerRow").gameObject;
+                list.TitleText = Text(list.transform, "TitleText");
+                list.Container = Obj(list.transform, "Container");
+                return list;
+            }
+            var allPlayers = leaderboard.AllPlayersPanel.GetComponent<AllPlayersLeaderboard>();
+            allPlayers.LeaderboardListPrefab = BoardList(boardPrefabs, "LeaderboardList").gameObject;
+            allPlayers.ResetTimeText = Text(allPlayers.transform, "ResetTimeText");
+            allPlayers.GlobalPercentageText = Text(allPlayers.transform, "GlobalPercentageText");
+            allPlayers.GlobalLastWeekPercentageText = Text(allPlayers.transform, "GlobalLastWeekPercentageText");
+            allPlayers.LocalTitleText = Text(allPlayers.transform, "LocalTitleText");
+            allPlayers.LocalPercentageText = Text(allPlayers.transform, "LocalPercentageText");
+            allPlayers.LocalLastWeekPercentageText = Text(allPlayers.transform, "LocalLastWeekPercentageText");
+            allPlayers.GlobalNeighborsContainer = Obj(allPlayers.transform, "GlobalNeighbors");
+            allPlayers.CountryNeighborsContainer = Obj(allPlayers.transform, "CountryNeighbors");
+            for (int i = 0; i < 5; i++)
+            {
+                BoardRow(allPlayers.GlobalNeighborsContainer.transform, "Row" + (i + 1));
+                BoardRow(allPlayers.CountryNeighborsContainer.transform, "Row" + (i + 1));
+            }
+            var friends = leaderboard.FriendsPanel.GetComponent<FriendsLeaderboard>();
+            var benefits = Child<FacebookBenefitsCanvas>(friends.transform, "FacebookBenefits");
+            friends.FacebookBenefits = benefits.gameObject;
+            benefits.OneTimeRewardsPanel = Obj(benefits.transform, "OneTimeRewardsPanel");
+            benefits.SpinText = Text(benefits.OneTimeRewardsPanel.transform, "SpinText");
+            benefits.HardCurrencyText = Text(benefits.OneTimeRewardsPanel.transform, "HardCurrencyText");
+            benefits.CashText = Text(benefits.OneTimeRewardsPanel.transform, "CashText");
+            friends.FriendsList = BoardList(friends.transform, "FriendsList").gameObject;
+            friends.NoFBFriendsText = Obj(friends.transform, "NoFBFriendsText");
             Child<Perks>(Obj(null, "Perks", typeof(FullScreenView)).transform, "Board");
 
             // The task panel: a template row per running task, the dialog line and the next tasks' countdown.

@@ -25,7 +25,7 @@ public class FriendsLeaderboard : MonoBehaviour
 
 	public void ClearContents()
 	{
-		FriendsList.GetComponentInChildren<LeaderboardList>().ClearData();
+		FriendsList.GetComponentInChildren<LeaderboardList>(true).ClearData();
 	}
 
 	public void RefreshFriendsLeaderboard()

@@ -77,6 +77,7 @@ public class PlayerRankings : SingletonBehaviour<PlayerRankings> {
     }
 
     public void OnEnable() {
+        GameProgress.Instance.AddInitializationCompleteListener(RefreshRankings);
     }
 
     public void RefreshRankings() {

@@ -114,11 +114,13 @@ namespace SYRIVO.GameShared
         }
 
         /// <summary>
-        /// Gives a loaded save the lists it lacks.
+        /// Gives a loaded save the lists it lacks, and the unknown country when it has none (the
+        /// leaderboards key the local board by it).
         /// </summary>
         public void Validate()
         {
             if (Name == null) Name = string.Empty;
+            if (Locale == null) Locale = "unknown";
             if (Businesses == null) Businesses = new List<BusinessData>();
             if (Markets == null) Markets = new List<AreaData>();
             if (Perks == null) Perks = new List<PerkData>();
