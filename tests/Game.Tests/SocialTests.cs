@@ -1,0 +1,286 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+using Play;
+using SYRIVO.GameShared;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J19 to J23 (PvP events, leaderboards, market rankings, news, messages), online from the Splash scene
+    // as play loads it, each with the game server stand-in started by the test; then the branches they rest on.
+    [Collection("Host")]
+    public class SocialTests
+    {
+        static readonly List<Area> s_areas = new ConfigurationDataLoader(new LocalConfigurationFileHandler()).Load().MarketConfiguration.Areas;
+        static readonly HttpClient s_http = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:8082") };
+
+        // The online start in the given data folder (a new one by default); answers the folder.
+        static string Start(string folder = null)
+        {
+            Host.Reset();
+            Rcs.Application.Activate(); // a quit suspended the identity service; a new process starts with it running
+            Host.PersistentDataPath = folder ?? Path.Combine(Path.GetTempPath(), "social-test-" + Guid.NewGuid().ToString("N"));
+            Program.RegisterScenes(Arguments.Parse(new string[0]));
+            Host.LoadFirstScene("Splash");
+            Assert.True(Host.RunUntil(() => GameProgress.Instance != null && GameProgress.Instance.IsInitialized, 30));
+            return Host.PersistentDataPath;
+        }
+
+        // Quits; the player's data is saved as the quit's save writes it (J4), so that the next start loads it.
+        static void Quit()
+        {
+            JsonUtil.Save(GameProgress.Current, "savedata_production.json");
+            Host.Quit();
+        }
+
+        static string Screen(string path)
+        {
+            return Host.TextsOnScreen().FirstOrDefault(t => t.Key == path).Value;
+        }
+
+        static string Uid { get { return GameProgress.Instance.GetCurrentAccount().UID; } }
+
+        // A request to the server as another client sends it; answers the envelope's data.
+        static JToken Send(HttpMethod method, string path, string uid, object body = null)
+        {
+            var request = new HttpRequestMessage(method, path);
+            if (uid != null)
+                request.Headers.Add("uid", uid);
+            if (body != null)
+                request.Content = new StringContent(JObject.FromObject(body).ToString());
+            JObject answer = JObject.Parse(s_http.Send(request).Content.ReadAsStringAsync().Result);
+            return method == HttpMethod.Post && path == "/login" ? answer["uid"] : answer["d"];
+        }
+
+        // Another player stored on the server as its first client would leave it: logged in, its data posted,
+        // earning the given cents per minute in total and in each market.
+        static string OtherPlayer(string name, long earnings)
+        {
+            string uid = (string)Send(HttpMethod.Post, "/login", null);
+            var markets = s_areas.Select(a => new { Code = a.Code, Earnings = new { M = earnings, E = 0 } });
+            Send(HttpMethod.Post, "/player", uid, new { playerData = new { Name = name, Earnings = new { M = earnings, E = 0 }, Businesses = new object[0], Markets = markets } });
+            return uid;
+        }
+
+        // The player's data in the group of the event, as the server holds it.
+        static PvPGroupData GroupData(int eventId)
+        {
+            long group = PvPEventHandler.Instance.GetGroupId(eventId);
+            string data = (string)Send(HttpMethod.Get, "/pvp/groups/" + group, Uid)["players"].Single(p => (string)p["playerId"] == Uid)["data"];
+            return data == null ? null : JsonUtil.Decode<PvPGroupData>(data);
+        }
+
+        // J19, with an event that ends 5 s after the server starts: the player joins it once, sees the new-event
+        // popup, and scores with a purchase. The next start joins the next event once, and the ended one's
+        // reward popup gives the first rank's reward; a start after that offers it no more.
+        [Fact]
+        public void PvPEventIsJoinedScoredAndItsRewardClaimedOnce()
+        {
+            using (new GameServerProcess("--pvp-hours", "0.0015"))
+            {
+                DateTime ended = DateTime.UtcNow.AddSeconds(6);
+                string folder = Start();
+                Assert.True(Host.RunUntil(() => Screen("PvPEventStartedPopup(Clone)/Text") != null, 5));
+                Assert.Equal(1, Assert.Single(GameProgress.Current.PvPEventsHistory).EventId);
+                GameProgress.Current.Name = "Tester";
+                Area market = Economy.Model.GetAreaWithCode(GameProgress.Current.Markets[0].Code);
+                Economy.Model.PurchaseBusiness(market, market.Businesses[0]);
+                Assert.True(Host.RunUntil(() => GroupData(1)?.Value == 1, 3));
+                Quit();
+
+                Thread.Sleep(ended - DateTime.UtcNow);
+                Start(folder);
+                Assert.True(Host.RunUntil(() => Screen("PvPEventRewardPopup(Clone)/EventNameText") == "PvP event 1", 5));
+                Host.RunUntil(null, 0.5);
+                Assert.Equal(new[] { 1, 2 }, GameProgress.Current.PvPEventsHistory.Select(h => h.EventId));
+                Assert.Single(Host.TextsOnScreen(), t => t.Key == "PvPEventStartedPopup(Clone)/Text");
+                long customers = GameProgress.Current.Customers, hardCurrency = GameProgress.Current.HardCurrencyFree;
+                GameObject.Find("PvPEventRewardPopup(Clone)").GetComponent<PvPEventRewardPopup>().Claim();
+                Assert.Equal("Your rank #1 rewarded you:", Screen("PvPEventRewardPopup(Clone)/ClaimPanel/RankText"));
+                Assert.Equal(new[] { "5", "500", "50" }, new[] { "InnovationReward", "CustomerReward", "CurrencyReward" }.Select(r => Screen("PvPEventRewardPopup(Clone)/ClaimPanel/" + r)));
+                Assert.Equal(5, GameProgress.Current.InnovationTokens);
+                Assert.Equal(customers + 500, GameProgress.Current.Customers);
+                Assert.Equal(hardCurrency + 50, GameProgress.Current.HardCurrencyFree);
+                Assert.True(Host.RunUntil(() => GroupData(1).RewardClaimed, 3));
+                Quit();
+
+                Start(folder);
+                long past = PvPEventHandler.Instance.GetGroupId(1);
+                Assert.True(Host.RunUntil(() => PvPEventHandler.Instance.HasGroupFinalData(past), 5));
+                Assert.DoesNotContain(Host.TextsOnScreen(), t => t.Key.StartsWith("PvPEventRewardPopup"));
+                Assert.Equal(5, GameProgress.Current.InnovationTokens);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J20: two other players are stored; the named player opens the leaderboard tab: the global board's place
+        // and neighbour rows, the reset countdown; its top 100 ranks all three, the player's own row last; the
+        // friends tab, without Facebook, shows what signing in gives.
+        [Fact]
+        public void LeaderboardShowsTheStoredPlayers()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                OtherPlayer("Ada", 5000);
+                OtherPlayer("Bea", 1);
+                Start();
+                Assert.True(Host.RunUntil(() => LeaderboardData.Instance.IsInitialized(), 5));
+                GameProgress.Current.Name = "Tester";
+                TopBar.Instance.ShowLeaderboard();
+                Host.RunFrame();
+                const string panel = "Leaderboard/Board/AllPlayersPanel/";
+                Assert.Equal("100%", Screen(panel + "GlobalPercentageText"));
+                Assert.Equal("Last week N/A", Screen(panel + "GlobalLastWeekPercentageText"));
+                Assert.Matches(@"^Reset in (\dd )?\d\d:\d\d:\d\d$", Screen(panel + "ResetTimeText"));
+                Assert.NotEqual("Reset in 00:00:00", Screen(panel + "ResetTimeText"));
+                Assert.Equal(new[] { "2", "Bea", "3" }, new[] { "Row2/RankText", "Row2/NameText", "Row3/RankText" }.Select(t => Screen(panel + "GlobalNeighbors/" + t)));
+                Assert.Null(Screen(panel + "GlobalNeighbors/Row1/NameText"));
+
+                leaderboard().AllPlayersPanel.GetComponent<AllPlayersLeaderboard>().ShowGlobalTop100();
+                Host.RunFrame();
+                var rows = Host.TextsOnScreen().Where(t => t.Key.StartsWith("LeaderboardList(Clone)/Container/PlayerRow(Clone)/")).ToList();
+                Assert.Equal(new[] { "1", "2", "3" }, rows.Where(t => t.Key.EndsWith("RankText")).Select(t => t.Value));
+                Assert.Equal(new[] { "Ada", "Bea" }, rows.Where(t => t.Key.EndsWith("NameText")).Select(t => t.Value).Take(2));
+                Assert.Equal(new[] { new BigInt(5000 * 60).Money(), new BigInt(60).Money(), (GameProgress.Current.Earnings * 60).Money() },
+                    rows.Where(t => t.Key.EndsWith("EarningsText")).Select(t => t.Value));
+
+                leaderboard().ActivateFriendsPanel();
+                Host.RunFrame();
+                Assert.Equal(RewardConfiguration.GetSpins("FacebookReward").ToString(), Screen("Leaderboard/Board/FriendsPanel/FacebookBenefits/OneTimeRewardsPanel/SpinText"));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        static Leaderboard leaderboard()
+        {
+            return GameObject.Find("/Leaderboard").GetComponentInChildren<Leaderboard>();
+        }
+
+        // J21: another player earns more in every market; the player's rank in its market shows on the market info.
+        [Fact]
+        public void MarketRankingShowsThePlayersRankInTheMarket()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                OtherPlayer("Ada", 5000);
+                Start();
+                Assert.True(Host.RunUntil(() => PlayerRankings.Instance.Available, 5));
+                int market = GameProgress.Current.Markets[0].Code;
+                GameObject.Find("/MapView").GetComponentInChildren<WorldMap>().ShowMarketInfo(market);
+                Host.RunFrame();
+                Assert.Equal("2", Screen("MapView/Map/RegionView/WorldMap/MarketInfo/Ranking"));
+                Assert.Equal(2, PlayerRankings.Instance.GetPlayerRankingForArea(market));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J22: another player's news is on the server; the player's start posts the news of its market purchase,
+        // and the fetched news of the other player reads as its description says.
+        [Fact]
+        public void NewsArePostedAndFetched()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Area area = s_areas.First(a => a.Code != 0);
+                string ada = OtherPlayer("Ada", 5000);
+                Send(HttpMethod.Post, "/news", ada, new NewsItemData { type = "BusinessUpgradeNews", from = "Ada", body = "{\"areaCode\":" + area.Code + ",\"business\":0,\"level\":30}" });
+                Start();
+                string posted = "{\"areaCode\":" + GameProgress.Current.Markets[0].Code + "}";
+                Assert.True(Host.RunUntil(() => Send(HttpMethod.Get, "/news", ada)["tickers"].Any(n => (string)n["type"] == "MarketPurchaseNews" && (string)n["body"] == posted), 3));
+
+                NewsHandler.Instance.FetchNews();
+                Assert.True(Host.RunUntil(() => NewsHandler.Instance.HasNews, 3));
+                Assert.Equal("Ada upgraded <b>" + area.Businesses[0].Name + "</b> in <b>" + area.Name + "</b> to level 30", NewsHandler.Instance.PopRandomPlayerNews().GetDescription());
+                Assert.False(NewsHandler.Instance.HasNews);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        static bool? FetchMessages()
+        {
+            bool? fetched = null;
+            MessageHandler.Instance.StartCoroutine(MessageHandler.Instance.FetchMessages(ok => fetched = ok));
+            Host.RunUntil(() => fetched.HasValue, 3);
+            return fetched;
+        }
+
+        // J23: a new player has the server's welcome message; once read, a fetch gets nothing older.
+        [Fact]
+        public void MessagesNewerThanTheLastReadAreFetchedAndMarkedRead()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Start();
+                Assert.True(FetchMessages());
+                long timestamp = Assert.Single(MessageHandler.Instance.Received).timestamp;
+                MessageHandler.Instance.SetMessagesAsRead();
+                Assert.Equal(timestamp, GameProgress.Current.LastMessageRead);
+                Assert.True(FetchMessages());
+                Assert.Empty(MessageHandler.Instance.Received);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // With no other stored players the leaderboard ranks the player alone, and so do the market rankings.
+        [Fact]
+        public void EmptyBoardRanksThePlayerAlone()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Start();
+                Assert.True(Host.RunUntil(() => LeaderboardData.Instance.IsInitialized() && PlayerRankings.Instance.Available, 5));
+                GameObject.Find("/MapView").GetComponentInChildren<WorldMap>().ShowMarketInfo(GameProgress.Current.Markets[0].Code);
+                Host.RunFrame();
+                Assert.Equal("1", Screen("MapView/Map/RegionView/WorldMap/MarketInfo/Ranking"));
+                GameProgress.Current.Name = "Tester";
+                TopBar.Instance.ShowLeaderboard();
+                leaderboard().AllPlayersPanel.GetComponent<AllPlayersLeaderboard>().ShowGlobalTop100();
+                Host.RunFrame();
+                Assert.Equal("1", Assert.Single(Host.TextsOnScreen(), t => t.Key == "LeaderboardList(Clone)/Container/PlayerRow(Clone)/RankText").Value);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // When the server stops answering, messages, news and the leaderboard fetch fail: nothing is read or shown.
+        [Fact]
+        public void ServerNotAnsweringFetchesNothing()
+        {
+            using (new GameServerProcess("--no-pvp"))
+                Start();
+            long read = GameProgress.Current.LastMessageRead;
+            Assert.False(FetchMessages());
+            Assert.Empty(MessageHandler.Instance.Received);
+            MessageHandler.Instance.SetMessagesAsRead();
+            Assert.Equal(read, GameProgress.Current.LastMessageRead);
+            NewsHandler.Instance.FetchNews();
+            LeaderboardData.Instance.RefreshRankings(true);
+            Host.RunUntil(() => !LeaderboardData.Instance.IsInitialized(), 3);
+            Host.RunUntil(null, 0.5);
+            Assert.False(NewsHandler.Instance.HasNews);
+            GameProgress.Current.Name = "Tester";
+            TopBar.Instance.ShowLeaderboard();
+            Host.RunFrame();
+            Assert.DoesNotContain(Host.TextsOnScreen(), t => t.Key.StartsWith("Leaderboard/Board/"));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void NoEventRunningJoinsNothing()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Start();
+                Host.RunUntil(null, 1);
+                Assert.Empty(GameProgress.Current.PvPEventsHistory);
+                Assert.DoesNotContain(Host.TextsOnScreen(), t => t.Key.StartsWith("PvPEvent"));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+    }
+}
