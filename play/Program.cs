@@ -1,7 +1,7 @@
 // The start: does the host's part for the scripts and no more (DESIGN.md "The start"). It registers
 // one builder per scene, loads the first scene, runs frames until the scene's end or --seconds N,
 // then prints the screen: the text of every active text component, by object path.
-//   dotnet run --project play -- [Splash|Simulator] [--offline] [--seconds N] [--players N] [--turns N]
+//   dotnet run --project play -- [Splash|Simulator] [--offline] [--internal-test-engine] [--seconds N] [--players N] [--turns N]
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +18,7 @@ namespace Play
     {
         public string Scene = "Splash";
         public bool Offline;
+        public bool InternalTestEngine;
         public double Seconds = 1e9;
         public int? Players;
         public int? Turns;
@@ -30,6 +31,7 @@ namespace Play
                 switch (args[i])
                 {
                     case "--offline": a.Offline = true; break;
+                    case "--internal-test-engine": a.InternalTestEngine = true; break;
                     case "--seconds": a.Seconds = double.Parse(args[++i]); break;
                     case "--players": a.Players = int.Parse(args[++i]); break;
                     case "--turns": a.Turns = int.Parse(args[++i]); break;
@@ -84,6 +86,7 @@ namespace Play
             var progress = Root<GameProgress>("GameProgress");
             var env = Child<EnvironmentSettings>(progress.transform, "EnvironmentSettings");
             env.NoNetwork = args.Offline;
+            env.InternalTestEngine = args.InternalTestEngine;
             env.LocalServer = true;
             foreach (Type service in new[] { typeof(GameClient), typeof(Analytics), typeof(OperationRecorder),
                 typeof(GameProgress).Assembly.GetType("OperationPublisher"), // internal to the scripts
@@ -101,6 +104,7 @@ namespace Play
             welcome.StealReport = Obj(welcome.transform, "StealReport");
             welcome.AttackPanel = Obj(welcome.StealReport.transform, "AttackPanel");
             welcome.CustomersStolenText = Text(welcome.AttackPanel.transform, "CustomersStolenText");
+            ToolPopups(popups);
 
             var init = Root<InitializationProgress>("InitializationProgress");
             init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
@@ -242,6 +246,44 @@ namespace Play
                 typeof(PvPEventHandler), typeof(PlayerRankings), typeof(EffectContainer), typeof(BusinessIconCatalog),
                 typeof(FlagImageCatalog), typeof(EventSystem) })
                 Obj(null, root.Name, root);
+        }
+
+        // The cheat and test tools' popups, and the debug overlay (its text hidden until enabled).
+        static void ToolPopups(PopupFactory popups)
+        {
+            Transform held = popups.transform.Find("Prefabs");
+            var cheats = Child<CheatMenu>(held, "CheatMenu");
+            popups.CheatMenu = cheats.gameObject;
+            Text Label(string name) => Child<Text>(cheats.transform, name);
+            cheats.PlayerUID = Label("PlayerUID"); cheats.PlayerHatchId = Label("PlayerHatchId"); cheats.ServerName = Label("ServerName");
+            cheats.Cheat1 = Label("Cheat1"); cheats.Cheat2 = Label("Cheat2"); cheats.Cheat3 = Label("Cheat3");
+            cheats.PlayerFacebookUserID = Label("PlayerFacebookUserID");
+            cheats.Cheats = Child<CanvasGroup>(cheats.transform, "Cheats");
+            cheats.CheatPanel_1 = Obj(cheats.Cheats.transform, "CheatPanel_1");
+            cheats.CheatPanel_2 = Obj(cheats.Cheats.transform, "CheatPanel_2");
+            cheats.CheatButtonTemplate = Obj(cheats.transform, "CheatButtonTemplate", typeof(Button), typeof(Image));
+            Text(cheats.CheatButtonTemplate.transform, "Text");
+            cheats.EnableCheatsButton = Obj(cheats.transform, "EnableCheatsButton", typeof(Button));
+            cheats.FacebookLoginButton = Obj(cheats.transform, "FacebookLoginButton", typeof(Button));
+
+            popups.PvPCheatMenuPopup = Child<PvPCheatMenu>(held, "PvPCheatMenu");
+            popups.PvPCheatMenuPopup.Id = Child<TMP_InputField>(popups.PvPCheatMenuPopup.transform, "Id");
+            popups.PvPCheatMenuPopup.Score = Child<TMP_InputField>(popups.PvPCheatMenuPopup.transform, "Score");
+            popups.PvPCheatMenuPopup.Response = Text(popups.PvPCheatMenuPopup.transform, "Response");
+            popups.TestDialog = Child<TestDialog>(held, "TestDialog");
+            var servers = Child<ServerSelectionPopup>(held, "ServerSelection");
+            popups.ServerSelection = servers.gameObject;
+            servers.ServerSelectionText = Child<Text>(servers.transform, "ServerSelectionText");
+
+            // The level-up popup that the cheat menu's level-up button opens: its level text and three envelopes.
+            var levelUp = Child<LevelUp>(held, "LevelUp");
+            popups.PlayerLevelUpPopup = levelUp;
+            levelUp.LevelText = Text(levelUp.transform, "LevelText");
+            levelUp.ClaimButtons = Enumerable.Range(1, 3).Select(i => Child<LevelUpClaimButton>(levelUp.transform, "Envelope" + i)).ToList();
+
+            var overlay = Child<DebugOverlay>(popups.transform, "DebugOverlay");
+            overlay.Text = Text(overlay.transform, "Text");
+            overlay.Text.gameObject.SetActive(false);
         }
 
         // Simulator: GameData and the Runner with its two texts; the Runner keeps its class

@@ -69,7 +69,7 @@ public class CheatMenu : MonoBehaviour
 
 	private void SetButtonTitle(string key, string title) {
 		GameObject b = m_buttons [key];
-		b.GetComponentInChildren<TextMeshProUGUI> ().text = title;
+		b.GetComponentInChildren<TextMeshProUGUI> (true).text = title;
 	}
 
 	private void SetButtonColor(string key, Color color) {
@@ -213,7 +213,7 @@ public class CheatMenu : MonoBehaviour
 
 		b.name = title;
 
-		b.GetComponentInChildren<TextMeshProUGUI>().text = title;
+		b.GetComponentInChildren<TextMeshProUGUI>(true).text = title;
 		b.GetComponent<Button>().onClick.RemoveAllListeners();
 		b.GetComponent<Button>().onClick.AddListener(() => { action(); });
 		m_buttons [key] = b;
