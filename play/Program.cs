@@ -2,7 +2,7 @@
 // one builder per scene, loads the first scene, runs frames until the scene's end or --seconds N,
 // then quits and prints the screen: the text of every active text component, by object path. As
 // the player, it only closes the first-time Facebook prompt.
-//   dotnet run --project play -- [Splash|Simulator] [--offline] [--seconds N] [--players N] [--turns N]
+//   dotnet run --project play -- [Splash|Simulator] [--offline] [--internal-test-engine] [--seconds N] [--players N] [--turns N]
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,6 +20,7 @@ namespace Play
     {
         public string Scene = "Splash";
         public bool Offline;
+        public bool InternalTestEngine;
         public double Seconds = 1e9;
         public int? Players;
         public int? Turns;
@@ -32,6 +33,7 @@ namespace Play
                 switch (args[i])
                 {
                     case "--offline": a.Offline = true; break;
+                    case "--internal-test-engine": a.InternalTestEngine = true; break;
                     case "--seconds": a.Seconds = double.Parse(args[++i]); break;
                     case "--players": a.Players = int.Parse(args[++i]); break;
                     case "--turns": a.Turns = int.Parse(args[++i]); break;
@@ -95,6 +97,7 @@ namespace Play
             var progress = Root<GameProgress>("GameProgress");
             var env = Child<EnvironmentSettings>(progress.transform, "EnvironmentSettings");
             env.NoNetwork = args.Offline;
+            env.InternalTestEngine = args.InternalTestEngine;
             env.LocalServer = true;
             env.ServerAuthority = !args.Offline;
             foreach (Type service in new[] { typeof(GameClient), typeof(Analytics), typeof(OperationRecorder),
@@ -238,6 +241,7 @@ namespace Play
             pvpClaim.InnovationReward = Text(pvpClaim.transform, "InnovationReward").gameObject;
             pvpClaim.CustomerReward = Text(pvpClaim.transform, "CustomerReward").gameObject;
             pvpClaim.CurrencyReward = Text(pvpClaim.transform, "CurrencyReward").gameObject;
+            ToolPopups(popups);
 
             var init = Root<InitializationProgress>("InitializationProgress");
             init.ProgressCamera = Obj(init.transform, "ProgressCamera", typeof(Camera));
@@ -482,6 +486,38 @@ namespace Play
                 typeof(PvPEventHandler), typeof(PlayerRankings), typeof(EffectContainer), typeof(BusinessIconCatalog),
                 typeof(FlagImageCatalog), typeof(EventSystem) })
                 Obj(null, root.Name, root);
+        }
+
+        // The cheat and test tools' popups, and the debug overlay (its text hidden until enabled).
+        static void ToolPopups(PopupFactory popups)
+        {
+            Transform held = popups.transform.Find("Prefabs");
+            var cheats = Child<CheatMenu>(held, "CheatMenu");
+            popups.CheatMenu = cheats.gameObject;
+            Text Label(string name) => Child<Text>(cheats.transform, name);
+            cheats.PlayerUID = Label("PlayerUID"); cheats.PlayerHatchId = Label("PlayerHatchId"); cheats.ServerName = Label("ServerName");
+            cheats.Cheat1 = Label("Cheat1"); cheats.Cheat2 = Label("Cheat2"); cheats.Cheat3 = Label("Cheat3");
+            cheats.PlayerFacebookUserID = Label("PlayerFacebookUserID");
+            cheats.Cheats = Child<CanvasGroup>(cheats.transform, "Cheats");
+            cheats.CheatPanel_1 = Obj(cheats.Cheats.transform, "CheatPanel_1");
+            cheats.CheatPanel_2 = Obj(cheats.Cheats.transform, "CheatPanel_2");
+            cheats.CheatButtonTemplate = Obj(cheats.transform, "CheatButtonTemplate", typeof(Button), typeof(Image));
+            Text(cheats.CheatButtonTemplate.transform, "Text");
+            cheats.EnableCheatsButton = Obj(cheats.transform, "EnableCheatsButton", typeof(Button));
+            cheats.FacebookLoginButton = Obj(cheats.transform, "FacebookLoginButton", typeof(Button));
+
+            popups.PvPCheatMenuPopup = Child<PvPCheatMenu>(held, "PvPCheatMenu");
+            popups.PvPCheatMenuPopup.Id = Child<TMP_InputField>(popups.PvPCheatMenuPopup.transform, "Id");
+            popups.PvPCheatMenuPopup.Score = Child<TMP_InputField>(popups.PvPCheatMenuPopup.transform, "Score");
+            popups.PvPCheatMenuPopup.Response = Text(popups.PvPCheatMenuPopup.transform, "Response");
+            popups.TestDialog = Child<TestDialog>(held, "TestDialog");
+            var servers = Child<ServerSelectionPopup>(held, "ServerSelection");
+            popups.ServerSelection = servers.gameObject;
+            servers.ServerSelectionText = Child<Text>(servers.transform, "ServerSelectionText");
+
+            var overlay = Child<DebugOverlay>(popups.transform, "DebugOverlay");
+            overlay.Text = Text(overlay.transform, "Text");
+            overlay.Text.gameObject.SetActive(false);
         }
 
         // Simulator: GameData and the Runner with its two texts; the Runner keeps its class

@@ -19,14 +19,10 @@ namespace Game.Tests
         // Signed out of Facebook, with the analytics and Adjust records cleared; answers the main menu.
         static MainMenu StartAndOpenMainMenu()
         {
-            Host.Reset();
-            Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "menu-test-" + Guid.NewGuid().ToString("N"));
             FB.LogOut();
             Rcs.Analytics.Logged.Clear();
             Adjust.TrackedEvents.Clear();
-            Program.RegisterScenes(Arguments.Parse(new string[0]));
-            Host.LoadFirstScene("Splash");
-            Assert.True(Host.RunUntil(() => { Program.DeclineFirstTimePrompt(); return GameProgress.Instance != null && GameProgress.Instance.IsInitialized; }, 30));
+            GameStart.Start(new string[0]);
             TopBar.Instance.ShowMainMenu();
             return Object.FindObjectOfType<MainMenu>();
         }

@@ -22,13 +22,7 @@ namespace Game.Tests
         // `player` is given to GameProgress's player data hook, which sets up the player before the game uses it.
         static void Start(Action<PlayerData> player = null)
         {
-            Host.Reset();
-            Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "progress-test-" + Guid.NewGuid().ToString("N"));
-            Program.RegisterScenes(Arguments.Parse(new[] { "--offline" }));
-            Host.LoadFirstScene("Splash");
-            if (player != null)
-                GameProgress.Instance.SetPlayerDataHook(player);
-            Assert.True(Host.RunUntil(() => GameProgress.Instance.IsInitialized, 30));
+            GameStart.Start(new[] { "--offline" }, null, player);
         }
 
         // A level 2 player past the tutorial (map drops, daily tasks and the wheel on) whose daily tasks are not due.

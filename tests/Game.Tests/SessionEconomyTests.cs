@@ -26,11 +26,7 @@ namespace Game.Tests
 
         void Start()
         {
-            Host.Reset();
-            Host.PersistentDataPath = m_path;
-            Program.RegisterScenes(Arguments.Parse(new[] { "--offline" }));
-            Host.LoadFirstScene("Splash");
-            Assert.True(Host.RunUntil(() => GameProgress.Instance != null && GameProgress.Instance.IsInitialized, 30));
+            GameStart.Start(new[] { "--offline" }, m_path);
         }
 
         static string Screen(string path)

@@ -23,12 +23,7 @@ namespace Game.Tests
         // The online start in the given data folder (a new one by default); answers the folder.
         static string Start(string folder = null)
         {
-            Host.Reset();
-            Host.PersistentDataPath = folder ?? Path.Combine(Path.GetTempPath(), "social-test-" + Guid.NewGuid().ToString("N"));
-            Program.RegisterScenes(Arguments.Parse(new string[0]));
-            Host.LoadFirstScene("Splash");
-            Assert.True(Host.RunUntil(() => { Program.DeclineFirstTimePrompt(); return GameProgress.Instance != null && GameProgress.Instance.IsInitialized; }, 30));
-            return Host.PersistentDataPath;
+            return GameStart.Start(new string[0], folder);
         }
 
         // Quits; the player's data is saved as the quit's save writes it (J4), so that the next start loads it.

@@ -23,11 +23,7 @@ namespace Game.Tests
         // before the tab opens (the tutorial unlocks the tab with flag 256).
         static void OpenSpinner(bool offline, Action<PlayerData> before = null)
         {
-            Host.Reset();
-            Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "spinner-test-" + Guid.NewGuid().ToString("N"));
-            Program.RegisterScenes(Arguments.Parse(offline ? new[] { "--offline" } : new string[0]));
-            Host.LoadFirstScene("Splash");
-            Assert.True(Host.RunUntil(() => { Program.DeclineFirstTimePrompt(); return GameProgress.Instance != null && GameProgress.Instance.IsInitialized; }, 30));
+            GameStart.Start(offline ? new[] { "--offline" } : new string[0]);
             GameProgress.Current.SetFlag(256L);
             before?.Invoke(GameProgress.Current);
             TopBar.Instance.ShowSpinner();

@@ -16,12 +16,7 @@ namespace Game.Tests
         [Fact]
         public void OfflineStartInitializesANewPlayerWithAStartingMarket()
         {
-            Host.Reset();
-            Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
-
-            Program.RegisterScenes(Arguments.Parse(new[] { "--offline" }));
-            Host.LoadFirstScene("Splash");
-            Assert.True(Host.RunUntil(() => GameProgress.Instance != null && GameProgress.Instance.IsInitialized, 30));
+            GameStart.Start(new[] { "--offline" });
             Host.RunUntil(null, 1); // the top bar's counters finish counting
             var screen = Host.TextsOnScreen();
 
