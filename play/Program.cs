@@ -102,9 +102,10 @@ namespace Play
             env.ServerAuthority = !args.Offline;
             foreach (Type service in new[] { typeof(GameClient), typeof(Analytics), typeof(OperationRecorder),
                 typeof(GameProgress).Assembly.GetType("OperationPublisher"), // internal to the scripts
-                typeof(Audio), typeof(FacebookHandler), typeof(FacebookConnect), typeof(LocalNotifications), typeof(AssetServer), typeof(AdsSystem) })
+                typeof(Audio), typeof(FacebookHandler), typeof(FacebookConnect), typeof(LocalNotifications), typeof(AssetServer), typeof(AdsSystem),
+                typeof(UIEventHandler) }) // its own Awake keeps it from making itself persistent
                 Obj(progress.transform, service.Name, service);
-            foreach (Type persistent in new[] { typeof(GameData), typeof(BuildInfo), typeof(UIEventHandler) })
+            foreach (Type persistent in new[] { typeof(GameData), typeof(BuildInfo) })
                 Obj(null, persistent.Name, persistent);
 
             // The popups' prefabs; those left out are placeholders. The welcome popup is opened as an IPopup.
@@ -261,6 +262,7 @@ namespace Play
         // "Prefabs" child of their owner, so they stay out of the scene until copied.
         public static void BuildMain(Arguments args)
         {
+            Obj(null, "EventSystem", typeof(EventSystem)); // first, so that the views that enable after it find it
             var common = Root<CommonPrefabs>("CommonPrefabs", typeof(Icons), typeof(AvatarImages));
             Transform shared = Prefabs(common);
             common.Regions.Add(Obj(shared, "World"));
@@ -484,7 +486,7 @@ namespace Play
             blocker.Blocker = Obj(blocker.transform, "Blocker");
             foreach (Type root in new[] { typeof(WorldMapGuideFinger), typeof(NewsHandler), typeof(MessageHandler),
                 typeof(PvPEventHandler), typeof(PlayerRankings), typeof(EffectContainer), typeof(BusinessIconCatalog),
-                typeof(FlagImageCatalog), typeof(EventSystem) })
+                typeof(FlagImageCatalog) })
                 Obj(null, root.Name, root);
         }
 

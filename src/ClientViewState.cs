@@ -23,6 +23,11 @@ public class ClientViewState : SingletonBehaviour<ClientViewState>, IViewState {
     private bool m_mapDropCollected = false;
     private bool m_mapDropListenerEnabled = false;
 
+    void Awake() {
+        // A main scene loaded after the economy (from the splash, or reloaded) joins its engine here.
+        if (Economy.Engine != null) Economy.JoinViewState(this);
+    }
+
     void OnEnable() {
         Spinner.OnRewardingFinished += SpinnerFinished;
         // The tutorial only starts running after game progress is initialised, then resumes the

@@ -32,22 +32,14 @@ public class Economy {
 			Engine.Distributor.AddListener(recorder);
 		}
 
+		// A view state that comes later, with the main scene, joins in its Awake.
 		ClientViewState viewState = SingletonBehaviour<ClientViewState>.Instance;
 		if (viewState != null) {
 			JoinViewState(viewState);
-		} else {
-			// Started from the Splash scene, the view state comes with the main scene, after the
-			// economy; it is joined before its own listener resumes the tutorial.
-			SingletonPersistentBehaviour<GameProgress>.Instance.AddInitializationCompleteListener(() => {
-				ClientViewState loaded = SingletonBehaviour<ClientViewState>.Instance;
-				if (loaded != null) {
-					JoinViewState(loaded);
-				}
-			});
 		}
 	}
 
-	static void JoinViewState(ClientViewState viewState) {
+	public static void JoinViewState(ClientViewState viewState) {
 		viewState.SetEngine(Engine);
 		viewState.TutorialModel = Engine.Tutorial;
 		Engine.Tutorial.ViewState = viewState;

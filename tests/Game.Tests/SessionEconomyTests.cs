@@ -113,6 +113,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J5_ResumingAfterALongPauseReloadsTheMainSceneWithItsEarnings()
+        {
+            Start();
+            OwnFirstBusiness();
+            Host.Pause(true);
+            Player.LastActive -= 600;                             // paused for ten minutes
+            foreach (BusinessData b in Player.Businesses)
+                b.LastProduction -= 600;
+            BigInt before = new BigInt(Player.Cash);
+            Host.Pause(false);
+            Host.RunUntil(null, 0.5);
+            Assert.True(Player.Cash > before);
+            Assert.NotNull(ClientViewState.Instance.TutorialModel); // the reloaded view state carries on the tutorial
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
         public void J6_ClickingABusinessNotOwnedBuysIt()
         {
             Start();
