@@ -432,6 +432,27 @@ namespace Play
             benefits.CashText = Text(benefits.OneTimeRewardsPanel.transform, "CashText");
             friends.FriendsList = BoardList(friends.transform, "FriendsList").gameObject;
             friends.NoFBFriendsText = Obj(friends.transform, "NoFBFriendsText");
+            // Last week's rewards: a claim button, background, reward holder and result text per board.
+            var claim = Child<LeaderboardClaim>(leaderboard.transform, "LeaderboardClaim");
+            var reward = claim.RewardPrefab = Child<LeaderboardReward>(Prefabs(claim), "LeaderboardReward");
+            reward.SpinsImage = Child<Image>(reward.transform, "SpinsImage");
+            reward.CashImage = Child<Image>(reward.transform, "CashImage");
+            reward.HardCurrencyImage = Child<Image>(reward.transform, "HardCurrencyImage");
+            reward.CustomersImage = Child<Image>(reward.transform, "CustomersImage");
+            reward.InnovationTokensImage = Child<Image>(reward.transform, "InnovationTokensImage");
+            reward.RewardText = Text(reward.transform, "RewardText");
+            foreach (Image image in reward.GetComponentsInChildren<Image>())
+                image.gameObject.SetActive(false); // AddRewardObjects shows the one of the reward's kind
+            claim.ClaimPanel = Obj(claim.transform, "ClaimPanel");
+            claim.GlobalClaimButton = Obj(claim.ClaimPanel.transform, "GlobalClaimButton", typeof(Button));
+            claim.GlobalBackground = Obj(claim.ClaimPanel.transform, "GlobalBackground");
+            claim.GlobalRewardHolder = Obj(claim.ClaimPanel.transform, "GlobalRewardHolder");
+            claim.GlobalResultText = Text(claim.ClaimPanel.transform, "GlobalResultText");
+            claim.LocalClaimButton = Obj(claim.ClaimPanel.transform, "LocalClaimButton", typeof(Button));
+            claim.LocalBackground = Obj(claim.ClaimPanel.transform, "LocalBackground");
+            claim.LocalRewardHolder = Obj(claim.ClaimPanel.transform, "LocalRewardHolder");
+            claim.LocalResultText = Text(claim.ClaimPanel.transform, "LocalResultText");
+            claim.CloseButton = Obj(claim.ClaimPanel.transform, "CloseButton", typeof(Button));
 
             // The perks screen: a card and a button per configured perk; a card opens the perk's detail view.
             var perks = Child<Perks>(Obj(null, "Perks", typeof(FullScreenView)).transform, "Board");

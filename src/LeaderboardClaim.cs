@@ -29,10 +29,40 @@ public class LeaderboardClaim : MonoBehaviour
 	
 	public void CheckForClaims()
 	{
-		if (SingletonBehaviour<LeaderboardData>.Instance.GetGlobalLeaderboard() == null)
+		LeaderboardData data = SingletonBehaviour<LeaderboardData>.Instance;
+		// Last week's rewards are claimed once: the claim records the week by its reset time. An open
+		// panel already shows them.
+		if (data.GetGlobalLeaderboard() == null || GameProgress.Current.LeaderboardClaimedReset == data.ResetTime || ClaimPanel.activeSelf)
 		{
 			return;
 		}
+		ShowClaim(data.GetGlobalLeaderboard(), true, GlobalClaimButton, GlobalBackground, GlobalRewardHolder, GlobalResultText);
+		ShowClaim(data.GetLocalLeaderboard(GameProgress.Current.Locale), false, LocalClaimButton, LocalBackground, LocalRewardHolder, LocalResultText);
+	}
+
+	/// <summary>
+	/// Shows the reward of the bracket that last week's percentage earns; its claim button gives it.
+	/// </summary>
+	private void ShowClaim(LeaderboardData.LeaderBoardInfo board, bool global, GameObject button, GameObject background, GameObject holder, TextMeshProUGUI text)
+	{
+		string name = board != null && board.PreviousPercentage > 0 ? GetRewardName(board.PreviousPercentage, global) : null;
+		if (name == null)
+		{
+			return;
+		}
+		SetValues();
+		button.SetActive(true);
+		background.SetActive(true);
+		text.text = Localization.Get("Last week TOP $1%", board.PreviousPercentage);
+		AddRewardObjects(holder.transform, Economy.Engine.Configuration.RewardConfiguration.FindReward(name));
+		button.GetComponent<UnityEngine.UI.Button>().onClick.RemoveAllListeners();
+		button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() =>
+		{
+			Economy.Engine.Rewards.ClaimReward(name, "leaderboard");
+			GameProgress.Current.LeaderboardClaimedReset = SingletonBehaviour<LeaderboardData>.Instance.ResetTime;
+			button.SetActive(false);
+			CheckAreAllClaimed();
+		});
 	}
 	
 	public void SetValues()

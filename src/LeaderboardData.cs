@@ -70,6 +70,8 @@ public class LeaderboardData : SingletonBehaviour<LeaderboardData> {
         return leaderboard;
     }
 
+    public long ResetTime { get { return m_resetTime; } }
+
     public LeaderBoardInfo GetFriendsLeaderboard() {
         return m_friendsLeaderboard;
     }

@@ -1,6 +1,6 @@
 // Stand-in for the game server (not a rebuilt one): a plain HttpListener program that answers GameClient's requests at their
 // paths, in the ResponseHolder envelope (d, st, responseCode, uid), from players it keeps in memory by uid.
-// Usage: dotnet run --project stubs/GameServer -- [--port N] [--refuse-login] [--pvp-type T] [--pvp-hours H] [--no-pvp] [--no-placeholders]
+// Usage: dotnet run --project stubs/GameServer -- [--port N] [--refuse-login] [--pvp-type T] [--pvp-hours H] [--no-pvp] [--no-placeholders] [--last-week-percentage N]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,6 +57,7 @@ class GameServer
 	int m_port = 8082;
 	bool m_refuseLogin, m_noPvP, m_noPlaceholders;
 	int m_pvpType;
+	int m_lastWeekPercentage;	// every player's top percentage last week, global and in its country; 0 is none
 	double m_pvpHours = 24;
 	long m_pvpStart;
 
@@ -81,6 +82,7 @@ class GameServer
 				case "--refuse-login": server.m_refuseLogin = true; break;
 				case "--no-pvp": server.m_noPvP = true; break;
 				case "--no-placeholders": server.m_noPlaceholders = true; break;
+				case "--last-week-percentage": server.m_lastWeekPercentage = int.Parse(args[++i]); break;
 				case "--pvp-hours": server.m_pvpHours = double.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture); break;
 				case "--pvp-type":
 					string t = args[++i];
@@ -394,7 +396,7 @@ class GameServer
 	}
 
 	// Boards of the stored players by earnings per minute: global, the player's country (Locale), friends; top 100 and ten around
-	// the player. There is no last week, so those percentages are 0.
+	// the player. Last week's percentages are the --last-week-percentage option's.
 	object Leaderboard(ServerPlayer me)
 	{
 		List<ServerPlayer> all = m_players.Values.OrderByDescending(Earnings).ToList();
@@ -407,8 +409,8 @@ class GameServer
 			globalTopNeighbors = Board(all, all.IndexOf(me) - 5, 11), countryTopNeighbors = Board(country, country.IndexOf(me) - 5, 11),
 			friendsTop = Board(friends, 0, 100),
 			nextResetEpochSec = new DateTimeOffset(today.AddDays(((int)DayOfWeek.Monday - (int)today.DayOfWeek + 6) % 7 + 1)).ToUnixTimeSeconds(),
-			globalPercentage = Percentage(all, me), globalPercentageLastWeek = 0,
-			countryPercentage = Percentage(country, me), countryPercentageLastWeek = 0
+			globalPercentage = Percentage(all, me), globalPercentageLastWeek = m_lastWeekPercentage,
+			countryPercentage = Percentage(country, me), countryPercentageLastWeek = m_lastWeekPercentage
 		};
 	}
 

@@ -151,6 +151,39 @@ namespace Game.Tests
             }
         }
 
+        // J20, last week in the top 10%: the leaderboard shows the global and local brackets' rewards; the claim
+        // buttons give them, then the close button shows; the next update offers them no more.
+        [Fact]
+        public void LeaderboardClaimGivesLastWeeksRewardsOnce()
+        {
+            using (new GameServerProcess("--no-pvp", "--last-week-percentage", "10"))
+            {
+                Start();
+                Assert.True(Host.RunUntil(() => LeaderboardData.Instance.IsInitialized(), 5));
+                GameProgress.Current.Name = "Tester";
+                TopBar.Instance.ShowLeaderboard();
+                Host.RunFrame();
+                const string panel = "Leaderboard/Board/LeaderboardClaim/ClaimPanel/";
+                Assert.Equal("Last week TOP 10%", Screen(panel + "GlobalResultText"));
+                Assert.Equal(new[] { "20", (GameProgress.Current.Earnings * 60).Money(), "50" },
+                    Host.TextsOnScreen().Where(t => t.Key == panel + "GlobalRewardHolder/LeaderboardReward(Clone)/RewardText").Select(t => t.Value));
+                long hardCurrency = GameProgress.Current.HardCurrencyFree;
+                var claim = leaderboard().GetComponentInChildren<LeaderboardClaim>();
+                claim.GlobalClaimButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.False(claim.CloseButton.activeSelf);
+                claim.LocalClaimButton.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.Equal(hardCurrency + 50 + 20, GameProgress.Current.HardCurrencyFree);
+                Assert.True(claim.CloseButton.activeSelf);
+                claim.Close();
+                bool updated = false;
+                GameProgress.OnLeaderboardUpdate += () => updated = true;
+                LeaderboardData.Instance.RefreshRankings(true);
+                Assert.True(Host.RunUntil(() => updated, 3));
+                Assert.DoesNotContain(Host.TextsOnScreen(), t => t.Key.StartsWith(panel));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         static Leaderboard leaderboard()
         {
             return GameObject.Find("/Leaderboard").GetComponentInChildren<Leaderboard>();

@@ -84,6 +84,7 @@ namespace SYRIVO.GameShared
         public int Sessions;
         public bool CheatsUsed;
         public int LastGlobalRanking;
+        public long LeaderboardClaimedReset;
         public long LastMessageRead;
         public long LastNewsSeen;
         public bool FacebookLoginRewardGiven;
