@@ -118,6 +118,9 @@ namespace Play
             welcome.StealReport = Obj(welcome.transform, "StealReport");
             welcome.AttackPanel = Obj(welcome.StealReport.transform, "AttackPanel");
             welcome.CustomersStolenText = Text(welcome.AttackPanel.transform, "CustomersStolenText");
+            welcome.PlayerContainer = Obj(welcome.StealReport.transform, "PlayerContainer");
+            welcome.PlayerRowPrefab = Child<PopupPlayerRow>(popupPrefabs, "PopupPlayerRow");
+            welcome.PlayerRowPrefab.PlayerName = Text(welcome.PlayerRowPrefab.transform, "PlayerName");
             popups.FTUEFacebookPopup = Obj(popupPrefabs, "FTUEFacebookPopup", typeof(FTUEFacebookPopup));
             popups.ServerErrorPopup = Child<ServerErrorPopup>(popupPrefabs, "ServerErrorPopup");
             popups.ServerErrorPopup.ErrorText = Text(popups.ServerErrorPopup.transform, "ErrorText");

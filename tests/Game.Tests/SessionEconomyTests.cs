@@ -113,6 +113,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J5_BackAfterALongPauseTheWelcomePopupReportsTheStealAttemptsSuffered()
+        {
+            using (new GameServerProcess("--no-pvp", "--no-placeholders"))
+            {
+                GameStart.Start(new string[0], m_path);
+                string uid = GameProgress.Instance.GetCurrentAccount().UID;
+                OwnFirstBusiness();
+                Player.Customers = 40000;
+                Player.LastActive -= 600;
+                foreach (BusinessData b in Player.Businesses)
+                    b.LastProduction -= 600;
+                Host.Pause(true);                                 // saves and posts the player data
+                Assert.True(Host.RunUntil(() => (long?)SpinnerStealTests.Server(uid, "login")["state"]["playerData"]["Customers"] == 40000, 3));
+
+                // Meanwhile a rival's client steals from the player (a StealRequest, then the first target): half of them.
+                SpinnerStealTests.Server("rival", "player", new { Name = "Rival", Customers = 10 });
+                SpinnerStealTests.Server("rival", "operations", new object[] { new { Id = 1, Type = 5 }, new { Id = 2, Type = 6, Parameter1 = 0 } }, "operations");
+                GameStart.Start(new string[0], m_path);
+                WelcomePopup popup = Object.FindObjectOfType<WelcomePopup>();
+                Assert.True(Host.RunUntil(() => popup.CustomersStolenText.text != "", 2));
+                Assert.True(popup.AttackPanel.activeSelf);
+                Assert.Contains(Format.Customers(20000), popup.CustomersStolenText.text);
+
+                popup.ClaimCash();                                // first the steal report, then Close
+                Assert.True(popup.StealReport.activeSelf && !popup.RevenueReport.activeSelf);
+                const string Row = "WelcomePopup(Clone)/StealReport/PlayerContainer/PopupPlayerRow(Clone)/PlayerName";
+                Assert.True(Shows(Row, "Rival"));
+                popup.Close();
+                Assert.True(Gone(Row));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        [Fact]
         public void J5_ResumingAfterALongPauseReloadsTheMainSceneWithItsEarnings()
         {
             Start();

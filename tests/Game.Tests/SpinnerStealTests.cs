@@ -45,14 +45,14 @@ namespace Game.Tests
 
         static List<string> Screens(string path) { return Host.TextsOnScreen().Where(t => t.Key == path).Select(t => t.Value).ToList(); }
 
-        // A player stored on the server stand-in: posted as its own client would, or read back.
-        static JObject Server(string uid, string path, object data = null)
+        // A player stored on the server stand-in: posted as its own client would (its data, or its operations), or read back.
+        internal static JObject Server(string uid, string path, object data = null, string field = "playerData")
         {
             using (var http = new HttpClient())
             {
                 var request = new HttpRequestMessage(HttpMethod.Post, "http://localhost:8082/" + path);
                 request.Headers.Add("uid", uid);
-                request.Content = new StringContent(JObject.FromObject(new { playerData = data }).ToString());
+                request.Content = new StringContent(new JObject { [field] = data == null ? null : JToken.FromObject(data) }.ToString());
                 return (JObject)JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result)["d"];
             }
         }
