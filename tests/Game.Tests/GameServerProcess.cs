@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Http;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 
 namespace Game.Tests
 {
@@ -29,6 +31,19 @@ namespace Game.Tests
                 throw new InvalidOperationException("The game server stand-in did not start: " + line);
             }
             new Thread(() => m_process.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+        }
+
+        static readonly HttpClient s_http = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:8082") };
+
+        // A request to the server as another client sends it; answers the whole answer (its data under "d").
+        public static JObject Send(HttpMethod method, string path, string uid, object body = null)
+        {
+            var request = new HttpRequestMessage(method, path);
+            if (uid != null)
+                request.Headers.Add("uid", uid);
+            if (body != null)
+                request.Content = new StringContent(JObject.FromObject(body).ToString());
+            return JObject.Parse(s_http.Send(request).Content.ReadAsStringAsync().Result);
         }
 
         public void Dispose()

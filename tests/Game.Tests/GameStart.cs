@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Play;
 using SYRIVO.GameShared;
 using UnityEngine;
@@ -24,6 +25,9 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => { Program.DeclineFirstTimePrompt(); return Initialized(); }, 30));
             return Host.PersistentDataPath;
         }
+
+        // The text shown at the path, or null when none is on the screen.
+        public static string Screen(string path) { return Host.TextsOnScreen().FirstOrDefault(t => t.Key == path).Value; }
 
         public static bool Initialized() { return GameProgress.Instance != null && GameProgress.Instance.IsInitialized; }
     }

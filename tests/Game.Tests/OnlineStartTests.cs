@@ -55,14 +55,9 @@ namespace Game.Tests
                 Assert.Equal(uid, GameProgress.Instance.GetCurrentAccount().UID);
                 Assert.Equal(Format.Money(GameProgress.Current.Cash), Host.TextsOnScreen().Single(t => t.Key == "TopBar/TopPanel/CashText").Value);
 
-                using (var http = new HttpClient())
-                {
-                    var request = new HttpRequestMessage(HttpMethod.Get, "http://localhost:8082/players");
-                    request.Headers.Add("uid", uid);
-                    JToken stored = JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result)["d"]["users"]
-                        .Select(u => u["playerData"]).Single(p => (string)p["UID"] == uid);
-                    Assert.Equal(market.Code, (int)stored["Markets"][0]["Code"]);
-                }
+                JToken stored = GameServerProcess.Send(HttpMethod.Get, "/players", uid)["d"]["users"]
+                    .Select(u => u["playerData"]).Single(p => (string)p["UID"] == uid);
+                Assert.Equal(market.Code, (int)stored["Markets"][0]["Code"]);
 
                 Host.Reset(); // the second start, on the same device
                 Assert.False(StartOnline(Initialized));

@@ -1,11 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using Play;
 using SYRIVO.GameShared;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.GameStart;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
@@ -27,11 +29,6 @@ namespace Game.Tests
         void Start()
         {
             GameStart.Start(new[] { "--offline" }, m_path);
-        }
-
-        static string Screen(string path)
-        {
-            return Host.TextsOnScreen().FirstOrDefault(t => t.Key == path).Value;
         }
 
         static bool Shows(string path, string text)
@@ -129,7 +126,7 @@ namespace Game.Tests
 
                 // Meanwhile a rival's client steals from the player (a StealRequest, then the first target): half of them.
                 SpinnerStealTests.Server("rival", "player", new { Name = "Rival", Customers = 10 });
-                SpinnerStealTests.Server("rival", "operations", new object[] { new { Id = 1, Type = 5 }, new { Id = 2, Type = 6, Parameter1 = 0 } }, "operations");
+                GameServerProcess.Send(HttpMethod.Post, "/operations", "rival", new { operations = new object[] { new { Id = 1, Type = 5 }, new { Id = 2, Type = 6, Parameter1 = 0 } } });
                 GameStart.Start(new string[0], m_path);
                 WelcomePopup popup = Object.FindObjectOfType<WelcomePopup>();
                 Assert.True(Host.RunUntil(() => popup.CustomersStolenText.text != "", 2));

@@ -9,6 +9,7 @@ using Play;
 using SYRIVO.GameShared;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameStart;
 
 namespace Game.Tests
 {
@@ -18,7 +19,6 @@ namespace Game.Tests
     public class SocialTests
     {
         static readonly List<Area> s_areas = new ConfigurationDataLoader(new LocalConfigurationFileHandler()).Load().MarketConfiguration.Areas;
-        static readonly HttpClient s_http = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:8082") };
 
         // The online start in the given data folder (a new one by default); answers the folder.
         static string Start(string folder = null)
@@ -33,22 +33,12 @@ namespace Game.Tests
             Host.Quit();
         }
 
-        static string Screen(string path)
-        {
-            return Host.TextsOnScreen().FirstOrDefault(t => t.Key == path).Value;
-        }
-
         static string Uid { get { return GameProgress.Instance.GetCurrentAccount().UID; } }
 
         // A request to the server as another client sends it; answers the envelope's data.
         static JToken Send(HttpMethod method, string path, string uid, object body = null)
         {
-            var request = new HttpRequestMessage(method, path);
-            if (uid != null)
-                request.Headers.Add("uid", uid);
-            if (body != null)
-                request.Content = new StringContent(JObject.FromObject(body).ToString());
-            JObject answer = JObject.Parse(s_http.Send(request).Content.ReadAsStringAsync().Result);
+            JObject answer = GameServerProcess.Send(method, path, uid, body);
             return method == HttpMethod.Post && path == "/login" ? answer["uid"] : answer["d"];
         }
 

@@ -8,6 +8,7 @@ using Play;
 using SYRIVO.GameShared;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameStart;
 
 namespace Game.Tests
 {
@@ -41,20 +42,12 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(until ?? (() => !Spinner.Instance.IsSpinning), 8));
         }
 
-        static string Screen(string path) { return Host.TextsOnScreen().FirstOrDefault(t => t.Key == path).Value; }
-
         static List<string> Screens(string path) { return Host.TextsOnScreen().Where(t => t.Key == path).Select(t => t.Value).ToList(); }
 
-        // A player stored on the server stand-in: posted as its own client would (its data, or its operations), or read back.
-        internal static JObject Server(string uid, string path, object data = null, string field = "playerData")
+        // A player stored on the server stand-in: posted as its own client would, or read back.
+        internal static JObject Server(string uid, string path, object data = null)
         {
-            using (var http = new HttpClient())
-            {
-                var request = new HttpRequestMessage(HttpMethod.Post, "http://localhost:8082/" + path);
-                request.Headers.Add("uid", uid);
-                request.Content = new StringContent(new JObject { [field] = data == null ? null : JToken.FromObject(data) }.ToString());
-                return (JObject)JObject.Parse(http.Send(request).Content.ReadAsStringAsync().Result)["d"];
-            }
+            return (JObject)GameServerProcess.Send(HttpMethod.Post, "/" + path, uid, new { playerData = data })["d"];
         }
 
         // Waits for the target's card and picks it; answers the card's path.
