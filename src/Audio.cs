@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The game's sound events by path, e.g. "ui/general/ui_select". Nothing is played: it keeps the
-/// music and ambience that would be playing and the sound and music switches of the settings.
+/// music and ambience that would be playing and the sound and music switches of the settings,
+/// taken from the saved settings at start.
 /// A "music/..._stop" event stops that music.
 /// </summary>
 public class Audio : SingletonBehaviour<Audio> {
@@ -16,6 +17,10 @@ public class Audio : SingletonBehaviour<Audio> {
 
 	public bool SoundOn { get; private set; } = true;
 	public bool MusicOn { get; private set; } = true;
+
+	void Start() {
+		UpdateSettings();
+	}
 
 	public void Event(string path) {
 		Event(path, null);

@@ -353,8 +353,7 @@ public class GameProgress : SingletonPersistentBehaviour<GameProgress> {
     }
 
     /// <summary>
-    /// Player is cleared before the file is deleted so nothing saves it again on exit. The file
-    /// removed is savedata.json, which is not the file SaveFilename loads.
+    /// Player is cleared before the file is deleted so nothing saves it again on exit.
     /// </summary>
     public void Reset() {
         GetCurrentAccount().RefreshToken = String.Empty;
@@ -363,7 +362,7 @@ public class GameProgress : SingletonPersistentBehaviour<GameProgress> {
         Settings.VideoShown = false;
         SaveSettings();
 
-        var filename = JsonUtil.LocalFullname(SAVEFILE);
+        var filename = JsonUtil.LocalFullname(SaveFilename);
 
         Player = null; // invalidates player data so OnDestroy doesn't fire a save event
         File.Delete(filename);

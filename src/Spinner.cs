@@ -1038,6 +1038,13 @@ public class Spinner : SingletonBehaviour<Spinner>
 
     public void ShowBoostSectorJackpotCongratulations(Action callback)
     {
+        // Only customers that the boost's spin gave are congratulated.
+        if (m_spokeObjects[m_winSector].Config.Sector != "Customer")
+        {
+            callback();
+            return;
+        }
+
         MarketingCampaignCongratulations popup = Instantiate(BoostSectorJackpotCongratulations);
         popup.OnClose = callback;
         popup.SetReward((int)Economy.Spinner.RewardValue);

@@ -94,6 +94,10 @@ namespace Game.Tests
                 settings.ShowPrivacyPolicy();
                 Assert.NotNull(GameObject.Find("CreditsMenu(Clone)"));
                 Assert.Equal(new[] { "https://example.com/eula", "https://example.com/privacy" }, Host.OpenedUrls);
+
+                // after a restart, the audio takes the saved switches
+                GameStart.Start(new string[0], Host.PersistentDataPath);
+                Assert.False(Audio.Instance.SoundOn || Audio.Instance.MusicOn);
             }
         }
 

@@ -63,7 +63,7 @@ namespace Game.Tests
         static bool Shows(string path, string text) { return Host.RunUntil(() => Screen(path) == text, 5); }
 
         [Fact]
-        public void SpinOnBoostUsesASpinAndTheBoostedSpinsCustomersAreCongratulated()
+        public void SpinOnBoostUsesASpinAndOnlyTheBoostedSpinsCustomersAreCongratulated()
         {
             OpenSpinner(true);
             long customers = GameProgress.Current.Customers;
@@ -84,6 +84,11 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => !Spinner.Instance.IsSpinning, 3));
             Assert.False(GameProgress.Current.SpinnerBoostActive);
             Assert.Contains(Format.Customers(100), Screens(Wheel));
+
+            Spin(Sector("Boost"));
+            Spin(Sector("Chance")); // a boost that ends on a chance result gave no customers: no congratulations
+            Assert.Null(UnityEngine.Object.FindObjectOfType<MarketingCampaignCongratulations>());
+            Assert.False(GameProgress.Current.SpinnerBoostActive);
             Assert.Empty(Host.Exceptions);
         }
 
