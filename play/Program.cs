@@ -333,6 +333,7 @@ namespace Play
             for (int i = 0; i < areas.Max(a => a.Businesses.Count); i++)
             {
                 Transform row = Obj(marketView.BusinessList, "Business" + (i + 1), typeof(BusinessInfoManager), typeof(Animator), typeof(BusinessRowAnimator)).transform;
+                row.GetComponent<Animator>().AddClipEndEvent("LevelUpAnimationEnd", "Purchase", "LevelUp", "BuySynergy", "SynergyLevelUp");
                 Text(row, "Name").gameObject.AddComponent<BusinessName>();
                 Text(row, "Level").gameObject.AddComponent<BusinessLevel>();
                 Text(row, "Earnings").gameObject.AddComponent<BusinessEarnsPer>();
@@ -358,6 +359,7 @@ namespace Play
             // The view's camera is the one the sectors' reward effects start from. The wheel turns by button or by
             // swipe (SwipeToSpin, with its hidden debug text); the trainee plays the spinner's Spine animations.
             var spinner = Child<Spinner>(Obj(null, "Spinner", typeof(FullScreenView), typeof(Camera)).transform, "Wheel");
+            spinner.GetComponentInParent<Camera>().orthographic = true;
             spinner.Hub = Obj(spinner.transform, "Hub", typeof(RectTransform));
             spinner.SwipeSpinner = spinner.gameObject.AddComponent<SwipeToSpin>();
             spinner.SwipeSpinner.Hub = spinner.Hub;

@@ -1,4 +1,5 @@
 // Stand-in for the host engine's UnityEngine.Animator: keeps its parameters and controller; its one state plays from the time the animator was made, one second long.
+// A clip given an end event (a method name) sends it to its object's components one second after the trigger that starts the clip.
 using System.Collections.Generic;
 using System.Text;
 
@@ -9,6 +10,9 @@ namespace UnityEngine
 		readonly Dictionary<string, bool> m_bools = new Dictionary<string, bool>();
 		readonly HashSet<string> m_triggers = new HashSet<string>();
 		readonly float m_startTime = Time.time;
+		readonly Dictionary<string, string> m_endEvents = new Dictionary<string, string>();
+		string m_endEvent;
+		float m_endTime;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -16,7 +20,32 @@ namespace UnityEngine
 		public bool GetBool(string name) { return m_bools.TryGetValue(name, out bool value) && value; }
 
 		// A trigger stays set, as it would until a transition uses it; none does here.
-		public void SetTrigger(string name) { m_triggers.Add(name); }
+		public void SetTrigger(string name)
+		{
+			m_triggers.Add(name);
+			if (m_endEvents.TryGetValue(name, out string method))
+			{
+				m_endEvent = method; // one clip plays at a time: a newer one replaces the end still to come
+				m_endTime = Time.time + 1f;
+			}
+		}
+
+		// Not the engine's: what the clip assets' animation events would give, set by the scene's builder.
+		public void AddClipEndEvent(string method, params string[] triggers)
+		{
+			foreach (string trigger in triggers)
+				m_endEvents[trigger] = method;
+		}
+
+		void Update()
+		{
+			if (m_endEvent == null || Time.time < m_endTime)
+				return;
+			string method = m_endEvent;
+			m_endEvent = null;
+			foreach (Component c in GetComponents<Component>())
+				Host.Call(c, method, null);
+		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{

@@ -312,7 +312,7 @@ namespace UnityEngine
 			return found;
 		}
 
-		static object Call(Component c, string method, object[] args)
+		internal static object Call(Component c, string method, object[] args)
 		{
 			MethodInfo m = FindMethod(c.GetType(), method, args == null ? 0 : args.Length);
 			return m == null ? null : Invoke(c, m, args);
