@@ -222,6 +222,29 @@ namespace Game.Tests
             }
         }
 
+        // J22: the player buys its home market's fifth business (order 4) and upgrades it to level 30 as the
+        // upgrade button does; the purchase and the level 30 upgrade, and no lower level, make news.
+        [Fact]
+        public void FifthBusinessPurchaseAndLevel30UpgradePostTheirNews()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                string ada = OtherPlayer("Ada", 5000);
+                Start();
+                Area home = Economy.Model.GetAreaWithCode(GameProgress.Current.Markets[0].Code);
+                GameProgress.Current.Cash = new BigInt(1000000000000000L);
+                GameProgress.Current.Customers = 100000;
+                Assert.True(Economy.Model.PurchaseBusiness(home, home.Businesses[4]));
+                BusinessData business = Economy.Model.GetBusinessData(home.Businesses[4].Key);
+                while (business.Level < 30)
+                    Assert.True(Economy.Model.UpgradeBusiness(business));
+                string news = "{\"areaCode\":" + home.Code + ",\"business\":4";
+                string[] posted = { "BusinessPurchaseNews " + news + "}", "BusinessUpgradeNews " + news + ",\"level\":30}" };
+                Assert.True(Host.RunUntil(() => Send(HttpMethod.Get, "/news", ada)["tickers"].Where(n => (string)n["type"] != "MarketPurchaseNews").Select(n => n["type"] + " " + n["body"]).OrderBy(n => n).SequenceEqual(posted), 3));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         static bool? FetchMessages()
         {
             bool? fetched = null;
