@@ -50,7 +50,7 @@ namespace Game.Tests
         static void Continue() { Object.FindObjectOfType<TutorialDialogue>().Continue(); }
 
         [Fact]
-        public void NewPlayersTutorialRunsFromTheWelcomeToTheFirstUpgrade()
+        public void NewPlayersTutorialRunsFromTheWelcomeToTheFirstSpinsCustomers()
         {
             Start(p => p.Cash = new BigInt(5000));        // 50.00: enough for the upgrade step once the first business is open
             Assert.True(Step("M01_Welcome"));
@@ -78,9 +78,15 @@ namespace Game.Tests
             Assert.Equal("You have cash now. Upgrade your business to earn more!", Text(Dialogue));
             Assert.True(Object.FindObjectOfType<TutorialDialogue>().transform.Find("UpgradeButton").gameObject.activeSelf);
             Assert.True(Economy.Model.UpgradeBusiness(GameProgress.Current.Businesses[0]));
-            // (M06 spins the wheel: the spinner's job)
-            Assert.True(Host.RunUntil(() => GameProgress.Current.TutorialKeyCompleted == "M05_Upgrade", 2));
+            // M06 spins the tutorial wheel, all customer sectors; M07 sets the normal wheel back
+            Assert.True(Step("M06_Spin"));
             Assert.Null(Text(Dialogue));
+            List<SpinnerDataRow> sectors = Economy.Spinner.SpinnerConfig.Data;
+            Assert.All(sectors, r => Assert.Equal("Customer", r.Sector));
+            Assert.Equal(sectors.Select(r => Format.Customers(r.Value)), Texts("Spinner/Wheel/Hub/Sector(Clone)/ValueText"));
+            Assert.True(Step("M07_SecondBusiness"));
+            Assert.Contains(sectors, r => r.Value == GameProgress.Current.Customers);
+            Assert.Equal("spinner.csv", GameProgress.Current.SpinnerConfiguration);
             Assert.Empty(Host.Exceptions);
         }
 

@@ -13,7 +13,7 @@ namespace SYRIVO.GameShared
         /// Spinners looked up by file name (Player.SpinnerConfiguration); they share the Chance
         /// sector table.
         /// </summary>
-        public static readonly string[] SpinnerFiles = { "spinner.csv", "spinner_simulator.csv" };
+        public static readonly string[] SpinnerFiles = { "spinner.csv", "spinner_simulator.csv", "spinner_tutorial.csv" };
 
         public IConfigurationFileHandler FileHandler { get; private set; }
 
