@@ -301,7 +301,7 @@ namespace Play
             Transform map = Obj(mapView.transform, "Map").transform;
             mapView.RegionView = Child<RegionView>(map, "RegionView");
             mapView.RegionPlaceholder = Obj(mapView.RegionView.transform, "RegionPlaceholder");
-            var worldMap = Child<WorldMap>(mapView.RegionView.transform, "WorldMap");
+            var worldMap = Child<WorldMap>(map, "WorldMap"); // beside the region view, so it is found while a market view is open
             foreach (Type type in new[] { typeof(MapCamera), typeof(CameraTarget), typeof(MapParticlesManager) })
                 worldMap.gameObject.AddComponent(type);
             worldMap.WorldCamera = Child<Camera>(worldMap.transform, "WorldCamera");

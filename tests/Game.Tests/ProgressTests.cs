@@ -96,6 +96,7 @@ namespace Game.Tests
             // the tutorial task is claimed
             Assert.True(Step("M08_Steal"));
             Assert.Equal("Other tycoons have customers too. The boxing glove lets you steal them!", Text(Dialogue));
+            Object.FindObjectOfType<MapView>().ShowMarket(Home.Code); // the player is in the market view when M09 opens the map
             Continue();
             Assert.True(Step("M09_MapDrop"));
             Assert.True(MapDropHandler.Instance.Drop.activeSelf);

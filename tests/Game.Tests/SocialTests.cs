@@ -191,7 +191,7 @@ namespace Game.Tests
                 int market = GameProgress.Current.Markets[0].Code;
                 GameObject.Find("/MapView").GetComponentInChildren<WorldMap>().ShowMarketInfo(market);
                 Host.RunFrame();
-                Assert.Equal("2", Screen("MapView/Map/RegionView/WorldMap/MarketInfo/Ranking"));
+                Assert.Equal("2", Screen("MapView/Map/WorldMap/MarketInfo/Ranking"));
                 Assert.Equal(2, PlayerRankings.Instance.GetPlayerRankingForArea(market));
                 Assert.Empty(Host.Exceptions);
             }
@@ -257,7 +257,7 @@ namespace Game.Tests
                 Assert.True(Host.RunUntil(() => LeaderboardData.Instance.IsInitialized() && PlayerRankings.Instance.Available, 5));
                 GameObject.Find("/MapView").GetComponentInChildren<WorldMap>().ShowMarketInfo(GameProgress.Current.Markets[0].Code);
                 Host.RunFrame();
-                Assert.Equal("1", Screen("MapView/Map/RegionView/WorldMap/MarketInfo/Ranking"));
+                Assert.Equal("1", Screen("MapView/Map/WorldMap/MarketInfo/Ranking"));
                 GameProgress.Current.Name = "Tester";
                 TopBar.Instance.ShowLeaderboard();
                 leaderboard().AllPlayersPanel.GetComponent<AllPlayersLeaderboard>().ShowGlobalTop100();
