@@ -304,6 +304,8 @@ namespace Play
             var worldMap = Child<WorldMap>(map, "WorldMap"); // beside the region view, so it is found while a market view is open
             foreach (Type type in new[] { typeof(MapCamera), typeof(CameraTarget), typeof(MapParticlesManager) })
                 worldMap.gameObject.AddComponent(type);
+            worldMap.GetComponent<MapCamera>().RegionViewFoVTrigger = 30f; // between RegionFoV (15) and GlobalFoV (66)
+            worldMap.GetComponent<MapCamera>().GlobalViewFoVTrigger = 50f;
             worldMap.WorldCamera = Child<Camera>(worldMap.transform, "WorldCamera");
             Transform regions = Obj(worldMap.transform, "Regions").transform;
             Transform tokens = Obj(worldMap.transform, "CanvasMarketTokens").transform;
