@@ -131,6 +131,8 @@ namespace Play
             popups.ClientUpdateRequired.TitleText = Text(popups.ClientUpdateRequired.transform, "TitleText");
             popups.ClientUpdateRequired.BodyText = Text(popups.ClientUpdateRequired.transform, "BodyText");
             popups.ClientUpdateRequired.VersionText = Text(popups.ClientUpdateRequired.transform, "VersionText");
+            popups.ServerMaintenance = Obj(popupPrefabs, "ServerMaintenance");
+            Text(popups.ServerMaintenance.transform, "Text").text = "The server is under maintenance. Please try again later.";
 
             // The main menu, the settings (switches and Facebook buttons as labelled objects, the
             // credits), the avatar popup (its Facebook login button is an FBLoginButton), the yes/no

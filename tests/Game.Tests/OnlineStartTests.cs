@@ -83,8 +83,9 @@ namespace Game.Tests
             Assert.False(GameProgress.Instance.IsInitialized);
         }
 
+        // A newer client required shows the update dialog, and a server under maintenance the maintenance dialog; each stops the start.
         [Fact]
-        public void NewerClientRequiredShowsTheUpdateDialogAndStops()
+        public void NewerClientRequiredOrMaintenanceShowsItsDialogAndStops()
         {
             NewDevice();
             string folder = Path.Combine(Host.PersistentDataPath, "assets");
@@ -97,16 +98,23 @@ namespace Game.Tests
             {
                 StartOnline(() => UnityEngine.Object.FindObjectOfType<ClientUpdateRequired>() != null);
                 Host.RunUntil(null, 0.5);
+                var screen = Host.TextsOnScreen();
+                Assert.Contains(screen, t => t.Key == "ClientUpdateRequired(Clone)/TitleText" && t.Value == "Update required");
+                Assert.Contains(screen, t => t.Key == "ClientUpdateRequired(Clone)/VersionText" && t.Value == "Required version 2.0.0, yours is 1.0.0");
+                Assert.Contains(screen, t => t.Key == "InitializationProgress/ProgressCamera/Canvas/StatusText" && t.Value == "Checking for updates...");
+                Assert.False(GameProgress.Instance.IsInitialized);
+
+                File.WriteAllText(Path.Combine(folder, "clientversion.json"), "{\"clientVersion\":\"1.0.0\",\"maintenance\":true}");
+                Host.Reset();
+                StartOnline(() => GameStart.Screen("ServerMaintenance(Clone)/Text") != null);
+                Host.RunUntil(null, 0.5);
+                Assert.Equal("The server is under maintenance. Please try again later.", GameStart.Screen("ServerMaintenance(Clone)/Text"));
+                Assert.False(GameProgress.Instance.IsInitialized);
             }
             finally
             {
                 Rcs.Assets.Folder = null;
             }
-            var screen = Host.TextsOnScreen();
-            Assert.Contains(screen, t => t.Key == "ClientUpdateRequired(Clone)/TitleText" && t.Value == "Update required");
-            Assert.Contains(screen, t => t.Key == "ClientUpdateRequired(Clone)/VersionText" && t.Value == "Required version 2.0.0, yours is 1.0.0");
-            Assert.Contains(screen, t => t.Key == "InitializationProgress/ProgressCamera/Canvas/StatusText" && t.Value == "Checking for updates...");
-            Assert.False(GameProgress.Instance.IsInitialized);
         }
     }
 }
