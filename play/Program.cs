@@ -541,6 +541,10 @@ namespace Play
             popups.PvPCheatMenuPopup.Score = Child<TMP_InputField>(popups.PvPCheatMenuPopup.transform, "Score");
             popups.PvPCheatMenuPopup.Response = Text(popups.PvPCheatMenuPopup.transform, "Response");
             popups.TestDialog = Child<TestDialog>(held, "TestDialog");
+            popups.JackpotCongratulations = Child<JackpotCongratulations>(held, "JackpotCongratulations");
+            popups.JackpotCongratulations.RewardText = Text(popups.JackpotCongratulations.transform, "RewardText");
+            popups.AnalyticsEventListPopup = Obj(held, "AnalyticsEventListPopup", typeof(AnalyticsEventListPopup), typeof(ClosePopup)).GetComponent<AnalyticsEventListPopup>();
+            popups.AnalyticsEventListPopup.EventsText = Text(popups.AnalyticsEventListPopup.transform, "EventsText");
             var servers = Child<ServerSelectionPopup>(held, "ServerSelection");
             popups.ServerSelection = servers.gameObject;
             servers.ServerSelectionText = Child<Text>(servers.transform, "ServerSelectionText");
