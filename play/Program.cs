@@ -135,8 +135,10 @@ namespace Play
             Text(popups.ServerMaintenance.transform, "Text").text = "The server is under maintenance. Please try again later.";
 
             // The main menu, the settings (switches and Facebook buttons as labelled objects, the
-            // credits), the avatar popup (its Facebook login button is an FBLoginButton), the yes/no
-            // question and the connected-to-Facebook popup with its benefits canvas.
+            // credits), the avatar popup (its Facebook login button is an FBLoginButton with its
+            // analytics source), the yes/no question, the connected-to-Facebook
+            // popup with its benefits canvas and the account conflict popup (the other account's name,
+            // level and cash).
             var menu = Child<MainMenu>(popupPrefabs, "MainMenu");
             popups.MainMenuView = menu;
             menu.PlayerName = Text(menu.transform, "PlayerName");
@@ -159,7 +161,7 @@ namespace Play
             popups.ChangeAvatarPopup = avatar.gameObject;
             avatar.AvatarIcon = Child<AvatarIcon>(avatar.transform, "AvatarIcon");
             avatar.FacebookLogin = Label(avatar.transform, "FacebookLogin", "Connect");
-            avatar.FacebookLogin.AddComponent<FBLoginButton>();
+            avatar.FacebookLogin.AddComponent<FBLoginButton>().AnalyticsSource = "avatar";
             avatar.UseFacebookButton = Label(avatar.transform, "UseFacebookButton", "Use Facebook picture");
             avatar.UseAvatarButton = Label(avatar.transform, "UseAvatarButton", "Use avatar");
             avatar.ChangeAvatarButton = Label(avatar.transform, "ChangeAvatarButton", "Change");
@@ -174,6 +176,12 @@ namespace Play
             benefits.SpinText = Text(benefits.OneTimeRewardsPanel.transform, "SpinText");
             benefits.HardCurrencyText = Text(benefits.OneTimeRewardsPanel.transform, "HardCurrencyText");
             benefits.CashText = Text(benefits.OneTimeRewardsPanel.transform, "CashText");
+            var conflict = Child<FacebookAccountConflict>(popupPrefabs, "FacebookAccountConflictPopup");
+            conflict.gameObject.AddComponent<ClosePopup>();
+            popups.FacebookAccountConflictPopup = conflict.gameObject;
+            conflict.NameText = Text(conflict.transform, "NameText");
+            conflict.LevelText = Text(conflict.transform, "LevelText");
+            conflict.CashText = Text(conflict.transform, "CashText");
 
             // The steal popup: three target cards over the preparation view (the headline and the no-targets
             // notice), then the success or shield view with its result; each animation has its skeleton.

@@ -171,6 +171,30 @@ namespace Game.Tests
             }
         }
 
+        // A second device: the Facebook user already belongs to another player, so the avatar popup's login shows that
+        // player's name, level and cash and gives no reward; the login's events carry the button's source.
+        [Fact]
+        public void AFacebookUserOfAnotherPlayerShowsThatPlayersProgress()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                string other = (string)GameServerProcess.Send(System.Net.Http.HttpMethod.Post, "/login", null)["uid"];
+                GameServerProcess.Send(System.Net.Http.HttpMethod.Post, "/player", other, new { playerData = new { Name = "Olga", Level = 7, Cash = new { M = 123456, E = 0 } } });
+                FB.LogInWithReadPermissions(null, null); // the same Facebook user on the other player's device
+                GameServerProcess.Send(System.Net.Http.HttpMethod.Post, "/facebook/login", other, new { accessToken = AccessToken.CurrentAccessToken.TokenString });
+
+                StartAndOpenMainMenu().ChangeAvatar();
+                Object.FindObjectOfType<ChangeAvatar>().FacebookLogin.GetComponent<FBLoginButton>().Login();
+                Assert.True(Host.RunUntil(() => Screen("FacebookAccountConflictPopup(Clone)/NameText") != null, 5));
+                Assert.Equal("Olga", Screen("FacebookAccountConflictPopup(Clone)/NameText"));
+                Assert.Equal("7", Screen("FacebookAccountConflictPopup(Clone)/LevelText"));
+                Assert.Equal("$1,234", Screen("FacebookAccountConflictPopup(Clone)/CashText"));
+                Assert.False(GameProgress.Current.FacebookLoginRewardGiven);
+                Assert.Equal(new[] { "login avatar", "login_success avatar" }, Rcs.Analytics.Logged.Where(e => e.Name == "SOCIAL_FACEBOOK_ACTION")
+                    .Select(e => e.Parameters["step_id"] + " " + e.Parameters["source"]));
+            }
+        }
+
         [Fact]
         public void PaymentsInitializeAndCheckPurchasesGrantsNothingUnpaid()
         {
