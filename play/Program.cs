@@ -135,8 +135,8 @@ namespace Play
             Text(popups.ServerMaintenance.transform, "Text").text = "The server is under maintenance. Please try again later.";
 
             // The main menu, the settings (switches and Facebook buttons as labelled objects, the
-            // credits), the avatar popup (its Facebook login button is an FBLoginButton with its
-            // analytics source), the yes/no question, the connected-to-Facebook
+            // credits), the avatar popup (also the tutorial's; its Facebook login button is an
+            // FBLoginButton with its analytics source), the yes/no question, the connected-to-Facebook
             // popup with its benefits canvas and the account conflict popup (the other account's name,
             // level and cash).
             var menu = Child<MainMenu>(popupPrefabs, "MainMenu");
@@ -158,7 +158,7 @@ namespace Play
             settings.FacebookLogoutButton = Label(settings.transform, "FacebookLogoutButton", "Disconnect");
             settings.CreditsMenu = Obj(popupPrefabs, "CreditsMenu", typeof(CreditsMenu));
             var avatar = Child<ChangeAvatar>(popupPrefabs, "ChangeAvatar");
-            popups.ChangeAvatarPopup = avatar.gameObject;
+            popups.ChangeAvatarPopup = popups.AvatarSelectionPopup = avatar.gameObject;
             avatar.AvatarIcon = Child<AvatarIcon>(avatar.transform, "AvatarIcon");
             avatar.FacebookLogin = Label(avatar.transform, "FacebookLogin", "Connect");
             avatar.FacebookLogin.AddComponent<FBLoginButton>().AnalyticsSource = "avatar";
