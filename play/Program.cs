@@ -131,10 +131,14 @@ namespace Play
             popups.ClientUpdateRequired.TitleText = Text(popups.ClientUpdateRequired.transform, "TitleText");
             popups.ClientUpdateRequired.BodyText = Text(popups.ClientUpdateRequired.transform, "BodyText");
             popups.ClientUpdateRequired.VersionText = Text(popups.ClientUpdateRequired.transform, "VersionText");
+            popups.ServerMaintenance = Obj(popupPrefabs, "ServerMaintenance");
+            Text(popups.ServerMaintenance.transform, "Text").text = "The server is under maintenance. Please try again later.";
 
             // The main menu, the settings (switches and Facebook buttons as labelled objects, the
-            // credits), the avatar popup (its Facebook login button is an FBLoginButton), the yes/no
-            // question and the connected-to-Facebook popup with its benefits canvas.
+            // credits), the avatar popup (also the tutorial's; its Facebook login button is an
+            // FBLoginButton with its analytics source), the yes/no question, the connected-to-Facebook
+            // popup with its benefits canvas and the account conflict popup (the other account's name,
+            // level and cash).
             var menu = Child<MainMenu>(popupPrefabs, "MainMenu");
             popups.MainMenuView = menu;
             menu.PlayerName = Text(menu.transform, "PlayerName");
@@ -154,10 +158,10 @@ namespace Play
             settings.FacebookLogoutButton = Label(settings.transform, "FacebookLogoutButton", "Disconnect");
             settings.CreditsMenu = Obj(popupPrefabs, "CreditsMenu", typeof(CreditsMenu));
             var avatar = Child<ChangeAvatar>(popupPrefabs, "ChangeAvatar");
-            popups.ChangeAvatarPopup = avatar.gameObject;
+            popups.ChangeAvatarPopup = popups.AvatarSelectionPopup = avatar.gameObject;
             avatar.AvatarIcon = Child<AvatarIcon>(avatar.transform, "AvatarIcon");
             avatar.FacebookLogin = Label(avatar.transform, "FacebookLogin", "Connect");
-            avatar.FacebookLogin.AddComponent<FBLoginButton>();
+            avatar.FacebookLogin.AddComponent<FBLoginButton>().AnalyticsSource = "avatar";
             avatar.UseFacebookButton = Label(avatar.transform, "UseFacebookButton", "Use Facebook picture");
             avatar.UseAvatarButton = Label(avatar.transform, "UseAvatarButton", "Use avatar");
             avatar.ChangeAvatarButton = Label(avatar.transform, "ChangeAvatarButton", "Change");
@@ -172,6 +176,12 @@ namespace Play
             benefits.SpinText = Text(benefits.OneTimeRewardsPanel.transform, "SpinText");
             benefits.HardCurrencyText = Text(benefits.OneTimeRewardsPanel.transform, "HardCurrencyText");
             benefits.CashText = Text(benefits.OneTimeRewardsPanel.transform, "CashText");
+            var conflict = Child<FacebookAccountConflict>(popupPrefabs, "FacebookAccountConflictPopup");
+            conflict.gameObject.AddComponent<ClosePopup>();
+            popups.FacebookAccountConflictPopup = conflict.gameObject;
+            conflict.NameText = Text(conflict.transform, "NameText");
+            conflict.LevelText = Text(conflict.transform, "LevelText");
+            conflict.CashText = Text(conflict.transform, "CashText");
 
             // The steal popup: three target cards over the preparation view (the headline and the no-targets
             // notice), then the success or shield view with its result; each animation has its skeleton.
@@ -301,9 +311,11 @@ namespace Play
             Transform map = Obj(mapView.transform, "Map").transform;
             mapView.RegionView = Child<RegionView>(map, "RegionView");
             mapView.RegionPlaceholder = Obj(mapView.RegionView.transform, "RegionPlaceholder");
-            var worldMap = Child<WorldMap>(mapView.RegionView.transform, "WorldMap");
+            var worldMap = Child<WorldMap>(map, "WorldMap"); // beside the region view, so it is found while a market view is open
             foreach (Type type in new[] { typeof(MapCamera), typeof(CameraTarget), typeof(MapParticlesManager) })
                 worldMap.gameObject.AddComponent(type);
+            worldMap.GetComponent<MapCamera>().RegionViewFoVTrigger = 30f; // between RegionFoV (15) and GlobalFoV (66)
+            worldMap.GetComponent<MapCamera>().GlobalViewFoVTrigger = 50f;
             worldMap.WorldCamera = Child<Camera>(worldMap.transform, "WorldCamera");
             Transform regions = Obj(worldMap.transform, "Regions").transform;
             Transform tokens = Obj(worldMap.transform, "CanvasMarketTokens").transform;
@@ -539,6 +551,10 @@ namespace Play
             popups.PvPCheatMenuPopup.Score = Child<TMP_InputField>(popups.PvPCheatMenuPopup.transform, "Score");
             popups.PvPCheatMenuPopup.Response = Text(popups.PvPCheatMenuPopup.transform, "Response");
             popups.TestDialog = Child<TestDialog>(held, "TestDialog");
+            popups.JackpotCongratulations = Child<JackpotCongratulations>(held, "JackpotCongratulations");
+            popups.JackpotCongratulations.RewardText = Text(popups.JackpotCongratulations.transform, "RewardText");
+            popups.AnalyticsEventListPopup = Obj(held, "AnalyticsEventListPopup", typeof(AnalyticsEventListPopup), typeof(ClosePopup)).GetComponent<AnalyticsEventListPopup>();
+            popups.AnalyticsEventListPopup.EventsText = Text(popups.AnalyticsEventListPopup.transform, "EventsText");
             var servers = Child<ServerSelectionPopup>(held, "ServerSelection");
             popups.ServerSelection = servers.gameObject;
             servers.ServerSelectionText = Child<Text>(servers.transform, "ServerSelectionText");
