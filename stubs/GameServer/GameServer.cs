@@ -224,9 +224,10 @@ class GameServer
 		}).ToList();
 	}
 
-	// A uid seen for the first time gets a new player and a welcome message. Under ServerAuthority a new client takes the server's
-	// copy of its player, so the server makes it as the client would (GameProgress.CreatePlayerData, AddPlayerStartingMarket):
-	// level 1, full spins, the seeds from the clock and one market but the World, at random; and the player's country.
+	// A uid seen for the first time gets a new player and a welcome message. Under ServerAuthority the client takes the server's
+	// copy of its player on each start, so the server makes it as the client would (GameProgress.CreatePlayerData,
+	// AddPlayerStartingMarket): level 1, full spins, the seeds from the clock, ServerAuthority as the client online sets it, and
+	// one market but the World, at random; and the player's country.
 	ServerPlayer Player(string uid)
 	{
 		ServerPlayer p;
@@ -236,7 +237,7 @@ class GameServer
 			p = new ServerPlayer { Uid = uid, Data = new JObject
 			{
 				["UID"] = uid, ["Name"] = "", ["Level"] = 1, ["Spins"] = m_spinMax, ["LastSpinsRewarded"] = now,
-				["SpinSeed"] = now, ["PerkSeed"] = now, ["MapDropSeed"] = now, ["Locale"] = Country,
+				["SpinSeed"] = now, ["PerkSeed"] = now, ["MapDropSeed"] = now, ["ServerAuthority"] = true, ["Locale"] = Country,
 				["Markets"] = new JArray(new JObject { ["Code"] = m_marketCodes[m_random.Next(m_marketCodes.Count)], ["PurchaseOrder"] = 0 })
 			} };
 			p.Messages.Add(Now);

@@ -132,6 +132,7 @@ namespace Game.Tests
                 Assert.True(Host.RunUntil(() => popup.CustomersStolenText.text != "", 2));
                 Assert.True(popup.AttackPanel.activeSelf);
                 Assert.Contains(Format.Customers(20000), popup.CustomersStolenText.text);
+                Assert.Equal(20000, Player.Customers);            // the server's copy, as the steal left it
 
                 popup.ClaimCash();                                // first the steal report, then Close
                 Assert.True(popup.StealReport.activeSelf && !popup.RevenueReport.activeSelf);
