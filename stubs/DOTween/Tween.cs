@@ -52,7 +52,9 @@ namespace DG.Tweening
 				return;
 			}
 			m_position = Math.Min(m_position + deltaTime, m_duration);
-			Goto(m_position);
+			// As the plug-in's safe mode: a tween whose update throws is killed and logged, and the others go on.
+			try { Goto(m_position); }
+			catch (Exception e) { m_killed = true; UnityEngine.Debug.LogError(e); return; }
 			if (m_position >= m_duration)
 				Finish();
 		}
