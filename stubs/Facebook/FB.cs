@@ -1,6 +1,7 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB and its results): a sign-in for one local test user, whose graph data is a name, no friends and a blank picture.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB and its results): a sign-in for one local test user, whose graph data is a name, two friends (ids and names) and a blank picture.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -54,9 +55,10 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		// The local test user who signs in.
+		// The local test user who signs in, and the user's friends by id.
 		internal const string TestUserId = "100000000000001";
 		internal const string TestUserName = "Local Test User";
+		static readonly Dictionary<string, string> TestUserFriends = new Dictionary<string, string> { { "100000000000002", "Local Test Friend 1" }, { "100000000000003", "Local Test Friend 2" } };
 
 		public static bool IsInitialized { get; private set; }
 
@@ -119,8 +121,8 @@ namespace Facebook.Unity
 			else if (path == "me/friends")
 				result = new Result(new Dictionary<string, object>
 				{
-					{ "data", new List<object>() },
-					{ "summary", new Dictionary<string, object> { { "total_count", 0 } } },
+					{ "data", TestUserFriends.Select(f => (object)new Dictionary<string, object> { { "id", f.Key }, { "name", f.Value } }).ToList() },
+					{ "summary", new Dictionary<string, object> { { "total_count", TestUserFriends.Count } } },
 				});
 			else
 				result = new Result("Unsupported get request: " + query);

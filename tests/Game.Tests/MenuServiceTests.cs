@@ -143,7 +143,7 @@ namespace Game.Tests
                 Assert.Equal(user, GameProgress.Instance.GetCurrentAccount().FBUID);
                 Assert.Equal("Local Test User", FacebookConnect.Instance.GetOwnName());
                 Assert.NotNull(FacebookHandler.Instance.GetProfilePicture(user));
-                Assert.Empty(FacebookHandler.Instance.Cache.FriendList);
+                Assert.Equal(2, FacebookHandler.Instance.Cache.FriendList.Count);
                 Assert.True(player.FacebookLoginRewardGiven);
                 Assert.Equal(hardCurrency + 25, player.HardCurrency);
                 Assert.Equal(spins + 20, player.Spins);

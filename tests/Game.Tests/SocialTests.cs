@@ -13,7 +13,7 @@ using static Game.Tests.GameStart;
 
 namespace Game.Tests
 {
-    // J19 to J23 (PvP events, leaderboards, market rankings, news, messages), online from the Splash scene
+    // J19 to J23 (PvP events, leaderboards, market rankings, news, messages) and J27's friends board, online from the Splash scene
     // as play loads it, each with the game server stand-in started by the test; then the branches they rest on.
     [Collection("Host")]
     public class SocialTests
@@ -170,6 +170,36 @@ namespace Game.Tests
                 LeaderboardData.Instance.RefreshRankings(true);
                 Assert.True(Host.RunUntil(() => updated, 3));
                 Assert.DoesNotContain(Host.TextsOnScreen(), t => t.Key.StartsWith(panel));
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // J27: two of the Facebook test user's friends play, signed in with Facebook, and so does a stranger; the player signs in
+        // with the avatar popup's Facebook button: the friends are posted, and the friends board ranks them with the player.
+        [Fact]
+        public void FacebookLoginPostsTheFriendsAndTheFriendsBoardRanksThem()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                string[] friends = { "100000000000002", "100000000000003" };
+                for (int i = 0; i < friends.Length; i++)
+                    Send(HttpMethod.Post, "/facebook/login", OtherPlayer("Friend" + i, 5000 - i), new { accessToken = "local-test-token-" + friends[i] });
+                OtherPlayer("Stranger", 9000);
+                Start();
+                GameProgress.Current.Name = "Tester";
+                TopBar.Instance.ShowMainMenu();
+                GameObject.FindObjectOfType<MainMenu>().ChangeAvatar();
+                GameObject.FindObjectOfType<ChangeAvatar>().FacebookLogin.GetComponent<FBLoginButton>().Login();
+                Assert.True(Host.RunUntil(() => Send(HttpMethod.Get, "/leaderboard", Uid)["friendsTop"].Count() == 3, 5));
+
+                LeaderboardData.Instance.RefreshRankings(true);
+                Assert.True(Host.RunUntil(() => LeaderboardData.Instance.GetFriendsLeaderboard()?.LeaderboardEntries.Count == 3, 3));
+                TopBar.Instance.ShowLeaderboard();
+                leaderboard().ActivateFriendsPanel();
+                Host.RunFrame();
+                Assert.Equal(new[] { "Friend0", "Friend1", "" },    // the player's name is not posted yet
+                    Host.TextsOnScreen().Where(t => t.Key == "Leaderboard/Board/FriendsPanel/FriendsList/Container/PlayerRow(Clone)/NameText").Select(t => t.Value));
+                Facebook.Unity.FB.LogOut();
                 Assert.Empty(Host.Exceptions);
             }
         }
