@@ -15,11 +15,9 @@ public class ServerErrorPopup : MonoBehaviour
 		ButtonText.text = Localization.Get("Reconnect");
 	}
 
-	/// <summary>
-	/// This is a no-op, so the status text passed from PopupFactory is never shown.
-	/// </summary>
 	public void SetCode(string code)
 	{
+		CodeText.text = code;
 	}
 
 	/// <summary>

@@ -79,6 +79,7 @@ namespace Game.Tests
             }
             var screen = Host.TextsOnScreen();
             Assert.Contains(screen, t => t.Key == "ServerErrorPopup(Clone)/ErrorText" && t.Value == "There was an issue communicating with the server.");
+            Assert.Contains(screen, t => t.Key == "ServerErrorPopup(Clone)/CodeText" && t.Value == "Login refused by the game server stand-in");
             Assert.Contains(screen, t => t.Key == "InitializationProgress/ProgressCamera/Canvas/StatusText" && t.Value == "Server connect...");
             Assert.False(GameProgress.Instance.IsInitialized);
         }
