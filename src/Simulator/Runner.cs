@@ -186,7 +186,7 @@ namespace Simulator
 
             var maxCash = player.Player.Cash;
             var maxCustomers = player.Player.Customers;
-            int actions = FindAndExecuteAllActions(player);
+            int actions = FindAndExecuteAllActions(player, ref maxCash, ref maxCustomers);
 
             var shortage = player.Advisor.GetShortageType();
             var entry = new Entry
@@ -205,8 +205,8 @@ namespace Simulator
                 businesses = player.Player.Businesses.Count,
                 actions = actions,
                 shortage = shortage,
-                cashFromChance = player.CashFromChance,
-                cashFromEarnings = player.CashFromEarnings,
+                cashFromChance = player.CashFromChance / 100,
+                cashFromEarnings = player.CashFromEarnings / 100,
                 customersFromJackpot = player.CustomersFromJackpot,
                 customersFromSpinner = player.CustomersFromSpinner,
                 customersFromSteals = player.CustomersFromSteals,
@@ -216,7 +216,7 @@ namespace Simulator
             Entries.Add(entry);
         }
 
-        private static int FindAndExecuteAllActions(SimPlayer player)
+        private static int FindAndExecuteAllActions(SimPlayer player, ref BigInt maxCash, ref long maxCustomers)
         {
             var executor = new EconomyAdviceExecutor();
             // Upper limit on counted actions per session. Advice of any other type is executed
@@ -237,6 +237,9 @@ namespace Simulator
                     // once resumed.
                     Debug.Break();
                 }
+                // A level-up reward can raise cash or customers partway through the session.
+                maxCash = player.Player.Cash > maxCash ? player.Player.Cash : maxCash;
+                maxCustomers = Math.Max(maxCustomers, player.Player.Customers);
             }
             return actions;
         }

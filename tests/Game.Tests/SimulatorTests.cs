@@ -31,5 +31,31 @@ namespace Game.Tests
                 Assert.All(rows.Skip(1), r => Assert.StartsWith(player + ",", r));
             }
         }
+
+        // The session's peaks take in what a level-up reward adds during its actions, and the
+        // cash from earnings is in the same units as the cash columns (dollars, not cents).
+        [Fact]
+        public void SimulatorExportsPeaksAndEarningsInTheCashUnits()
+        {
+            Host.Reset();
+            Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "simulator-test-" + Guid.NewGuid().ToString("N"));
+
+            Program.Run(Arguments.Parse(new[] { "Simulator", "--players", "5", "--turns", "3", "--seconds", "60" }));
+
+            string[] lines = File.ReadAllLines(Path.Combine(Host.PersistentDataPath, "simulation_players.csv"));
+            var header = lines[0].Split(',').ToList();
+            var rows = lines.Skip(1).Select(l => l.Split(',')).ToList();
+            Func<string[], string, double> col = (r, name) => double.Parse(r[header.IndexOf(name)]);
+            Assert.All(rows, r => Assert.True(col(r, "cashMax") >= col(r, "cash") && col(r, "customersMax") >= col(r, "customers")));
+            foreach (var player in rows.GroupBy(r => r[0]))
+            {
+                var s = player.ToList();
+                for (int i = 1; i < s.Count; i++)
+                {
+                    double earned = col(s[i], "cashStart") - col(s[i - 1], "cash");
+                    Assert.InRange(col(s[i], "cashFromEarnings") - col(s[i - 1], "cashFromEarnings"), earned * 0.99 - 1, earned * 1.01 + 1);
+                }
+            }
+        }
     }
 }
