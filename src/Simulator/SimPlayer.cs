@@ -80,9 +80,10 @@ namespace Simulator
             TimeSlot time = TimeSlots[m_currentSlot];
             if (time.Weekday != currentTime.DayOfWeek || currentTime.Hour >= time.Hour)
             {
-                // Adding 7 keeps the result 0 to 6; a 0 here rolls a full week through the check
-                // below.
+                // Adding 7 keeps the result 0 to 6; a 0 here is the slot's own day past its hour,
+                // which moves a full week ahead.
                 int daysToAdd = ((int)time.Weekday - (int)(currentTime.DayOfWeek) + 7) % 7;
+                daysToAdd = daysToAdd == 0 ? 7 : daysToAdd;
                 nextSession = nextSession.AddDays(daysToAdd);
             }
             // Subtracting the time of day gives midnight of the chosen day.
@@ -96,7 +97,7 @@ namespace Simulator
             {
                 m_currentSlot = 0;
             }
-            // Can happen when slots are not in time order; it is only logged.
+            // Not expected, as every slot lands after currentTime; it is only logged.
             if (nextSession < currentTime)
             {
                 Logging.Log("Time error");

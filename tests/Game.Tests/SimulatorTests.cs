@@ -57,5 +57,19 @@ namespace Game.Tests
                 }
             }
         }
+
+        // A slot on today's weekday whose hour has passed is a week ahead (Monday 10:00 with the
+        // Monday 8 slot gives the next Monday, 8:00 to 9:00).
+        [Fact]
+        public void PlayPatternSchedulesTodaysPassedSlotAWeekAhead()
+        {
+            var pattern = new Simulator.PlayPattern();
+            pattern.AddSlot((int)DayOfWeek.Monday, 8);
+            var monday = new DateTime(2024, 1, 1, 10, 0, 0);
+
+            pattern.CalculateNextSession(monday);
+
+            Assert.InRange(pattern.NextSession, monday.Date.AddDays(7).AddHours(8), monday.Date.AddDays(7).AddHours(9));
+        }
     }
 }
