@@ -26,7 +26,7 @@ public class ClientVersion
 		}
 		// Each part gets four decimal digits, e.g. "1.2.3" gives 100020003. A non-numeric part
 		// makes int.Parse throw.
-		return int.Parse (parts[0]) * 10000 * 10000
+		return (long)int.Parse (parts[0]) * 10000 * 10000
 		+ int.Parse (parts[1]) * 10000
 		+ int.Parse (parts[2]);
 	}
