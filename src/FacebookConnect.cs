@@ -340,12 +340,15 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
                         else
                         {
                             Debug.LogError("Failed when sending Facebook friend list to server");
+                            // The list was not posted: an empty cache makes the next fetch post it.
+                            FacebookHandler.Instance.Cache.FriendList = new List<string>();
+                            FacebookHandler.Instance.SaveCache();
                         }
                     }, 25f);
                 }
             }
-            // The cache is replaced before the server reply arrives, whatever that reply is. A
-            // failed post is sent again only once the count changes.
+            // The cache is replaced before the server reply arrives; a failed post empties it
+            // again, so the next fetch posts the list.
             FacebookHandler.Instance.Cache.FriendList = friends;
             FacebookHandler.Instance.SaveCache();
         }
