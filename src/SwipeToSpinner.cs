@@ -148,8 +148,6 @@ public class SwipeToSpin : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
 
         index = velocities.Count - index;
 
-        lerpValue = timePerUnit - lerpValue;
-
         if (index < 0)
         {
             return velocities[0];
