@@ -20,7 +20,6 @@ public class TraineeAnimator : MonoBehaviour
     public void Hide(bool hidePermanent, bool transition)
     {
         var oldPosition = HiddenPosition.anchoredPosition;
-        MovingItem.anchoredPosition = ShowingPosition.anchoredPosition;
         m_permaHidden = hidePermanent;
 
         // Any running slide is completed first so two tweens never drive MovingItem together.
@@ -28,6 +27,7 @@ public class TraineeAnimator : MonoBehaviour
         {
             m_sequence.Complete();
         }
+        MovingItem.anchoredPosition = ShowingPosition.anchoredPosition;
 
         m_sequence = DOTween.Sequence();
         m_sequence.Append(
@@ -42,12 +42,12 @@ public class TraineeAnimator : MonoBehaviour
         if (force || !m_permaHidden)
         {
             var oldPosition = ShowingPosition.anchoredPosition;
-            MovingItem.anchoredPosition = HiddenPosition.anchoredPosition;
 
             if (m_sequence != null)
             {
                 m_sequence.Complete();
             }
+            MovingItem.anchoredPosition = HiddenPosition.anchoredPosition;
 
             m_sequence = DOTween.Sequence();
             m_sequence.Append(
