@@ -24,9 +24,7 @@ public class BuyBusinessUpgrade : MonoBehaviour
             // The shortfall is cost minus cash. For example, a cost of 1500 with 1000 cash gives
             // 500.
             BigInt missingCash = Economy.Model.UpgradeCashCost(Data) - Economy.Model.Player.Cash;
-            // The shortfall is cast through long for the short format, so values beyond the long
-            // range are not shown exactly.
-            MissingCashText.text = "" + Format.MoneyShort((BigInt)missingCash.LongValue());
+            MissingCashText.text = "" + Format.MoneyShort(missingCash);
             PriceText.text = "" + Economy.Model.GetCompensateCashHardCurrencyCost(missingCash);
         }
     }
