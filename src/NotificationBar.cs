@@ -13,15 +13,23 @@ public class NotificationBar : MonoBehaviour
     public RectTransform Contents;
     public TextMeshProUGUI Text;
 
+    private Sequence m_sequence;
+
     public void ShowNotification(string text)
     {
         Text.text = text;
+
+        // A running notification is completed first, so its slide-out can't hide this one.
+        if (m_sequence != null)
+        {
+            m_sequence.Complete();
+        }
 
         // Starting from StartPosition each time means a new notification restarts the slide from
         // offscreen.
         Contents.anchoredPosition = StartPosition.anchoredPosition;
 
-        Sequence s = DOTween.Sequence();
+        Sequence s = m_sequence = DOTween.Sequence();
 
         s.Append(Contents.DOAnchorPos(EndPosition.anchoredPosition, 0.3f).SetEase(Ease.OutCubic));
         s.AppendInterval(3.0f);
