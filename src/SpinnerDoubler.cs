@@ -20,6 +20,7 @@ public class SpinnerDoubler : MonoBehaviour
     private bool m_isActive;
     private float m_signYOriginalPosition;
     private float m_signMovementTime = 1.0f;
+    private Tweener m_signReturn;
 
     /// <summary>
     /// The spinner and the sign's resting Y are read on every enable, so this object has to sit
@@ -28,6 +29,11 @@ public class SpinnerDoubler : MonoBehaviour
     void OnEnable()
     {
         m_spinner = GetComponentInParent<Spinner>();
+        // A return slide still running from OnDisable is completed, so the sign is at rest here.
+        if (m_signReturn != null)
+        {
+            m_signReturn.Complete();
+        }
         m_signYOriginalPosition = m_spinner.DoublerSign.transform.localPosition.y;
         UpdateStatus();
     }
@@ -35,7 +41,7 @@ public class SpinnerDoubler : MonoBehaviour
     void OnDisable()
     {
         // Disabling always slides the sign back to its resting height, whatever the doubler state.
-        m_spinner.DoublerSign.transform.DOLocalMoveY(m_signYOriginalPosition, m_signMovementTime).SetEase(Ease.OutBounce);
+        m_signReturn = m_spinner.DoublerSign.transform.DOLocalMoveY(m_signYOriginalPosition, m_signMovementTime).SetEase(Ease.OutBounce);
     }
 
     private void UpdateStatus()
