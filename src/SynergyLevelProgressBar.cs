@@ -94,7 +94,7 @@ public class SynergyLevelProgressBar : BusinessUIComponent
 
         // For example, level 2 with max 4 gives a fill of 0.5, and the badge sits at the filled
         // edge.
-        ProgressBar.fillAmount = (float) currentLevel / max;
+        ProgressBar.fillAmount = max > 0 ? (float) currentLevel / max : 1f;
         BoostBadge.GetComponent<RectTransform>().anchoredPosition = new Vector2(ProgressBar.rectTransform.rect.width * ProgressBar.fillAmount, 0);
     }
 }
