@@ -76,5 +76,17 @@ namespace Game.Tests
             Assert.Equal(10 * 3600 + 5 * 60, Scheduler.GetNextScheduledEvent(nineTen, "* 5"));
             Assert.Equal(nineTen + 60, Scheduler.GetNextScheduledEvent(nineTen, "* *"));
         }
+
+        [Fact]
+        public void BigIntOrdersNegativesAndZero()
+        {
+            // the more negative value is the smaller, whatever its exponent
+            Assert.True(new BigInt(-2000000) < new BigInt(-5));
+            Assert.Equal(1, new BigInt(-5).Compare(new BigInt(-2000000)));
+            // a large value less itself, or times zero, is zero, below five
+            BigInt big = new BigInt(2000000);
+            Assert.True(big - big < new BigInt(5));
+            Assert.Equal(-1, (big * new BigInt(0)).Compare(5));
+        }
     }
 }

@@ -170,7 +170,7 @@ namespace SYRIVO.GameShared
 
 		/// <summary>
 		/// E never stays negative; low digits are cut until E reaches 0. For E &gt; 0, small
-		/// mantissas are scaled up to six digits by taking exponent from E.
+		/// mantissas are scaled up to six digits by taking exponent from E. Zero has E 0.
 		/// </summary>
 		public void Normalize() {
 			while (M > MAX_M || E < 0){
@@ -188,6 +188,9 @@ namespace SYRIVO.GameShared
 			while (M < 0 && -M < MIN_M && E > 0){
 				M *= 10;
 				E--;
+			}
+			if (M == 0) {
+				E = 0;
 			}
 		}
 
@@ -307,11 +310,12 @@ namespace SYRIVO.GameShared
 			if (M >= 0 && b.M < 0)
 				return 1;
 
+			// Of two negative values, the one with the larger exponent is the smaller.
 			if (E != b.E) {
 				if (E > b.E) {
-					return 1;
+					return M < 0 ? -1 : 1;
 				}
-				return -1;
+				return M < 0 ? 1 : -1;
 			}
 			if (M != b.M)
 			{
