@@ -88,5 +88,18 @@ namespace Game.Tests
             Assert.True(big - big < new BigInt(5));
             Assert.Equal(-1, (big * new BigInt(0)).Compare(5));
         }
+
+        [Fact]
+        public void SchedulerComparesEveryEntryAndFiresAfterNow()
+        {
+            long day = 86400;
+            long nineTen = 9 * 3600 + 10 * 60 + 30;
+            // a later entry's time today comes before the first entry's
+            Assert.Equal(10 * 3600, Scheduler.GetNextScheduledEvent(nineTen, "18 0;10 0"));
+            Assert.Equal(9 * 3600 + 20 * 60, Scheduler.GetNextScheduledEvent(nineTen, "* 50;9 20"));
+            // every minute of a listed hour: the next minute, and after its last minute the next day
+            Assert.Equal(9 * 3600 + 11 * 60, Scheduler.GetNextScheduledEvent(nineTen, "9 *"));
+            Assert.Equal(day + 9 * 3600, Scheduler.GetNextScheduledEvent(9 * 3600 + 59 * 60 + 30, "9 *"));
+        }
     }
 }

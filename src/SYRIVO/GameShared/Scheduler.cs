@@ -57,15 +57,16 @@ namespace SYRIVO.GameShared
                             nextTime.Minute = int.Parse(minuteSplit[0]);
                         }
 
-                        return nextTime.ToEpoch();
+                        if(earliestTime == 0 || nextTime.ToEpoch() < earliestTime)
+                            earliestTime = nextTime.ToEpoch();
 
                     }
                 }
                 else
                 {
-                    // An entry with a "*" hour or a match later today returns at once; only
-                    // next-day results are compared across entries.
+                    // Each entry's next time, today or the next day, is compared across entries.
                     string[] hourSplit = hourString.Split(',');
+					bool today = false;
 					
 					for(int h=0;h<hourSplit.Length;++h)
 					{												
@@ -80,8 +81,8 @@ namespace SYRIVO.GameShared
 							if(minute>=0)
 							{
 								nextTime.Minute = minute;
-
-								return nextTime.ToEpoch();
+								today = true;
+								break;
 							}
 						}
 						else if(hour > nextTime.Hour)
@@ -91,15 +92,18 @@ namespace SYRIVO.GameShared
 							// The first list entry is taken as the earliest minute, which relies
 							// on ascending order.
 							nextTime.Minute = minuteSplit[0] == "*" ? 0 : int.Parse(minuteSplit[0]);
-
-							return nextTime.ToEpoch();
+							today = true;
+							break;
 						}
 					}
 					
 					//Lastly set to the next day
-					nextTime.Day++;
-                    nextTime.Hour = int.Parse(hourSplit[0]);
-                    nextTime.Minute = minuteSplit[0] == "*" ? 0 : int.Parse(minuteSplit[0]);
+					if(!today)
+					{
+						nextTime.Day++;
+						nextTime.Hour = int.Parse(hourSplit[0]);
+						nextTime.Minute = minuteSplit[0] == "*" ? 0 : int.Parse(minuteSplit[0]);
+					}
 					
 					long eventTime = nextTime.ToEpoch();
                     
@@ -116,13 +120,13 @@ namespace SYRIVO.GameShared
         }
         
         /// <summary>
-        /// Returns the first listed minute after t.Minute, t.Minute itself for "*", or -1 when none
+        /// Returns the first listed minute after t.Minute, the next minute for "*", or -1 when none
         /// remain this hour.
         /// </summary>
         static int FindMinutesForHour(string[] minuteSplit, SchedulerTime t)
         {
             if (minuteSplit[0] == "*")
-                return t.Minute;
+                return t.Minute < 59 ? t.Minute + 1 : -1;
 
             for (int i = 0; i < minuteSplit.Length; i++)
             {
