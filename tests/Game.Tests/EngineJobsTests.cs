@@ -317,6 +317,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TaskRefillTopsUpTheCategoryBesideRunningTasks()
+        {
+            Engine e = Started();
+            Buy(e, 100);
+            e.Player.SetFlag(64L);
+            e.StepTime(T0 + 2);
+            // upgrading three times completes E_UpgradeBusiness_X_Times, which is claimed
+            e.Economy.AddCash(new BigInt(10000000));
+            for (int i = 0; i < 3; i++) Assert.True(e.Economy.UpgradeBusiness(e.Economy.GetBusinessData(100)));
+            e.StepTime(T0 + 3);
+            Assert.True(e.Tasks.ClaimTask("E_UpgradeBusiness_X_Times"));
+            // the next refill brings the easy tasks back to three
+            e.StepTime(T0 + 3 + e.Tasks.GetSecondsUntilNewTasks(TaskCategory.ScheduledEasy));
+            Assert.Equal(3, e.Tasks.RunningTasks.FindAll(t => t.Config.Category == TaskCategory.ScheduledEasy).Count);
+        }
+
+        [Fact]
         public void MapDropAppearsIsCollectedAndComesBackLater()
         {
             Engine e = Started();

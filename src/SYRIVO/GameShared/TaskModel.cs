@@ -81,6 +81,10 @@ namespace SYRIVO.GameShared
 		/// </summary>
 		public void ResetTasks()
 		{
+			foreach (TaskTracker t in m_running)
+			{
+				t.Stop();
+			}
 			m_running = new List<ITaskTracker>();
 			ResetSchedules();
 			ResumeTasks();
@@ -306,7 +310,7 @@ namespace SYRIVO.GameShared
 				List<TaskConfiguration> availableTasks = new List<TaskConfiguration>();
 				foreach (TaskConfiguration config in Engine.Configuration.Tasks)
 				{
-					if (config.Category == category)
+					if (config.Category == category && GetRunningTask(config.Id) == null)
 					{
 						availableTasks.Add(config);
 					}
