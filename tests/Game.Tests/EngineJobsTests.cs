@@ -334,6 +334,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TutorialCompletedOrResetGoesOnAfterAReload()
+        {
+            Engine e = Started();
+            e.Tutorial.ResumeTutorial();
+            Assert.True(e.Tutorial.StartNextTutorialStep());
+            // skipped (the cheat menu's Skip Tutorial) while M01 runs, then the game is loaded again
+            e.Tutorial.CompleteTutorial();
+            Engine reloaded = NewEngine(e.Player);
+            reloaded.StepTime(T0 + 10);
+            Assert.False(reloaded.Tutorial.IsStepRunning);
+            Assert.False(reloaded.Tutorial.StartNextTutorialStep());
+            // the cheat menu's reset starts the tutorial over, one step after another
+            reloaded.Tutorial.Reset();
+            Assert.True(reloaded.Tutorial.StartNextTutorialStep());
+            Assert.True(reloaded.Tutorial.EvaluateDeactivationTriggers(true));
+            Assert.True(reloaded.Tutorial.StartNextTutorialStep());
+            Assert.Equal("M02_Name", e.Player.TutorialStepRunning);
+        }
+
+        [Fact]
         public void MapDropAppearsIsCollectedAndComesBackLater()
         {
             Engine e = Started();

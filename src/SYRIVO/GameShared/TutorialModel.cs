@@ -57,6 +57,7 @@ namespace SYRIVO.GameShared
             Player.TutorialKeyCompleted = Config.TutorialConfiguration.Steps[Config.TutorialConfiguration.Steps.Count - 1].Id;
             m_currentTutorialStep = null;
             m_stepRunning = false;
+            Player.TutorialStepRunning = null;
         }
         public bool IsTutorialComplete()
         {
@@ -186,6 +187,7 @@ namespace SYRIVO.GameShared
             Player.TutorialKeyCompleted = null;
             m_currentTutorialStep = null;
             m_stepRunning = false;
+            m_outOfSteps = false;
             FindNextStep();
         }
 
