@@ -354,6 +354,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void CriteriaAdvisorSeesABusinessBoughtWithoutItsAdvice()
+        {
+            Engine e = Started();
+            FindBestBusinessWithCriteriaAdvicer advisor = new FindBestBusinessWithCriteriaAdvicer(e.Economy);
+            // the free coffee shop is advised first
+            Assert.Equal(100, advisor.GetAdvice().Business.Key);
+            Buy(e, 100);
+            e.Economy.AddCash(new BigInt(3000));
+            e.Economy.AddCustomers(10);
+            Buy(e, 101);
+            // 80.00 pays the gym's upgrade, which adds more than the coffee shop's (32.00)
+            e.Economy.AddCash(new BigInt(8000));
+            EconomyAdvice advice = advisor.GetAdvice();
+            Assert.Equal(EconomyAdviceType.UpgradeBusiness, advice.Type);
+            Assert.Equal(101, advice.Business.Key);
+        }
+
+        [Fact]
         public void MapDropAppearsIsCollectedAndComesBackLater()
         {
             Engine e = Started();

@@ -10,6 +10,7 @@ namespace SYRIVO.GameShared
         public Area Area;
         public Business Business;
         public BusinessData BusinessData;
+        public int Level;
         public BigInt CashCost;
         public long CustomerCost;
         public BigInt EarningsUpgrade;
@@ -37,6 +38,7 @@ namespace SYRIVO.GameShared
             Area = a.Area;
             Business = a.Business;
             BusinessData = a.BusinessData;
+            Level = a.Level;
             CashCost = a.CashCost;
             CustomerCost = a.CustomerCost;
             EarningsUpgrade = a.EarningsUpgrade;

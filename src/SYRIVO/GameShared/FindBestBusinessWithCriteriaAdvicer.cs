@@ -12,8 +12,8 @@ namespace SYRIVO.GameShared
     {
         private EconomyModel m_economy;
         /// <summary>
-        /// Advice built per business key; an entry is dropped only when that business is returned
-        /// as the best, so the others reuse their stored costs on later calls.
+        /// Advice built per business key; an entry is dropped when that business is returned as the
+        /// best, and rebuilt when its ownership or level has changed since it was stored.
         /// </summary>
         private Dictionary<int, EconomyAdvice> m_cache;
 
@@ -167,9 +167,9 @@ namespace SYRIVO.GameShared
                     // Player owns area, check it's businesses
                     foreach (Business business in area.Businesses)
                     {
-                        // A cached entry keeps the costs computed when it was stored, so it can
-                        // lag behind level changes made by actions other than this advisor's.
-                        if(m_cache.TryGetValue(business.Key, out var cachedAdvice))
+                        // A cached entry is reused only while the business's ownership and level are
+                        // those it was computed for, so a purchase or upgrade by any path renews it.
+                        if(m_cache.TryGetValue(business.Key, out var cachedAdvice) && cachedAdvice.BusinessData == m_economy.GetBusinessData(business.Key) && (cachedAdvice.BusinessData == null || cachedAdvice.Level == cachedAdvice.BusinessData.Level))
                         {
                             prospect = cachedAdvice;
                         }
@@ -182,6 +182,7 @@ namespace SYRIVO.GameShared
                             prospect.BusinessData = m_economy.GetBusinessData(business.Key);
                             if (prospect.BusinessData != null)
                             {
+                                prospect.Level = prospect.BusinessData.Level;
                                 prospect.CashCost = m_economy.UpgradeCashCost(prospect.BusinessData);
                                 prospect.CustomerCost = m_economy.UpgradeCustomerCost(prospect.BusinessData);
                                 // Upgrade advice carries the earnings gained from the current
