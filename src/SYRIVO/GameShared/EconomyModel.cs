@@ -347,7 +347,7 @@ namespace SYRIVO.GameShared
 
         private BigInt AreaCustomerCostMultiplierPercentage(AreaData a)
         {
-            int purchase_order = a != null ? a.PurchaseOrder : Player.Markets.Count + 1;
+            int purchase_order = a != null ? a.PurchaseOrder : Player.Markets.Count;
             return new BigInt((long)GameConfiguration.CustomerCostMultiplierPercentagePerMarket).PercentagePow(purchase_order);
         }
 

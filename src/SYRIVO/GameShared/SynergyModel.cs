@@ -17,6 +17,7 @@ namespace SYRIVO.GameShared
 		{ 
 			m_strategicBonus = new Dictionary<int, int>();
 			m_combinationBonus = new Dictionary<int, int>();
+			m_combinationBusinessName = new Dictionary<int, string>();
 		}
 
 
