@@ -317,6 +317,61 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TaskRefillTopsUpTheCategoryBesideRunningTasks()
+        {
+            Engine e = Started();
+            Buy(e, 100);
+            e.Player.SetFlag(64L);
+            e.StepTime(T0 + 2);
+            // upgrading three times completes E_UpgradeBusiness_X_Times, which is claimed
+            e.Economy.AddCash(new BigInt(10000000));
+            for (int i = 0; i < 3; i++) Assert.True(e.Economy.UpgradeBusiness(e.Economy.GetBusinessData(100)));
+            e.StepTime(T0 + 3);
+            Assert.True(e.Tasks.ClaimTask("E_UpgradeBusiness_X_Times"));
+            // the next refill brings the easy tasks back to three
+            e.StepTime(T0 + 3 + e.Tasks.GetSecondsUntilNewTasks(TaskCategory.ScheduledEasy));
+            Assert.Equal(3, e.Tasks.RunningTasks.FindAll(t => t.Config.Category == TaskCategory.ScheduledEasy).Count);
+        }
+
+        [Fact]
+        public void TutorialCompletedOrResetGoesOnAfterAReload()
+        {
+            Engine e = Started();
+            e.Tutorial.ResumeTutorial();
+            Assert.True(e.Tutorial.StartNextTutorialStep());
+            // skipped (the cheat menu's Skip Tutorial) while M01 runs, then the game is loaded again
+            e.Tutorial.CompleteTutorial();
+            Engine reloaded = NewEngine(e.Player);
+            reloaded.StepTime(T0 + 10);
+            Assert.False(reloaded.Tutorial.IsStepRunning);
+            Assert.False(reloaded.Tutorial.StartNextTutorialStep());
+            // the cheat menu's reset starts the tutorial over, one step after another
+            reloaded.Tutorial.Reset();
+            Assert.True(reloaded.Tutorial.StartNextTutorialStep());
+            Assert.True(reloaded.Tutorial.EvaluateDeactivationTriggers(true));
+            Assert.True(reloaded.Tutorial.StartNextTutorialStep());
+            Assert.Equal("M02_Name", e.Player.TutorialStepRunning);
+        }
+
+        [Fact]
+        public void CriteriaAdvisorSeesABusinessBoughtWithoutItsAdvice()
+        {
+            Engine e = Started();
+            FindBestBusinessWithCriteriaAdvicer advisor = new FindBestBusinessWithCriteriaAdvicer(e.Economy);
+            // the free coffee shop is advised first
+            Assert.Equal(100, advisor.GetAdvice().Business.Key);
+            Buy(e, 100);
+            e.Economy.AddCash(new BigInt(3000));
+            e.Economy.AddCustomers(10);
+            Buy(e, 101);
+            // 80.00 pays the gym's upgrade, which adds more than the coffee shop's (32.00)
+            e.Economy.AddCash(new BigInt(8000));
+            EconomyAdvice advice = advisor.GetAdvice();
+            Assert.Equal(EconomyAdviceType.UpgradeBusiness, advice.Type);
+            Assert.Equal(101, advice.Business.Key);
+        }
+
+        [Fact]
         public void MapDropAppearsIsCollectedAndComesBackLater()
         {
             Engine e = Started();
