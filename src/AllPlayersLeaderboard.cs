@@ -112,10 +112,10 @@ public class AllPlayersLeaderboard : MonoBehaviour
 		if (SingletonBehaviour<LeaderboardData>.Instance.m_globalNeighborLeaderboard != null && SingletonBehaviour<LeaderboardData>.Instance.m_countryNeighborLeaderboard != null)
 		{
 			updateNeighborList(SingletonBehaviour<LeaderboardData>.Instance.m_globalNeighborLeaderboard.LeaderboardEntries,
-			                   GlobalNeighborsContainer.GetComponentsInChildren<PlayerRow>());
+			                   GlobalNeighborsContainer.GetComponentsInChildren<PlayerRow>(true));
 
 			updateNeighborList(SingletonBehaviour<LeaderboardData>.Instance.m_countryNeighborLeaderboard.LeaderboardEntries,
-			                   CountryNeighborsContainer.GetComponentsInChildren<PlayerRow>());
+			                   CountryNeighborsContainer.GetComponentsInChildren<PlayerRow>(true));
 		}
     }
 
@@ -226,7 +226,8 @@ public class AllPlayersLeaderboard : MonoBehaviour
 	{
 		SingletonBehaviour<Audio>.Instance.Event("ui/general/ui_select");
 		GameObject obj = (GameObject)Instantiate(LeaderboardListPrefab);
-		LeaderboardData.LeaderBoardInfo leaderboard = SingletonBehaviour<LeaderboardData>.Instance.GetLocalLeaderboard(GameProgress.Current.Locale);
+		// With no board for the player's locale the list opens empty.
+		LeaderboardData.LeaderBoardInfo leaderboard = SingletonBehaviour<LeaderboardData>.Instance.GetLocalLeaderboard(GameProgress.Current.Locale) ?? new LeaderboardData.LeaderBoardInfo();
 		RefreshOwnRevenueAndRank(leaderboard);
 		obj.GetComponentInChildren<LeaderboardList>().SetData(leaderboard);
 		obj.GetComponentInChildren<LeaderboardList>().TitleText.text = GameProgress.Current.Locale + " top 100";
