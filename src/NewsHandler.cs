@@ -69,7 +69,7 @@ public class NewsHandler : SingletonBehaviour<NewsHandler> {
         if (HasNews) {
             var toSave = new List<NewsItemData>();
             foreach (var n in m_readNews) {
-                if (n.Value.timestamp > GameProgress.Current.LastNewsSeen)
+                if (n.Value.id > GameProgress.Current.LastNewsSeen)
                     toSave.Add(n.Value);
             }
             JsonUtil.Save(toSave, NEWS_CACHE);

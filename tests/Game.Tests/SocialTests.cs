@@ -280,6 +280,30 @@ namespace Game.Tests
             }
         }
 
+        // J22: Ada's and then Bea's news are fetched and Bea's is shown first; a fetch while Ada's is still pending
+        // brings Ada's again, and not Bea's.
+        [Fact]
+        public void NewsShownBeforeAnOlderPendingOneIsNotShownAgain()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                foreach (string name in new[] { "Ada", "Bea" })
+                    Send(HttpMethod.Post, "/news", OtherPlayer(name, 1), new NewsItemData { type = "MarketPurchaseNews", from = name, body = "{\"areaCode\":1}" });
+                Start();
+                NewsHandler.Instance.FetchNews();
+                Assert.True(Host.RunUntil(() => NewsHandler.Instance.Incoming.Count == 2, 3));
+                int seed = Enumerable.Range(0, 100).First(s => { UnityEngine.Random.InitState(s); return UnityEngine.Random.Range(0, 2) == 1; });
+                UnityEngine.Random.InitState(seed);                  // the ticker picks the second player, Bea
+                Assert.Equal("Bea", NewsHandler.Instance.PopRandomPlayerNews().from);
+
+                NewsHandler.Instance.FetchNews();
+                Assert.True(Host.RunUntil(() => NewsHandler.Instance.Incoming.Count > 0, 3));
+                Host.RunFrame();
+                Assert.Equal("Ada", Assert.Single(NewsHandler.Instance.Incoming).from);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         // J22: the player buys its home market's fifth business (order 4) and upgrades it to level 30 as the
         // upgrade button does; the purchase and the level 30 upgrade, and no lower level, make news.
         [Fact]
