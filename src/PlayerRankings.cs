@@ -100,6 +100,7 @@ public class PlayerRankings : SingletonBehaviour<PlayerRankings> {
     public IEnumerator FetchPlayerRankings(Action<bool> statusCallback) {
 
         bool requestComplete = false;
+        bool requestFailed = false;
 
         var req = new RequestGetPlayers ();
 
@@ -125,9 +126,9 @@ public class PlayerRankings : SingletonBehaviour<PlayerRankings> {
 
                     m_players.Add( GameProgress.Current);
                 } else {
-                    // On error the coroutine still continues, ranks only the local player, and
-                    // reports true as well.
+                    // On error the current rankings are kept and only false is reported.
                     statusCallback(false);
+                    requestFailed = true;
                 }
 
                 requestComplete = true;
@@ -138,14 +139,16 @@ public class PlayerRankings : SingletonBehaviour<PlayerRankings> {
             yield return new WaitForEndOfFrame ();
         }
 
-        yield return StartCoroutine (SortGlobalRankings ());
-        yield return StartCoroutine (SortAreaRankings ());
-        m_areaRankings = m_newAreaRankings;
-        m_rankedPlayers = m_newRankedPlayers;
+        if (!requestFailed) {
+            yield return StartCoroutine (SortGlobalRankings ());
+            yield return StartCoroutine (SortAreaRankings ());
+            m_areaRankings = m_newAreaRankings;
+            m_rankedPlayers = m_newRankedPlayers;
 
-        GameProgress.OnLeaderboardUpdate.Invoke();
+            GameProgress.OnLeaderboardUpdate.Invoke();
 
-        statusCallback (true);
+            statusCallback (true);
+        }
         // Another refresh is scheduled 20 seconds later; Update clears it before starting, so only
         // one is pending at a time.
         m_nextRankingRefresh = (SYRIVO.GameShared.TimeUtility.EpochSeconds () + 20L);

@@ -304,6 +304,29 @@ namespace Game.Tests
             }
         }
 
+        // J21: the rankings fetched stay when a later fetch fails: the player keeps its rank.
+        [Fact]
+        public void RankingsStayWhenTheServerStopsAnswering()
+        {
+            int market;
+            using (new GameServerProcess("--no-pvp"))
+            {
+                OtherPlayer("Ada", 5000);
+                Start();
+                Assert.True(Host.RunUntil(() => PlayerRankings.Instance.Available, 5));
+                market = GameProgress.Current.Markets[0].Code;
+                Assert.Equal(2, PlayerRankings.Instance.GetPlayerRankingForArea(market));
+            }
+            bool? fetched = null;
+            PlayerRankings.Instance.StartCoroutine(PlayerRankings.Instance.FetchPlayerRankings(ok => fetched = ok));
+            Assert.True(Host.RunUntil(() => fetched.HasValue, 3));
+            Host.RunUntil(null, 0.5);
+            Assert.False(fetched);
+            Assert.Equal(2, PlayerRankings.Instance.GetPlayerRankingForArea(market));
+            Assert.Equal(2, PlayerRankings.Instance.GetPlayerRanking());
+            Assert.Empty(Host.Exceptions);
+        }
+
         // J22: the player buys its home market's fifth business (order 4) and upgrades it to level 30 as the
         // upgrade button does; the purchase and the level 30 upgrade, and no lower level, make news.
         [Fact]
