@@ -54,16 +54,17 @@ public class BusinessRowAnimator : BusinessUIComponent
 
     protected override void OnBusinessUpdate()
     {
-        if (Data != null && m_previousLevel != Data.Level && m_previousLevel != -1)
+        if (Data != null && m_previousLevel != Data.Level)
         {
             // "Upgrade" fires only when the level changes within the same major level. A major
-            // rise does not fire it.
-            if (Economy.Model.BusinessLevels.GetMajorLevel(Data.Level) <= Economy.Model.BusinessLevels.GetMajorLevel(m_previousLevel))
+            // rise, or the purchase (m_previousLevel -1), does not fire it.
+            if (m_previousLevel != -1 && Economy.Model.BusinessLevels.GetMajorLevel(Data.Level) <= Economy.Model.BusinessLevels.GetMajorLevel(m_previousLevel))
             {
                 m_animator.SetTrigger("Upgrade");
             }
 
-            // Re-checked only after a real level change, and with sound, because onStart is false.
+            // Re-checked only after a real level change or the purchase, and with sound, because
+            // onStart is false.
             CheckLevelUpAvailability(false);
         }
         if (Data != null)

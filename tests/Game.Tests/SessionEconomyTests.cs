@@ -168,6 +168,7 @@ namespace Game.Tests
             Assert.Equal(1, bought.Level);
             Assert.Equal(6000L, Player.Earnings.LongValue());     // 1.00 a second, per minute
             Assert.True(Shows(Row1 + "Level", "1"));
+            Assert.True(GameObject.Find("MapView/Map/MarketView/BusinessList/Business1").GetComponent<Animator>().GetBool("Owned"));   // the row is drawn owned
             Assert.Equal(Format.MoneyWithDollarSign(Economy.Model.UpgradeCashCost(bought)), Screen(Row1 + "UpgradeButton/CostValue"));
             Assert.Equal("$3.6K/$6,000/h", Screen("TopBar/TopPanel/PlayerLevelBar/PlayerLevelProgressText"));
             Assert.Empty(Host.Exceptions);
