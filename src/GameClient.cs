@@ -152,16 +152,19 @@ public class GameClient : SingletonBehaviour<GameClient> {
                 newSession.GetCurrentPlayer().RemoveNetwork(Rcs.NetworkProvider.ProviderFacebook,
                     () => {
                         Logging.Log ("MoveHatchFBConnection: Removed FB connection");
+                        newSession.Dispose ();
                         SingletonBehaviour<FacebookConnect>.Instance.ConnectFBToHatch();
                     },
                     (Rcs.Player.ErrorCode err) => {
                         Logging.Log("MoveHatchFBConnection: FB removal failed");
+                        newSession.Dispose ();
                     }
                     );
 
             },
             (Rcs.Session.ErrorCode err) => {
                 Debug.LogError("MoveHatchFBConnection: Failed to log in to Hatch : " + err);
+                newSession.Dispose ();
             }
         );
     }
@@ -268,8 +271,9 @@ public class GameClient : SingletonBehaviour<GameClient> {
             yield return new WaitForEndOfFrame ();
         }
 
+        // No player when the sign-in failed.
         Rcs.Player plr = HatchSession.GetCurrentPlayer ();
-        string playerId = plr.GetPlayerId ();
+        string playerId = plr != null ? plr.GetPlayerId () : null;
 
         if (ShowDebugLog) {
             Logging.Log("Hatch accesstoken: " + HatchSession.GetAccessTokenString());

@@ -84,6 +84,24 @@ namespace Game.Tests
             Assert.False(GameProgress.Instance.IsInitialized);
         }
 
+        // A start whose stored refresh token the identity service no longer knows shows the server error popup.
+        [Fact]
+        public void UnknownRefreshTokenShowsTheServerErrorPopup()
+        {
+            NewDevice();
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Assert.True(StartOnline(Initialized));
+                File.Delete(Path.Combine(Host.PersistentDataPath, "rcs_identity.json"));   // the identity service forgot the account
+                Host.Reset();
+                StartOnline(() => UnityEngine.Object.FindObjectOfType<ServerErrorPopup>() != null);
+                Host.RunUntil(null, 0.5);
+            }
+            Assert.Equal("There was an issue communicating with the server.", GameStart.Screen("ServerErrorPopup(Clone)/ErrorText"));
+            Assert.False(GameProgress.Instance.IsInitialized);
+            Assert.Empty(Host.Exceptions);
+        }
+
         // A newer client required shows the update dialog, and a server under maintenance the maintenance dialog; each stops the start.
         [Fact]
         public void NewerClientRequiredOrMaintenanceShowsItsDialogAndStops()
