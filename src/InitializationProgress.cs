@@ -338,8 +338,10 @@ public class InitializationProgress : SingletonPersistentBehaviour<Initializatio
     }
     else
     {
-      // If the required version can't be fetched, startup also stalls here forever. No status is
-      // set to Failed, so no error is shown.
+      // If the required version can't be fetched, the start fails and Update shows the error;
+      // the sequence stays parked here.
+      m_status = Status.Failed;
+      m_errorStatus = "Could not verify client version.";
       while (true)
       {
 	      yield return new WaitForEndOfFrame();
@@ -434,12 +436,11 @@ public class InitializationProgress : SingletonPersistentBehaviour<Initializatio
 				DetailText.text = AssetServer.Instance.DownloadStatus;	
 			};
 
-			// m_errorStatus is written on success too, but it is only shown when the status is
-			// Failed.
+			// m_errorStatus is cleared on success, so a later failed step does not show this reason.
 			yield return StartCoroutine (AssetServer.Instance.Initialize ((status) => 
 				{
 					m_status = status ? Status.Initializing : Status.Failed;
-					m_errorStatus = "Asset loading failure";
+					m_errorStatus = status ? string.Empty : "Asset loading failure";
 				}));
 
 			DetailText.text = string.Empty;

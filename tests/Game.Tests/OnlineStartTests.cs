@@ -81,6 +81,7 @@ namespace Game.Tests
             Assert.Contains(screen, t => t.Key == "ServerErrorPopup(Clone)/ErrorText" && t.Value == "There was an issue communicating with the server.");
             Assert.Contains(screen, t => t.Key == "ServerErrorPopup(Clone)/CodeText" && t.Value == "Login refused by the game server stand-in");
             Assert.Contains(screen, t => t.Key == "InitializationProgress/ProgressCamera/Canvas/StatusText" && t.Value == "Server connect...");
+            Assert.DoesNotContain(screen, t => t.Value.Contains("Asset loading failure"));   // the assets did load
             Assert.False(GameProgress.Instance.IsInitialized);
         }
 
@@ -100,6 +101,31 @@ namespace Game.Tests
             Assert.Equal("There was an issue communicating with the server.", GameStart.Screen("ServerErrorPopup(Clone)/ErrorText"));
             Assert.False(GameProgress.Instance.IsInitialized);
             Assert.Empty(Host.Exceptions);
+        }
+
+        // An empty clientversion.json from the asset service fails the start with the error popup.
+        [Fact]
+        public void UnreadableClientVersionShowsTheErrorPopup()
+        {
+            NewDevice();
+            string folder = Path.Combine(Host.PersistentDataPath, "assets");
+            Directory.CreateDirectory(folder);
+            foreach (string file in Directory.GetFiles(Application.streamingAssetsPath))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            File.WriteAllText(Path.Combine(folder, "clientversion.json"), "");
+            Rcs.Assets.Folder = folder;
+            try
+            {
+                StartOnline(() => UnityEngine.Object.FindObjectOfType<ServerErrorPopup>() != null);
+                Host.RunUntil(null, 0.5);
+                Assert.Equal("Initialization error!\nCould not verify client version.", GameStart.Screen("ServerErrorPopup(Clone)/CodeText"));
+                Assert.Equal("Checking for updates...", GameStart.Screen("InitializationProgress/ProgressCamera/Canvas/StatusText"));
+                Assert.False(GameProgress.Instance.IsInitialized);
+            }
+            finally
+            {
+                Rcs.Assets.Folder = null;
+            }
         }
 
         // A newer client required shows the update dialog, and a server under maintenance the maintenance dialog; each stops the start.
