@@ -42,8 +42,9 @@ public class Badge : MonoBehaviour
                 GameProgress.OnEconomyUpdate += RefreshEconomy;
                 break;
         }
-        // Starts hidden; m_lastStatus starts at 0, so a first refresh with nothing available
-        // changes nothing.
+        // Starts hidden with m_lastStatus at 0, also when enabled again, so a first refresh with
+        // nothing available changes nothing and any other count shows.
+        m_lastStatus = 0;
         HideBadge();
     }
 
