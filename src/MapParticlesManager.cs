@@ -68,6 +68,8 @@ public class MapParticlesManager : SingletonBehaviour<MapParticlesManager>
 	{
 		while (true) {
 			WorldMap.ZoomLevel zoomLevel = WorldMap.Instance.Zoom;
+			// Particles of a destroyed region (the map view replaces its region when enabled) are dropped.
+			m_objects.RemoveWhere(o => o == null);
 			foreach (GameObject o in m_objects) {
 				if (o.activeSelf) {
 					if (zoomLevel != WorldMap.ZoomLevel.Region || IsVisible(o) == false) {

@@ -82,9 +82,9 @@ public class MarketGraphicsActivator : MarketUIComponent
 	}
 
 	/// <summary>
-	/// The first show (before the first Refresh) activates every child without effects. Later shows
-	/// only activate children while some business exists, play one upgrade effect per child, and
-	/// play the building sound once per call.
+	/// The first show (before the first Refresh) activates every child without effects, and so does
+	/// every show after a group was shown once. Otherwise a show only activates children while some
+	/// business exists, plays one upgrade effect per child, and plays the building sound once per call.
 	/// </summary>
 	private void Show()
 	{
@@ -100,9 +100,11 @@ public class MarketGraphicsActivator : MarketUIComponent
 				}
 				else
 				{
-					// After the first show, a later re-show leaves the children as they are.
+					// After the first show, a later re-show restores the children without effects.
 					if (m_shownOnce)
 					{
+						item.gameObject.SetActive(true);
+						SingletonBehaviour<MapParticlesManager>.Instance.Add(item.gameObject);
 						continue;
 					}
 					if (Economy.Model.BusinessCount(Market) > 0)
