@@ -197,11 +197,14 @@ public class MarketToken : MonoBehaviour
 
 	private void UpdateBadge(int count)
 	{
-		// Plays the notification sound on every refresh with a positive count, not only when the
-		// count changes. Counts above 9 show as "9+".
+		// Plays the notification sound when the badge appears, not on every refresh. Counts above 9
+		// show as "9+".
 		if (count > 0)
 		{
-			SingletonBehaviour<Audio>.Instance.Event("ui/general/ui_notification");
+			if (!m_badge.activeSelf)
+			{
+				SingletonBehaviour<Audio>.Instance.Event("ui/general/ui_notification");
+			}
 			m_badge.SetActive(true);
 			SetText(m_badge, (count > 9) ? "9+" : count.ToString());
 		}
@@ -215,6 +218,7 @@ public class MarketToken : MonoBehaviour
 	{
 		if (area.Code == m_area.Code)
 		{
+			RefreshEconomy();
 			ShowElements();
 		}
 	}
@@ -223,6 +227,7 @@ public class MarketToken : MonoBehaviour
 	{
 		if (obj.MarketCode == m_area.Code)
 		{
+			RefreshEconomy();
 			ShowElements();
 		}
 	}
