@@ -18,6 +18,10 @@ public class BusinessTokenProgressBar : BusinessUIComponent
 	private void UpdateProgressBar()
 	{
 		if (Data != null) {
+			// A business bought after the start takes its LastProduction once it has data.
+			if (m_lastProduction == 0) {
+				m_lastProduction = Data.LastProduction * 1000;
+			}
 			var now = TimeUtility.EpochMilliSeconds ();
 			// CycleTime is multiplied by 10 to give this timer's unit.
 			float cycleTime = Model.CycleTime (Data) * 10;
