@@ -101,7 +101,7 @@ public class StealPopup : MonoBehaviour
 	bool m_middleAnimation;
 	bool m_stopAnimations;
 
-	int m_selectedTarget;
+	int m_selectedTarget = -1;
 
 	int m_friendTargets;
 	bool m_showingFriendTargets;
@@ -213,10 +213,10 @@ public class StealPopup : MonoBehaviour
 
 	void ShowTargetNames()
 	{
-		int targetCount = 3;
+		int targetCount = Mathf.Min(3, m_shuffled.Count);
 		if (m_showingFriendTargets)
 		{
-			targetCount = m_friendTargets;
+			targetCount = Mathf.Min(3, m_friendTargets);
 		}
 		for (int i = 0; i < targetCount; i++)
 		{
@@ -448,7 +448,11 @@ public class StealPopup : MonoBehaviour
 
 	void HandUpAnimationCompleted(Spine.AnimationState state, int trackIndex, int loopCount)
 	{
-		ShowStealResults();
+		// HurryUp has shown the results already.
+		if (!m_stopAnimations)
+		{
+			ShowStealResults();
+		}
 	}
 
 	void RevealTargets(int selected)
@@ -487,9 +491,9 @@ public class StealPopup : MonoBehaviour
 				realTargets = m_friendTargets;
 			}
 		}
-		else if (m_stealTargets.Count < realTargets)
+		else if (m_shuffled.Count < realTargets)
 		{
-			realTargets = m_stealTargets.Count;
+			realTargets = m_shuffled.Count;
 		}
 		return realTargets;
 	}
@@ -699,9 +703,9 @@ public class StealPopup : MonoBehaviour
 		if (OnClose != null)
 		{
 			bool stolen = false;
-			// The guard covers closing before any targets loaded, when m_shuffled is null or
-			// shorter than the slot index.
-			if (m_shuffled != null && m_selectedTarget < m_shuffled.Count)
+			// The guard covers closing before any target was selected (the index is still -1) or
+			// loaded, when m_shuffled is null or shorter than the slot index.
+			if (m_shuffled != null && m_selectedTarget >= 0 && m_selectedTarget < m_shuffled.Count)
 			{
 				StealTarget t = GetShuffledTarget(m_selectedTarget);
 				stolen = t.Shield == false;

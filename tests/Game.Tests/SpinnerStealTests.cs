@@ -201,6 +201,81 @@ namespace Game.Tests
             }
         }
 
+        // With no placeholders, a Facebook friend and one other player: signed in with Facebook, the player is offered the
+        // other player alone (the friend waits behind the friends' switch) and steals from it.
+        [Fact]
+        public void StealWithOneOtherPlayerBesideAFriendOffersThatPlayerAloneAndTakesItsCustomers()
+        {
+            using (new GameServerProcess("--no-pvp", "--no-placeholders"))
+            {
+                Server("rival", "player", new { Name = "Rival", Customers = 40000 });
+                Server("friend", "player", new { Name = "Friend", Customers = 30000 });
+                GameServerProcess.Send(HttpMethod.Post, "/facebook/login", "friend", new { accessToken = "local-test-token-100000000000002" });
+                OpenSpinner(false);
+                string uid = GameProgress.Instance.GetCurrentAccount().UID;
+                TopBar.Instance.ShowMainMenu();
+                UnityEngine.Object.FindObjectOfType<MainMenu>().ChangeAvatar();
+                UnityEngine.Object.FindObjectOfType<ChangeAvatar>().FacebookLogin.GetComponent<FBLoginButton>().Login();
+                Assert.True(Host.RunUntil(() => GameServerProcess.Send(HttpMethod.Get, "/leaderboard", uid)["d"]["friendsTop"].Count() == 2, 5));
+
+                long customers = GameProgress.Current.Customers;
+                PopupFactory.Instance.ShowStealPopup();
+                Assert.Equal("StealPopup(Clone)/Target1", PickTarget("Rival"));
+                Assert.True(Shows("StealPopup(Clone)/SuccessView/StolenCustomerCount", Format.Customers(20000)));
+                Assert.Equal(customers + 20000, GameProgress.Current.Customers);
+                Assert.DoesNotContain(Host.TextsOnScreen(), t => t.Key.StartsWith("StealPopup(Clone)/Target2"));
+                Facebook.Unity.FB.LogOut();
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
+        // The player hurries the steal on; the animation's end then shows nothing again, so the top bar still waits for the
+        // next spin's wheel to stop before it shows the customers won.
+        [Fact]
+        public void AHurriedStealShowsItsResultOnceAndTheNextSpinStillHoldsTheTopBar()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Server("rival", "player", new { Name = "Rival", Customers = 40000 });
+                OpenSpinner(false);
+                var popup = PopupFactory.Instance.ShowStealPopup().GetComponent<StealPopup>();
+                PickTarget("Rival");
+                popup.HurryUp();
+                Host.RunUntil(null, 1.5);                         // the steal animation ends
+                popup.Close();
+                long customers = GameProgress.Current.Customers;
+                Assert.True(Shows("TopBar/TopPanel/CustomersText", Format.Customers(customers)));
+
+                Economy.Spinner.SetCheatResult(Sector("Customer"));
+                Spinner.Instance.Spin();
+                Host.RunUntil(null, 0.5);
+                Assert.True(Spinner.Instance.IsSpinning);
+                Assert.Equal(Format.Customers(customers), Screen("TopBar/TopPanel/CustomersText"));
+                Assert.True(Host.RunUntil(() => !Spinner.Instance.IsSpinning, 8));
+                Assert.True(Shows("TopBar/TopPanel/CustomersText", Format.Customers(GameProgress.Current.Customers)));
+            }
+        }
+
+        // The steal sector's popup closed before any target is picked reports no steal to the wheel.
+        [Fact]
+        public void StealPopupClosedWithoutAChoiceReportsNothingStolen()
+        {
+            using (new GameServerProcess("--no-pvp"))
+            {
+                Server("rival", "player", new { Name = "Rival", Customers = 40000 });
+                OpenSpinner(false);
+                Spin(Sector("Steal"), () => UnityEngine.Object.FindObjectOfType<StealPopup>() != null);
+                var popup = UnityEngine.Object.FindObjectOfType<StealPopup>();
+                Action<bool> spinner = popup.OnClose;
+                bool? stolen = null;
+                popup.OnClose = s => { stolen = s; spinner(s); };
+                Assert.True(Host.RunUntil(() => Host.TextsOnScreen().Any(t => t.Key.StartsWith("StealPopup") && t.Value == "Rival"), 8));
+                popup.Close();
+                Assert.False(stolen);
+                Assert.Empty(Host.Exceptions);
+            }
+        }
+
         [Fact]
         public void StealWithNoOtherPlayersShowsNoTargetsAndCloses()
         {
