@@ -116,8 +116,8 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
     
     
     /// <summary>
-    /// Null outside test mode when the economy has no task list; IsTutorialTaskActive treats that
-    /// as no tasks.
+    /// Null outside test mode when the economy has no task list; its callers treat that as no
+    /// tasks.
     /// </summary>
     private List<ITaskTracker> GetRunningTasks()
     {
@@ -153,7 +153,7 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
         bool taskChanged = false;
         bool scheduledHardTaskPresent = false;
         bool scheduledEasyTaskPresent = false;
-        var tasks = GetRunningTasks();
+        var tasks = GetRunningTasks() ?? new List<ITaskTracker>();
         m_taskTrackerHasContent = false;
 
         foreach (var task in tasks)
@@ -220,7 +220,7 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
             if (taskChanged)
             {
                 // Only auto open if we have gotten new content
-                ShowDetails(true);
+                ShowDetails(false);
             }
         }
         else
@@ -319,7 +319,7 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
         
     private void UpdateVisilibity()
     {
-        if (!GameProgress.Instance.IsInitialized)
+        if (GameProgress.Instance == null || !GameProgress.Instance.IsInitialized)
             return;
 
         if (UIEventHandler.Instance.IsTaskCompletionLocked())
@@ -474,11 +474,13 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
             action();
         });
         OkDialog.SetActive(true);
+        m_okDialogShown = true;
     }
 
 
     public void HideOkButton()
     {
+        m_okDialogShown = false;
         OkDialog.SetActive(false);
     }
 }
