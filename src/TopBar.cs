@@ -303,13 +303,17 @@ public class TopBar : SingletonBehaviour<TopBar>
     }
 
     /// <summary>
-    /// Only the leaderboard and level-up handlers are removed here; the refresh and sceneLoaded
-    /// subscriptions made in OnEnable stay attached.
+    /// Removes what OnEnable added, except the initialization listener, which GameProgress keeps.
     /// </summary>
     private void OnDisable()
     {
         GameProgress.OnLeaderboardUpdate -= LeaderboardReady;
+        UIEventHandler.OnRefreshCash -= RefreshCash;
+        UIEventHandler.OnRefreshCustomers -= RefreshCustomers;
+        UIEventHandler.OnRefreshHardCurrency -= RefreshHardCurrency;
+        UIEventHandler.OnRefreshLevel -= RefreshLevel;
         GameProgress.OnPlayerLevelUp -= ShowLevelUpPopup;
+        SceneManager.sceneLoaded -= LevelLoadCompleted;
     }
 
     public void RefreshCustomers()
@@ -443,6 +447,7 @@ public class TopBar : SingletonBehaviour<TopBar>
         updateLeaderboardAccess();
         MapButton.interactable = true;
         MainMenuButton.interactable = true;
+        PerksButton.interactable = true;
     }
 
     private bool isLeaderboardAccessible()
@@ -523,7 +528,7 @@ public class TopBar : SingletonBehaviour<TopBar>
 		SingletonBehaviour<Audio>.Instance.Event("ui/general/ui_button_map");
 		// Pressing map while already on it first closes the market panel, otherwise zooms the map
 		// back out.
-		if (SelectedTab == TopBar.TabType.Map) {
+		if (SelectedTab == TopBar.TabType.Map && MapView != null) {
 			if (MapView.GetComponentInChildren<WorldMap>().IsMarketInfoVisible) {
 				MapView.GetComponentInChildren<WorldMap>().HideMarketInfo();
 			} else {
@@ -597,7 +602,7 @@ public class TopBar : SingletonBehaviour<TopBar>
         HideAll();
         Perks.ShowUI();
 
-        // This disables the perks button, but ResetButtons never re-enables it.
+        // ResetButtons enables it again when another tab opens.
         PerksButton.interactable = false;
         SelectedTab = TopBar.TabType.Perks;
         SingletonBehaviour<Audio>.Instance.Event("ambiences/amb_market");

@@ -375,5 +375,19 @@ namespace Game.Tests
             Assert.False(bar.LeaderboardButton.interactable);     // offline there are no boards
             Assert.Empty(Host.Exceptions);
         }
+
+        // The perks tab turns its button off while it is open; another tab turns it on again.
+        [Fact]
+        public void J10_ThePerksButtonIsOnAgainAfterAnotherTabOpens()
+        {
+            Start();
+            TopBar bar = TopBar.Instance;
+            bar.ShowPerks();
+            Assert.False(bar.PerksButton.interactable);
+            bar.ShowMapView();
+            Assert.Equal(TopBar.TabType.Map, bar.SelectedTab);
+            Assert.True(bar.PerksButton.interactable);
+            Assert.Empty(Host.Exceptions);
+        }
     }
 }
