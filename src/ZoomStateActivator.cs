@@ -14,7 +14,8 @@ public class ZoomStateActivator : MonoBehaviour
     bool m_crossfade = false;
 
     WorldMap m_map;
-    bool m_shown;
+    // The children start as the scene shows them, so the first enable at another zoom hides them.
+    bool m_shown = true;
     Touchable m_touchable;
     Image m_image;
     CanvasGroup m_group;
