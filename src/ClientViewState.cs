@@ -39,6 +39,10 @@ public class ClientViewState : SingletonBehaviour<ClientViewState>, IViewState {
         });
     }
 
+    void OnDisable() {
+        Spinner.OnRewardingFinished -= SpinnerFinished;
+    }
+
     private TutorialDialogue GetDialog(string name) {
         foreach (var dialog in Dialogues) {
             if (dialog.name == name) {
@@ -302,9 +306,9 @@ public class ClientViewState : SingletonBehaviour<ClientViewState>, IViewState {
 
     private bool MapDropCollected()
     {
-        // m_mapDropListenerEnabled is never set to true, so a new collect listener is added on
-        // each call.
+        // One collect listener per step; ClearState lets the next step add its own.
         if (!m_mapDropListenerEnabled) {
+            m_mapDropListenerEnabled = true;
             SingletonBehaviour<MapDropHandler>.Instance.OnCollect(() => {
                 m_mapDropCollected = true;
             });

@@ -328,8 +328,8 @@ public class Spinner : SingletonBehaviour<Spinner>
         targetAngle = 0;
         
         // Top bar refresh stays off until the reward is shown, so counters don't jump ahead of the
-        // animation. It is re-enabled in JackpotComplete or OnSpinFinished, and it stays off here
-        // even when the spin fails.
+        // animation. It is re-enabled in JackpotComplete or OnSpinFinished, or below when the spin
+        // fails.
         SingletonBehaviour<TopBar>.Instance.SetAllowRefresh(false);
         
         // Economy decides the win sector and lit flag; the angle is derived from that result
@@ -346,6 +346,10 @@ public class Spinner : SingletonBehaviour<Spinner>
             SpinnerActive(false);
             SingletonBehaviour<TopBar>.Instance.DisableButtons();
             SingletonBehaviour<Audio>.Instance.Event("ui/spin/ui_spinwheel");
+        }
+        else
+        {
+            SingletonBehaviour<TopBar>.Instance.SetAllowRefresh(true);
         }
         return success;
     }
