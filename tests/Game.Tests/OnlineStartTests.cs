@@ -42,6 +42,19 @@ namespace Game.Tests
             Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "online-test-" + Guid.NewGuid().ToString("N"));
         }
 
+        // A new device whose asset service serves the game's files with this clientversion.json; answers the folder.
+        static string NewDeviceWithClientVersion(string json)
+        {
+            NewDevice();
+            string folder = Path.Combine(Host.PersistentDataPath, "assets");
+            Directory.CreateDirectory(folder);
+            foreach (string file in Directory.GetFiles(Application.streamingAssetsPath))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            File.WriteAllText(Path.Combine(folder, "clientversion.json"), json);
+            Rcs.Assets.Folder = folder;
+            return folder;
+        }
+
         [Fact]
         public void FirstStartSignsUpANewPlayerAndTheNextStartGetsTheSameUid()
         {
@@ -107,13 +120,7 @@ namespace Game.Tests
         [Fact]
         public void UnreadableClientVersionShowsTheErrorPopup()
         {
-            NewDevice();
-            string folder = Path.Combine(Host.PersistentDataPath, "assets");
-            Directory.CreateDirectory(folder);
-            foreach (string file in Directory.GetFiles(Application.streamingAssetsPath))
-                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-            File.WriteAllText(Path.Combine(folder, "clientversion.json"), "");
-            Rcs.Assets.Folder = folder;
+            NewDeviceWithClientVersion("");
             try
             {
                 StartOnline(() => UnityEngine.Object.FindObjectOfType<ServerErrorPopup>() != null);
@@ -132,13 +139,7 @@ namespace Game.Tests
         [Fact]
         public void NewerClientRequiredOrMaintenanceShowsItsDialogAndStops()
         {
-            NewDevice();
-            string folder = Path.Combine(Host.PersistentDataPath, "assets");
-            Directory.CreateDirectory(folder);
-            foreach (string file in Directory.GetFiles(Application.streamingAssetsPath))
-                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-            File.WriteAllText(Path.Combine(folder, "clientversion.json"), "{\"clientVersion\":\"2.0.0\",\"title\":\"Update required\",\"body\":\"Get the new version.\"}");
-            Rcs.Assets.Folder = folder;
+            string folder = NewDeviceWithClientVersion("{\"clientVersion\":\"2.0.0\",\"title\":\"Update required\",\"body\":\"Get the new version.\"}");
             try
             {
                 StartOnline(() => UnityEngine.Object.FindObjectOfType<ClientUpdateRequired>() != null);

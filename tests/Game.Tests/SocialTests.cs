@@ -52,6 +52,18 @@ namespace Game.Tests
             return uid;
         }
 
+        // Ada (5000) and Bea (1) stored, the player started as "Tester" with the leaderboard tab open.
+        static void OpenLeaderboardBesideAdaAndBea()
+        {
+            OtherPlayer("Ada", 5000);
+            OtherPlayer("Bea", 1);
+            Start();
+            Assert.True(Host.RunUntil(() => LeaderboardData.Instance.IsInitialized(), 5));
+            GameProgress.Current.Name = "Tester";
+            TopBar.Instance.ShowLeaderboard();
+            Host.RunFrame();
+        }
+
         // The player's data in the group of the event, as the server holds it.
         static PvPGroupData GroupData(int eventId)
         {
@@ -111,13 +123,7 @@ namespace Game.Tests
         {
             using (new GameServerProcess("--no-pvp"))
             {
-                OtherPlayer("Ada", 5000);
-                OtherPlayer("Bea", 1);
-                Start();
-                Assert.True(Host.RunUntil(() => LeaderboardData.Instance.IsInitialized(), 5));
-                GameProgress.Current.Name = "Tester";
-                TopBar.Instance.ShowLeaderboard();
-                Host.RunFrame();
+                OpenLeaderboardBesideAdaAndBea();
                 const string panel = "Leaderboard/Board/AllPlayersPanel/";
                 Assert.Equal("100%", Screen(panel + "GlobalPercentageText"));
                 Assert.Equal("Last week N/A", Screen(panel + "GlobalLastWeekPercentageText"));
@@ -148,13 +154,7 @@ namespace Game.Tests
         {
             using (new GameServerProcess("--no-pvp"))
             {
-                OtherPlayer("Ada", 5000);
-                OtherPlayer("Bea", 1);
-                Start();
-                Assert.True(Host.RunUntil(() => LeaderboardData.Instance.IsInitialized(), 5));
-                GameProgress.Current.Name = "Tester";
-                TopBar.Instance.ShowLeaderboard();
-                Host.RunFrame();
+                OpenLeaderboardBesideAdaAndBea();
                 const string rows = "Leaderboard/Board/AllPlayersPanel/GlobalNeighbors/";
                 Assert.Equal("3", Screen(rows + "Row3/RankText"));
 
