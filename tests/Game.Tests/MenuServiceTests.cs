@@ -185,7 +185,8 @@ namespace Game.Tests
                 string other = (string)GameServerProcess.Send(System.Net.Http.HttpMethod.Post, "/login", null)["uid"];
                 GameServerProcess.Send(System.Net.Http.HttpMethod.Post, "/player", other, new { playerData = new { Name = "Olga", Level = 7, Cash = new { M = 123456, E = 0 } } });
                 FB.LogInWithReadPermissions(null, null); // the same Facebook user on the other player's device
-                GameServerProcess.Send(System.Net.Http.HttpMethod.Post, "/facebook/login", other, new { accessToken = AccessToken.CurrentAccessToken.TokenString });
+                // Forced, so the user is the other player's alone, also when a request of the test before came in late.
+                GameServerProcess.Send(System.Net.Http.HttpMethod.Post, "/facebook/login", other, new { accessToken = AccessToken.CurrentAccessToken.TokenString, force = true });
 
                 StartAndOpenMainMenu().ChangeAvatar();
                 Object.FindObjectOfType<ChangeAvatar>().FacebookLogin.GetComponent<FBLoginButton>().Login();
