@@ -57,8 +57,9 @@ namespace SYRIVO.GameShared
                             nextTime.Minute = int.Parse(minuteSplit[0]);
                         }
 
-                        if(earliestTime == 0 || nextTime.ToEpoch() < earliestTime)
-                            earliestTime = nextTime.ToEpoch();
+                        long eventTime = nextTime.ToEpoch();
+                        if(earliestTime == 0 || eventTime < earliestTime)
+                            earliestTime = eventTime;
 
                     }
                 }
