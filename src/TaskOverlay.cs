@@ -220,7 +220,7 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
             if (taskChanged)
             {
                 // Only auto open if we have gotten new content
-                ShowDetails(false);
+                ShowDetails(true);
             }
         }
         else

@@ -87,6 +87,8 @@ namespace Game.Tests
             Assert.All(sectors, r => Assert.Equal("Customer", r.Sector));
             Assert.Equal(sectors.Select(r => Format.Customers(r.Value)), Texts("Spinner/Wheel/Hub/Sector(Clone)/ValueText"));
             Assert.True(Step("M07_SecondBusiness"));
+            // the tutorial's task opens the task panel, closed by the tab changes before it
+            Assert.True(Host.RunUntil(() => Text(TaskRow + "Description") == "Own 2 businesses", 2));
             Assert.Contains(sectors, r => r.Value == GameProgress.Current.Customers);
             Assert.Equal("spinner.csv", GameProgress.Current.SpinnerConfiguration);
             Assert.Empty(Host.Exceptions);
