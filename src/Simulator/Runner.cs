@@ -87,8 +87,7 @@ namespace Simulator
             Config.PvPEvents = m_pvpEvents;
             PlayerData newPlayerSave = new PlayerData(Config.GameConfiguration);
 
-            Engine engine = new Engine(Config, newPlayerSave, this, analyticsHandler, this);
-            return engine;
+            return new Engine(Config, newPlayerSave, this, analyticsHandler, this);
         }
 
         public SimPlayer CreatePlayer(string id, int startArea, int seed, int advisorType)

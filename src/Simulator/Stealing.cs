@@ -55,7 +55,7 @@ namespace Simulator
                 p.Player.Customers * stealing_stealPercentageOver100k / 100 :
                 p.Player.Customers * stealing_stealPercentageUnder100k / 100;
 
-            var targetData = new StealTarget
+            return new StealTarget
             {
                 Customers = stealValue,
                 King = false,
@@ -65,7 +65,6 @@ namespace Simulator
                 Shield = p.Player.Shields > 0,
                 Uid = p.Player.UID
             };
-            return targetData;
         } 
 
 
@@ -74,7 +73,7 @@ namespace Simulator
             // Midpoint of the placeholder range, (5000 + 20000) / 2 = 12500, worked out in int
             // before widening to long.
             long value = (stealing_placeholderCustomersMin + stealing_placeholderCustomersMax) / 2;
-            var targetData = new StealTarget
+            return new StealTarget
             {
                 Customers = value,
                 King = false,
@@ -84,7 +83,6 @@ namespace Simulator
                 Uid = "placeholder",
                 Shield = false
             };
-            return targetData;
         }
         /// <summary>
         /// Always returns exactly three targets, taking real players first and padding with
