@@ -215,21 +215,21 @@ public class AllPlayersLeaderboard : MonoBehaviour
 	public void ShowGlobalTop100()
 	{
 		SingletonBehaviour<Audio>.Instance.Event("ui/general/ui_select");
-		GameObject obj = (GameObject)Instantiate(LeaderboardListPrefab);
+		GameObject listObject = Instantiate(LeaderboardListPrefab);
 		LeaderboardData.LeaderBoardInfo leaderboard = SingletonBehaviour<LeaderboardData>.Instance.GetGlobalLeaderboard();
 		RefreshOwnRevenueAndRank(leaderboard);
-		obj.GetComponentInChildren<LeaderboardList>().SetData(leaderboard);
-		obj.GetComponentInChildren<LeaderboardList>().TitleText.text = "Global top 100";
+		listObject.GetComponentInChildren<LeaderboardList>().SetData(leaderboard);
+		listObject.GetComponentInChildren<LeaderboardList>().TitleText.text = "Global top 100";
 	}
 
 	public void ShowLocalTop100()
 	{
 		SingletonBehaviour<Audio>.Instance.Event("ui/general/ui_select");
-		GameObject obj = (GameObject)Instantiate(LeaderboardListPrefab);
+		GameObject listObject = Instantiate(LeaderboardListPrefab);
 		// With no board for the player's locale the list opens empty.
 		LeaderboardData.LeaderBoardInfo leaderboard = SingletonBehaviour<LeaderboardData>.Instance.GetLocalLeaderboard(GameProgress.Current.Locale) ?? new LeaderboardData.LeaderBoardInfo();
 		RefreshOwnRevenueAndRank(leaderboard);
-		obj.GetComponentInChildren<LeaderboardList>().SetData(leaderboard);
-		obj.GetComponentInChildren<LeaderboardList>().TitleText.text = GameProgress.Current.Locale + " top 100";
+		listObject.GetComponentInChildren<LeaderboardList>().SetData(leaderboard);
+		listObject.GetComponentInChildren<LeaderboardList>().TitleText.text = GameProgress.Current.Locale + " top 100";
 	}
 }

@@ -25,7 +25,7 @@ public class BusinessEarnsPer : BusinessUIComponent
     /// </summary>
     private BigInt CalculateEarnings(int level, BigInt earningsPerMinute, out string tail)
     {
-        var potentialEarningsPerSecondCycleTime = (BigInt)0;
+        var earnings = (BigInt)0;
         tail = string.Empty;
         var cycleTime = Economy.Model.CycleTime(Business, level);
 
@@ -33,7 +33,7 @@ public class BusinessEarnsPer : BusinessUIComponent
         {
             // Example: 600 per minute with a cycle time of 100 gives 600 * 100 / 6000 = 10.
             // Multiplying before dividing stops BigInt integer division from truncating early.
-            potentialEarningsPerSecondCycleTime = earningsPerMinute * (BigInt)cycleTime / (BigInt)6000;
+            earnings = earningsPerMinute * (BigInt)cycleTime / (BigInt)6000;
             tail = string.Empty;
         }
         else
@@ -41,28 +41,28 @@ public class BusinessEarnsPer : BusinessUIComponent
             switch (Period)
             {
                 case TimePeriod.Cycle:
-                    potentialEarningsPerSecondCycleTime = Economy.Model.EarningsPerCycle(Business, level);
+                    earnings = Economy.Model.EarningsPerCycle(Business, level);
                     break;
                 case TimePeriod.Second:
                     // Integer division, so a rate under 60 per minute shows 0/s.
-                    potentialEarningsPerSecondCycleTime = earningsPerMinute / (BigInt)60;
+                    earnings = earningsPerMinute / (BigInt)60;
                     tail = "/s";
                     break;
                 case TimePeriod.Minute:
-                    potentialEarningsPerSecondCycleTime = earningsPerMinute;
+                    earnings = earningsPerMinute;
                     tail = "/min";
                     break;
                 case TimePeriod.Hour:
-                    potentialEarningsPerSecondCycleTime = earningsPerMinute * (BigInt)60;
+                    earnings = earningsPerMinute * (BigInt)60;
                     tail = "/h";
                     break;
                 case TimePeriod.Day:
-                    potentialEarningsPerSecondCycleTime = earningsPerMinute * (BigInt)60 * (BigInt)24;
+                    earnings = earningsPerMinute * (BigInt)60 * (BigInt)24;
                     tail = "/day";
                     break;
             }
         }
-        return potentialEarningsPerSecondCycleTime;
+        return earnings;
     }
 
     protected override void OnBusinessUpdate()

@@ -61,14 +61,14 @@ public class BusinessInfoManager : MonoBehaviour
                     // The index counts sibling BusinessInfoManagers before this transform. Sibling
                     // order decides which business a row shows, so reordering rows changes their
                     // keys.
-                    foreach (Transform parent in transform.parent.transform)
+                    foreach (Transform sibling in transform.parent.transform)
                     {
-                        if (parent == transform)
+                        if (sibling == transform)
                         {
                             break;
                         }
 
-                        if (parent.GetComponent<BusinessInfoManager>() != null)
+                        if (sibling.GetComponent<BusinessInfoManager>() != null)
                         {
                             ownIndex++;
                         }

@@ -9,27 +9,27 @@ public class BusinessSynergyProgress : BusinessUIComponent
     protected override void OnBusinessUpdate()
     {
         int currentBonus, nextBonus, current, max;
-        string terribleString = string.Empty;
-        float terribleFloat = 0f;
+        string progressText = string.Empty;
+        float fillAmount = 0f;
         Economy.Synergies.CalculateSynergyProgress(Business.Key, out current, out max, out currentBonus, out nextBonus);
         // Guarding on max avoids division by zero. Example: 2 of 5 fills 0.4. With no steps the
         // bar is empty and the text reads "NA".
         if (max > 0)
         {
-            terribleFloat = current / (float)max;
-            terribleString = current + " of " + max;
+            fillAmount = current / (float)max;
+            progressText = current + " of " + max;
         }
         else
         {
-            terribleFloat = 0f;
-            terribleString = "NA";
+            fillAmount = 0f;
+            progressText = "NA";
         }
-        GetComponent<Image>().fillAmount = terribleFloat;
+        GetComponent<Image>().fillAmount = fillAmount;
         // The text is optional, and only the first one found is set.
         TMPro.TextMeshProUGUI textbox = GetComponentInChildren<TMPro.TextMeshProUGUI>();
         if (textbox != null)
         {
-            textbox.text = terribleString;
+            textbox.text = progressText;
         }
     }
 }

@@ -21,9 +21,9 @@ public class BusinessTaskStateActivator : BusinessStateActivator
             {
                 if (task is SYRIVO.GameShared.UpgradeBusiness_B_X_TimesTaskTracker)
                 {
-                    var tt = task as SYRIVO.GameShared.UpgradeBusiness_B_X_TimesTaskTracker;
+                    var upgradeTask = task as SYRIVO.GameShared.UpgradeBusiness_B_X_TimesTaskTracker;
                     // Matched by business key only. Other task types are ignored.
-                    if (tt.GetBusinessKey() == Data.Key)
+                    if (upgradeTask.GetBusinessKey() == Data.Key)
                     {
                         show++;
                     }
@@ -45,8 +45,8 @@ public class BusinessTaskStateActivator : BusinessStateActivator
             {
                 if (task is SYRIVO.GameShared.UpgradeBusiness_B_X_TimesTaskTracker)
                 {
-                    var tt = task as SYRIVO.GameShared.UpgradeBusiness_B_X_TimesTaskTracker;
-                    if (tt.GetBusinessKey() == Data.Key)
+                    var upgradeTask = task as SYRIVO.GameShared.UpgradeBusiness_B_X_TimesTaskTracker;
+                    if (upgradeTask.GetBusinessKey() == Data.Key)
                     {
                         hasTaskForBusiness = true;
                     }

@@ -25,10 +25,10 @@ public class BusinessTokenProgressBar : BusinessUIComponent
 			var now = TimeUtility.EpochMilliSeconds ();
 			// CycleTime is multiplied by 10 to give this timer's unit.
 			float cycleTime = Model.CycleTime (Data) * 10;
-			float realcycleTime = now - m_lastProduction;
+			float elapsedTime = now - m_lastProduction;
 			// Wrapping by the cycle length lets the bar loop without a fresh LastProduction.
 			// Example: 25,000 elapsed with a 10,000 cycle gives 0.5.
-			float part = realcycleTime % cycleTime;
+			float part = elapsedTime % cycleTime;
 			var newFillAmount = Mathf.Min(1,part/cycleTime);
 			// A drop in fill means a cycle just ended, so particles and a cash popup for one
 			// cycle's earnings are shown.

@@ -68,17 +68,17 @@ public class BusinessUIComponent : MonoBehaviour
     {
     }
 
-    private void OnBusinessUpdateWrapper(BusinessData obj)
+    private void OnBusinessUpdateWrapper(BusinessData business)
     {
         // The first event for this key while Data is null re-resolves the manager, so Data picks
         // up the new record.
-        if (Data == null && obj.Key == Manager.BusinessKey)
+        if (Data == null && business.Key == Manager.BusinessKey)
         {
             Manager.SetBusiness(Manager.BusinessKey);
             
         }
         // Only events for the data the manager currently holds refresh this piece.
-        if (obj == Data)
+        if (business == Data)
         {
             OnBusinessUpdate();
         }

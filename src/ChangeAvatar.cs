@@ -50,9 +50,9 @@ public class ChangeAvatar : MonoBehaviour
 
     public void Close()
     {
-        // The avatar string is sent as attribute 3 on close, so edits made while open are saved
-        // once here.
-        var op = Economy.Engine.AddOperation(SYRIVO.GameShared.Operation.OperationType.SetAttribute, 3, GameProgress.Current.AvatarData);
+        // The avatar string is sent as the avatar attribute on close, so edits made while open are
+        // saved once here.
+        Economy.Engine.AddOperation(SYRIVO.GameShared.Operation.OperationType.SetAttribute, SYRIVO.GameShared.Operation.Attribute_Avatar, GameProgress.Current.AvatarData);
 
         if (m_onClose != null)
         {

@@ -68,13 +68,13 @@ public class CheatMenu : MonoBehaviour
 	}
 
 	private void SetButtonTitle(string key, string title) {
-		GameObject b = m_buttons [key];
-		b.GetComponentInChildren<TextMeshProUGUI> (true).text = title;
+		GameObject button = m_buttons [key];
+		button.GetComponentInChildren<TextMeshProUGUI> (true).text = title;
 	}
 
 	private void SetButtonColor(string key, Color color) {
-		GameObject b = m_buttons [key];
-		b.GetComponent<Image>().color = color;
+		GameObject button = m_buttons [key];
+		button.GetComponent<Image>().color = color;
 	}
 
 	/// <summary>
@@ -125,20 +125,20 @@ public class CheatMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// func reads the state and action writes it, so the title and colour always follow the value
-	/// read back after the toggle.
+	/// readState reads the state and writeState writes it, so the title and colour always follow the
+	/// value read back after the toggle.
 	/// </summary>
-	private void CreateStateButton(int page, string buttonName, string buttonTitle, Func<bool> func, Action<bool> action) {
-		AddCheatButton (page, buttonName, buttonTitle + (func() ? " On" : " Off"), () => {
-			action(!func());
-			SetButtonTitle(buttonName, buttonTitle + (func() ? " On" : " Off"));
-			Color c = Color.black;
-			if (func()) {
-				c = c.FromU32 (0x44BB44);
+	private void CreateStateButton(int page, string buttonName, string buttonTitle, Func<bool> readState, Action<bool> writeState) {
+		AddCheatButton (page, buttonName, buttonTitle + (readState() ? " On" : " Off"), () => {
+			writeState(!readState());
+			SetButtonTitle(buttonName, buttonTitle + (readState() ? " On" : " Off"));
+			Color color = Color.black;
+			if (readState()) {
+				color = color.FromU32 (0x44BB44);
 			} else {
-				c = c.FromU32 (0xBB4444);
+				color = color.FromU32 (0xBB4444);
 			}
-			SetButtonColor (buttonName, c);
+			SetButtonColor (buttonName, color);
 		});
 	}
 
@@ -148,38 +148,38 @@ public class CheatMenu : MonoBehaviour
 	/// </summary>
 	private static void ResetDailyTasks()
 	{
-		var p = SingletonPersistentBehaviour<GameProgress>.Instance.Player;
-		p.SetFlag (64L);
-		p.TaskData = new List<String> ();
+		var player = SingletonPersistentBehaviour<GameProgress>.Instance.Player;
+		player.SetFlag (PlayerFlags.InitialTaskComplete);
+		player.TaskData = new List<String> ();
 		Economy.Engine.Tasks.ResetTasks ();
 		if (SingletonBehaviour<TaskOverlay>.Instance != null) {
 			SingletonBehaviour<TaskOverlay>.Instance.ResetTaskDetails ();
 		}
-		p.LastScheduledHardTaskUpdate = 0;
-		p.LastScheduledEasyTaskUpdate = 0;
+		player.LastScheduledHardTaskUpdate = 0;
+		player.LastScheduledEasyTaskUpdate = 0;
 	}
 
 	private void CreateFlagCheatButtons()
 	{
 		AddCheatFlagButton ("MapDrops", 1L);
 		AddCheatFlagButton ("NewsTicker", 2L);
-		AddCheatFlagButton ("HardCurrency", 4L);
+		AddCheatFlagButton ("HardCurrency", PlayerFlags.UseHardCurrency);
 		AddCheatFlagButton ("Spinner Doubler", 8L);
-		AddCheatFlagButton ("Spinner Jackpot", 16L);
+		AddCheatFlagButton ("Spinner Jackpot", PlayerFlags.SpinnerJackpotActive);
 		AddCheatFlagButton ("Notification Settings Asked", 32L);
-		AddCheatFlagButton ("Daily Tasks", 64L);
+		AddCheatFlagButton ("Daily Tasks", PlayerFlags.InitialTaskComplete);
 	}
 
 	private void AddCheatFlagButton(string title, long flag)
 	{
-		var p = SingletonPersistentBehaviour<GameProgress>.Instance.Player;
+		var player = SingletonPersistentBehaviour<GameProgress>.Instance.Player;
 		// The lambda keeps the PlayerData read here, so after the player object is replaced the
 		// button toggles the old one.
-		AddCheatButton(2, title, title + (p.IsFlagSet(flag) ? " On" : " Off"), delegate () {
-			if (p.IsFlagSet(flag)) {
-				p.Flags = StateFlags.UnSet(p.Flags, flag);
+		AddCheatButton(2, title, title + (player.IsFlagSet(flag) ? " On" : " Off"), delegate () {
+			if (player.IsFlagSet(flag)) {
+				player.Flags = StateFlags.UnSet(player.Flags, flag);
 			} else {
-				p.SetFlag(flag);
+				player.SetFlag(flag);
 			}
 			UpdateFlagButton(title, flag);
 		});
@@ -188,13 +188,13 @@ public class CheatMenu : MonoBehaviour
 
 	private void UpdateFlagButton (string title, long flag)
 	{
-		var p = SingletonPersistentBehaviour<GameProgress>.Instance.Player;
-		if (p.IsFlagSet (flag)) {
+		var player = SingletonPersistentBehaviour<GameProgress>.Instance.Player;
+		if (player.IsFlagSet (flag)) {
 			SetButtonColor(title, Color.green);
 		} else {
 			SetButtonColor(title, Color.red);
 		}
-		SetButtonTitle (title, title + (p.IsFlagSet (flag) ? " On" : " Off"));
+		SetButtonTitle (title, title + (player.IsFlagSet (flag) ? " On" : " Off"));
 	}
 
 	/// <summary>
@@ -202,21 +202,21 @@ public class CheatMenu : MonoBehaviour
 	/// </summary>
 	private void AddCheatButton(int panel, string key, string title, System.Action action)
 	{
-		GameObject b = Instantiate(CheatButtonTemplate);
-		b.SetActive (true);
+		GameObject button = Instantiate(CheatButtonTemplate);
+		button.SetActive (true);
 
 		if (panel == 1) {
-			b.transform.SetParent (CheatPanel_1.transform, false);
+			button.transform.SetParent (CheatPanel_1.transform, false);
 		} else {
-			b.transform.SetParent (CheatPanel_2.transform, false);
+			button.transform.SetParent (CheatPanel_2.transform, false);
 		}
 
-		b.name = title;
+		button.name = title;
 
-		b.GetComponentInChildren<TextMeshProUGUI>(true).text = title;
-		b.GetComponent<Button>().onClick.RemoveAllListeners();
-		b.GetComponent<Button>().onClick.AddListener(() => { action(); });
-		m_buttons [key] = b;
+		button.GetComponentInChildren<TextMeshProUGUI>(true).text = title;
+		button.GetComponent<Button>().onClick.RemoveAllListeners();
+		button.GetComponent<Button>().onClick.AddListener(() => { action(); });
+		m_buttons [key] = button;
 	}
 
 	/// <summary>
@@ -258,10 +258,10 @@ public class CheatMenu : MonoBehaviour
 		Close();
 	}
 
-	private void SetCheatTexts(Text t, int minutes) {
+	private void SetCheatTexts(Text label, int minutes) {
 		BigInt money = Economy.Model.CalculatePlayerEarningsPerSecond (GameProgress.Current);
 		// Earnings per second × 60 × minutes. Example: 10/s for 30 minutes gives 18,000.
-		t.text = "" + minutes + "min\n$" + (money * 60 * minutes ).Money();
+		label.text = "" + minutes + "min\n$" + (money * 60 * minutes ).Money();
 	}
 
 	public void CashForMinutes(int minutes)
@@ -271,9 +271,9 @@ public class CheatMenu : MonoBehaviour
 		GameProgress.Current.CheatsUsed = true;
 	}
 
-	public void CustomersCheat(int c)
+	public void CustomersCheat(int customers)
 	{
-		Economy.Model.AddCustomers(c);
+		Economy.Model.AddCustomers(customers);
 		GameProgress.Current.CheatsUsed = true;
 	}
 

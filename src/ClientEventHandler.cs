@@ -43,8 +43,8 @@ public class ClientEventHandler : IEvents {
 		GameProgress.OnIndustryPerkUpdated.Invoke(industryPerk);
 	}
 
-	public void OnRecalculateEarnings(BusinessData bd) {
-		GameProgress.OnRecalculateEarnings.Invoke(bd);
+	public void OnRecalculateEarnings(BusinessData business) {
+		GameProgress.OnRecalculateEarnings.Invoke(business);
 	}
 
 	public void OnPlayerLevelUp(PlayerLevelConfigurationRow levelUpData) {

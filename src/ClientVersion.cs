@@ -16,12 +16,12 @@ public class ClientVersion
 
 	public const string VersionFilename = "clientversion.json";
 
-	public static long ConvertVersionStringToNumber (string v)
+	public static long ConvertVersionStringToNumber (string version)
 	{
-		string[] parts = v.Split ('.');
+		string[] parts = version.Split ('.');
 		// Anything other than three dot-separated parts logs an error and yields 0.
 		if (parts.Length != 3) {
-			UnityEngine.Debug.LogError ("Invalid client version string: " + v);
+			UnityEngine.Debug.LogError ("Invalid client version string: " + version);
 			return 0;
 		}
 		// Each part gets four decimal digits, e.g. "1.2.3" gives 100020003. A non-numeric part
@@ -31,14 +31,14 @@ public class ClientVersion
 		+ int.Parse (parts[2]);
 	}
 
-	public static bool GetRequiredVersion(out VersionInformation v)
+	public static bool GetRequiredVersion(out VersionInformation versionInfo)
 	{
-		v = null;
+		versionInfo = null;
 		try {
 			string data = SingletonPersistentBehaviour<GameData>.Instance.DataLoader.FileHandler.Load (VersionFilename);
-			v = JsonUtil.Decode<VersionInformation> (data);
+			versionInfo = JsonUtil.Decode<VersionInformation> (data);
 			// A null decode returns false without the dialog. Only an exception shows it.
-			return v != null;
+			return versionInfo != null;
 		} catch (Exception) {
 			SingletonPersistentBehaviour<PopupFactory>.Instance.ShowServerErrorDialog("Could not verify client version.");
 			return false;

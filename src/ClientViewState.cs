@@ -178,12 +178,12 @@ public class ClientViewState : SingletonBehaviour<ClientViewState>, IViewState {
             case "Home":
                 // Zooms to the player's first market, using the camera's parent space and keeping
                 // the camera's current z.
-                GameObject go = SingletonBehaviour<WorldMap>.Instance.MarketObjects[Economy.Model.Player.Markets[0].Code];
-                Vector3 newPos = go.transform.position;
+                GameObject homeMarket = SingletonBehaviour<WorldMap>.Instance.MarketObjects[Economy.Model.Player.Markets[0].Code];
+                Vector3 homeMarketPosition = homeMarket.transform.position;
                 float zPos = SingletonBehaviour<WorldMap>.Instance.WorldCamera.transform.position.z;
-                var klu = SingletonBehaviour<WorldMap>.Instance.WorldCamera.transform.parent.InverseTransformPoint(newPos);
-                klu.z = zPos;
-                MapPanning.ZoomToWorldPosition(WorldMap.ZoomLevel.Region, klu);
+                var targetPosition = SingletonBehaviour<WorldMap>.Instance.WorldCamera.transform.parent.InverseTransformPoint(homeMarketPosition);
+                targetPosition.z = zPos;
+                MapPanning.ZoomToWorldPosition(WorldMap.ZoomLevel.Region, targetPosition);
                 break;
 
             default:

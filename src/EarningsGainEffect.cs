@@ -35,7 +35,7 @@ public class EarningsGainEffect : MonoBehaviour
     }
 
 
-    private void UpdateEarningsEffect(BusinessData obj)
+    private void UpdateEarningsEffect(BusinessData business)
     {
         var percent = Economy.PlayerLevel.GetPercentageToNextLevel();
         if (percent > m_lastPercentage)

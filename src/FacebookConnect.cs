@@ -105,8 +105,8 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
             // The file name is a hash of the id plus a fixed suffix, so the same id always maps to
             // the same file and a new picture overwrites the old one. The hash is an int and can
             // be negative, giving a name that starts with "-".
-            int nameSkipper = Animator.StringToHash(id + "fd&#GD8");
-            string path = JsonUtil.LocalFullname(nameSkipper + ".png");
+            int nameHash = Animator.StringToHash(id + "fd&#GD8");
+            string path = JsonUtil.LocalFullname(nameHash + ".png");
             File.WriteAllBytes(path, data);
             GameProgress.OnFBProfilePictureUpdated.Invoke(id);
         }
@@ -189,7 +189,7 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
                             // Facebook is connected to this or new account
                             if (GameProgress.Current != null && !GameProgress.Current.FacebookLoginRewardGiven)
                             {
-                                BTAdjust.SendEvent("vnul60");
+                                BTAdjust.SendEvent(BTAdjust.CODE_FACEBOOK_SIGN_UP);
                                 Economy.Engine.Rewards.ClaimFacebookLoginRewards();
                                 PopupFactory.Instance.ShowConnectedToFacebookPopup();
                             }
@@ -258,8 +258,7 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
     public string GetBeaconCreadentialToken()
     {
         // Requires a current access token, which is only present after a login.
-        string token = FacebookNetworkCredentialsBuilder.Create(AccessToken.CurrentAccessToken.TokenString).GetCredentials();
-        return token;
+        return FacebookNetworkCredentialsBuilder.Create(AccessToken.CurrentAccessToken.TokenString).GetCredentials();
     }
 
     public void ConnectFBToHatch()
@@ -312,8 +311,7 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
         if (string.IsNullOrEmpty(result.Error))
         {
             Dictionary<string, object> dict = Facebook.MiniJSON.Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-            List<object> data = new List<object>();
-            data = (List<object>)dict["data"];
+            List<object> data = (List<object>)dict["data"];
 
             List<string> friends = new List<string>();
             // Each entry in "data" must be a dictionary with a string "id", or the cast throws.
@@ -379,8 +377,7 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
         if (FB.IsLoggedIn)
         {
             AccessToken accessToken = AccessToken.CurrentAccessToken;
-            string fbID = accessToken.UserId;
-            return fbID;
+            return accessToken.UserId;
         }
         else
         {

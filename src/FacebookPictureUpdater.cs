@@ -13,8 +13,7 @@ public class FacebookPictureUpdater : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
-		EnvironmentSettings instance = SingletonBehaviour<EnvironmentSettings>.Instance;
-		if (!instance.NoNetwork)
+		if (!SingletonBehaviour<EnvironmentSettings>.Instance.NoNetwork)
 		{
 			GameProgress.OnFBProfilePictureUpdated += RefreshWithId;
 			GameProgress.OnFBStatusChanged += Refresh;

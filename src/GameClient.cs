@@ -184,22 +184,22 @@ public class GameClient : SingletonBehaviour<GameClient> {
 	/// When not logged in, the handler runs at once, inside this call, with the request's current
 	/// Response.
 	/// </summary>
-	public void Submit<T>(GameObject obj, RequestBase<T> request, Action<GameRequestError,T> handler, float timeout = cTimeOut){
+	public void Submit<T>(GameObject caller, RequestBase<T> request, Action<GameRequestError,T> handler, float timeout = cTimeOut){
 		if (!this.IsLoggedIn) {
-			Debug.LogWarning ("Not logged in while trying to submit a request from " + obj.name);
+			Debug.LogWarning ("Not logged in while trying to submit a request from " + caller.name);
 			handler (GameRequestError.NotLoggedInError, request.Response);
 		} else {
 			// This fires here and again from StartRequest if the request passes 3 seconds.
 			OnLongrunningRequest();
-			StartCoroutine (CoRequest<RequestBase<T>,T> (obj, request, handler, timeout));
+			StartCoroutine (CoRequest<RequestBase<T>,T> (caller, request, handler, timeout));
 		}
 	}
 
 	/// <summary>
 	/// Unlike Submit, this does not check IsLoggedIn or fire OnLongrunningRequest.
 	/// </summary>
-	public IEnumerator Run<T>(GameObject obj, RequestBase<T> request, Action<GameRequestError,T> handler, float timeout = cTimeOut) where T:ResponseBase{
-		yield return StartCoroutine (CoRequest<RequestBase<T>,T>(obj, request, handler, timeout));
+	public IEnumerator Run<T>(GameObject caller, RequestBase<T> request, Action<GameRequestError,T> handler, float timeout = cTimeOut) where T:ResponseBase{
+		yield return StartCoroutine (CoRequest<RequestBase<T>,T>(caller, request, handler, timeout));
 	}
 
 	public void Logout(){
@@ -218,11 +218,8 @@ public class GameClient : SingletonBehaviour<GameClient> {
         bool finished = false;
 		float startTime = Time.realtimeSinceStartup;
 
-        string refreshToken = null;
-        string beaconFBToken = null;
-
-        refreshToken = SingletonPersistentBehaviour<GameProgress>.Instance.GetCurrentAccount().RefreshToken;
-        beaconFBToken = SingletonPersistentBehaviour<GameProgress>.Instance.GetCurrentAccount().BeaconFBToken;
+        string refreshToken = SingletonPersistentBehaviour<GameProgress>.Instance.GetCurrentAccount().RefreshToken;
+        string beaconFBToken = SingletonPersistentBehaviour<GameProgress>.Instance.GetCurrentAccount().BeaconFBToken;
 
         // The order sets priority: a pending Facebook token first, then a stored refresh token,
         // and otherwise a new player is registered.
@@ -361,14 +358,12 @@ public class GameClient : SingletonBehaviour<GameClient> {
         Debug.LogWarning("Failed to restore Hatch user session: " + errorCode);
 
         callback(false);
-        bool finished = true;
-        return finished;
+        return true;
     }
 
     private static bool SessionRestoreSuccess(Action<bool> callback) {
         callback(true);
-        bool finished = true;
-        return finished;
+        return true;
     }
 
 	public IEnumerator CoLogin(Action<bool> callback){
@@ -433,10 +428,10 @@ public class GameClient : SingletonBehaviour<GameClient> {
 		callback (false);
 	}
 
-	private IEnumerator CoRequest<N, K>(GameObject obj, N req, Action<GameRequestError, K> handler, float timeOut = cTimeOut) where N:RequestBase<K>{
+	private IEnumerator CoRequest<N, K>(GameObject caller, N req, Action<GameRequestError, K> handler, float timeOut = cTimeOut) where N:RequestBase<K>{
 		yield return StartCoroutine (StartRequest<K> (req, timeOut));
 		// A destroyed caller object gets no callback, and the result is dropped.
-		if (obj) {
+		if (caller) {
 			handler (req.ErrorCode, req.Response);
 		}
 	}
@@ -513,8 +508,7 @@ public class GameClient : SingletonBehaviour<GameClient> {
 		});	
 		
 		dataHolder.Process(()=>{ 
-			ResponseHolder<T> data = SYRIVO.GameShared.JsonUtil.Decode<ResponseHolder<T>> (strResp);
-			return data;
+			return SYRIVO.GameShared.JsonUtil.Decode<ResponseHolder<T>> (strResp);
 		});
 		
 	}

@@ -445,7 +445,7 @@ public class GameProgress : SingletonPersistentBehaviour<GameProgress> {
                 }
                 Analytics.Instance.Event(AnalyticsEventType.SESSION_START);
                 Analytics.Instance.AddParameter("last_session", elapsed);
-                Analytics.Instance.AddParameter("friends", (long)FacebookHandler.Instance.Cache.FriendList.Count);
+                Analytics.Instance.AddParameter("friends", FacebookHandler.Instance.Cache.FriendList.Count);
                 Analytics.Instance.AddCashParameter("cash_gained", Economy.Model.LastEarnings);
                 Analytics.Instance.Write();
 

@@ -61,8 +61,7 @@ public class InitializationProgress : SingletonPersistentBehaviour<Initializatio
 	/// </summary>
 	void RestartInitialization()
 	{
-		var popuplFactory = PopupFactory.Instance as PopupFactory;
-		popuplFactory.ShowServerSelectionPopup();
+		PopupFactory.Instance.ShowServerSelectionPopup();
 	}
 
 	void Update()
@@ -80,8 +79,7 @@ public class InitializationProgress : SingletonPersistentBehaviour<Initializatio
 			
 			// Failed is never left, so the error dialog is shown once and Update stops here.
 			case Status.Failed:
-				var popuplFactory = PopupFactory.Instance as PopupFactory;
-				popuplFactory.ShowServerErrorDialog("Initialization error!\n" + m_errorStatus);
+				PopupFactory.Instance.ShowServerErrorDialog("Initialization error!\n" + m_errorStatus);
 				enabled = false;
 				break;
 
@@ -310,8 +308,7 @@ public class InitializationProgress : SingletonPersistentBehaviour<Initializatio
       // is required, the endless loop keeps the init sequence parked behind the dialog for good.
       if (required > current)
       {
-        var popuplFactory = PopupFactory.Instance as PopupFactory;
-        var popup = popuplFactory.CreateUpdateRequiredDialog();
+        var popup = PopupFactory.Instance.CreateUpdateRequiredDialog();
 
         string url = (Application.platform == RuntimePlatform.Android) 
 					? requiredVersion.url_android : requiredVersion.url_ios;
@@ -327,8 +324,7 @@ public class InitializationProgress : SingletonPersistentBehaviour<Initializatio
       // Maintenance blocks in the same endless way, after the update check.
       if (requiredVersion.maintenance)
       {
-        var popuplFactory = PopupFactory.Instance as PopupFactory;
-        popuplFactory.CreateMaintenanceDialog();
+        PopupFactory.Instance.CreateMaintenanceDialog();
 
         while (true)
         {

@@ -20,8 +20,8 @@ public class InternalPlaybackEngine : MonoBehaviour
     if (GameData.Instance.Data != null)
     {
       string encoded = JsonUtil.Encode(GameProgress.Current);
-      SYRIVO.GameShared.PlayerData pd = JsonUtil.Decode<SYRIVO.GameShared.PlayerData>(encoded);
-      m_engine = new SYRIVO.GameShared.Engine(GameData.Instance.Data, pd, new SYRIVO.GameShared.DummyEventHandler(), new SYRIVO.GameShared.DummyAnalyticsHandler(), new SYRIVO.GameShared.DummyServerDataHandler());
+      SYRIVO.GameShared.PlayerData playerData = JsonUtil.Decode<SYRIVO.GameShared.PlayerData>(encoded);
+      m_engine = new SYRIVO.GameShared.Engine(GameData.Instance.Data, playerData, new SYRIVO.GameShared.DummyEventHandler(), new SYRIVO.GameShared.DummyAnalyticsHandler(), new SYRIVO.GameShared.DummyServerDataHandler());
     }
   }
 

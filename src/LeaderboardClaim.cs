@@ -120,14 +120,14 @@ public class LeaderboardClaim : MonoBehaviour
 	{
 		if (reward.Spins > 0)
 		{
-			LeaderboardReward spins = (LeaderboardReward)Instantiate(RewardPrefab);
+			LeaderboardReward spins = Instantiate(RewardPrefab);
 			spins.transform.SetParent(parent, false);
 			spins.SpinsImage.gameObject.SetActive(true);
 			spins.RewardText.text = string.Empty + reward.Spins;
 		}
 		if (reward.Cash > 0)
 		{
-			LeaderboardReward cash = (LeaderboardReward)Instantiate(RewardPrefab);
+			LeaderboardReward cash = Instantiate(RewardPrefab);
 			cash.transform.SetParent(parent, false);
 			cash.CashImage.gameObject.SetActive(true);
 			// Cash is multiplied by 100 before formatting.
@@ -135,7 +135,7 @@ public class LeaderboardClaim : MonoBehaviour
 		}
 		if (reward.RevenueMinutes > 0)
 		{
-			LeaderboardReward revenueMinutes = (LeaderboardReward)Instantiate(RewardPrefab);
+			LeaderboardReward revenueMinutes = Instantiate(RewardPrefab);
 			revenueMinutes.transform.SetParent(parent, false);
 			revenueMinutes.CashImage.gameObject.SetActive(true);
 			// Shown as the reward minutes times the player's current earnings, so the displayed
@@ -144,21 +144,21 @@ public class LeaderboardClaim : MonoBehaviour
 		}
 		if (reward.HardCurrency > 0)
 		{
-			LeaderboardReward hc = (LeaderboardReward)Instantiate(RewardPrefab);
-			hc.transform.SetParent(parent, false);
-			hc.HardCurrencyImage.gameObject.SetActive(true);
-			hc.RewardText.text = string.Empty + reward.HardCurrency;
+			LeaderboardReward hardCurrency = Instantiate(RewardPrefab);
+			hardCurrency.transform.SetParent(parent, false);
+			hardCurrency.HardCurrencyImage.gameObject.SetActive(true);
+			hardCurrency.RewardText.text = string.Empty + reward.HardCurrency;
 		}
 		if (reward.Customers > 0)
 		{
-			LeaderboardReward customers = (LeaderboardReward)Instantiate(RewardPrefab);
+			LeaderboardReward customers = Instantiate(RewardPrefab);
 			customers.transform.SetParent(parent, false);
 			customers.CustomersImage.gameObject.SetActive(true);
 			customers.RewardText.text = SYRIVO.GameShared.Format.Customers(reward.Customers);
 		}
 		if (reward.InnovationTokens > 0)
 		{
-			LeaderboardReward innovationTokens = (LeaderboardReward)Instantiate(RewardPrefab);
+			LeaderboardReward innovationTokens = Instantiate(RewardPrefab);
 			innovationTokens.transform.SetParent(parent, false);
 			innovationTokens.InnovationTokensImage.gameObject.SetActive(true);
 			innovationTokens.RewardText.text = string.Empty + reward.InnovationTokens;

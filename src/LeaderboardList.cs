@@ -19,7 +19,7 @@ public class LeaderboardList : MonoBehaviour {
 	/// </summary>
 	public void SetData(LeaderboardData.LeaderBoardInfo players) {
 		int rank = 1;
-		int index = -1;
+		int ownRank = -1;
 		foreach (LeaderboardData.LeaderboardEntry entry in players.LeaderboardEntries) {
 			GameObject row = Instantiate(ListItemPrefab);
 			m_rows.Add(row);
@@ -27,18 +27,18 @@ public class LeaderboardList : MonoBehaviour {
 			PlayerRow player = row.GetComponent<PlayerRow>();
 			bool own = entry.UID == GameProgress.Current.UID;
 			if (own) {
-				// index is the 1-based rank of the player's own row and stays -1 when the player
+				// ownRank is the 1-based rank of the player's own row and stays -1 when the player
 				// is not in the list, which skips the scroll below.
-				index = rank;
+				ownRank = rank;
 			}
 			LeaderboardList.leaderboardEntryToPlayerRow (entry, player, rank, own, true);
 			rank++;
 		}
 		// Scroll so the own row is roughly in view: 1 is the top of a ScrollRect. Example: own
 		// rank 25 of 100 gives 0.25, so the position is 0.75. Rank N gives 0, the bottom.
-		if (index >= 0) {
+		if (ownRank >= 0) {
 			float count = players.LeaderboardEntries.Count;
-			float normalizedRow = index / count;
+			float normalizedRow = ownRank / count;
 			GetComponentInChildren<ScrollRect> ().verticalNormalizedPosition = 1 - normalizedRow;
 		}
 	}

@@ -172,14 +172,14 @@ public class LevelUp : MonoBehaviour
 		}
 	}
 
-	public void ClaimReward(GameObject obj)
+	public void ClaimReward(GameObject envelope)
 	{
 		// Hides the previously opened envelope, so at most one opened envelope stays on screen.
 		if (m_lastActivated != null)
 		{
 			m_lastActivated.SetActive(false);
 		}
-		m_lastActivated = obj;
+		m_lastActivated = envelope;
 		m_activeButtons--;
 	}
 

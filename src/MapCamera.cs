@@ -81,9 +81,9 @@ public class MapCamera : MonoBehaviour {
 		}
 	}
 
-	public void AddForce (Vector3 f)
+	public void AddForce (Vector3 force)
 	{
-		m_moveVelocity += f * Time.deltaTime;
+		m_moveVelocity += force * Time.deltaTime;
 	}
 
 	// Size of the view frustum at the current field of view

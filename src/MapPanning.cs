@@ -10,7 +10,7 @@ public class MapPanning : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDr
 {
 	private WorldMap m_map;
 	private Vector3 m_lastVelocity;
-	private MapCamera m_params;
+	private MapCamera m_mapCamera;
 
 	private float m_clickTimer;
 	private Vector2 m_clickPosition;
@@ -21,7 +21,7 @@ public class MapPanning : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDr
 	private void OnEnable ()
 	{
 		m_map = GetComponentInParent<WorldMap>();
-		m_params = m_map.GetComponent<MapCamera>();
+		m_mapCamera = m_map.GetComponent<MapCamera>();
 	}
 
 	private Vector3 PointerToCameraPosition(Vector3 screenPos) {
@@ -35,17 +35,17 @@ public class MapPanning : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDr
 		return localPos;
 	}
 
-	private Vector3 ValidateCameraPosition (Vector3 p)
+	private Vector3 ValidateCameraPosition (Vector3 position)
 	{
-		Vector3 validatedPosition = p;
+		Vector3 validatedPosition = position;
 		validatedPosition.z = m_map.WorldCamera.transform.position.z;
 
-		if (m_params.HorizontalPanningEnabled == false) {
+		if (m_mapCamera.HorizontalPanningEnabled == false) {
 			// If we don't need to pan horizonally,
 			// just lock it in place.
 			validatedPosition.x = m_map.WorldCamera.transform.position.x;
 		}
-		if (m_params.VerticalPanningEnabled == false) {
+		if (m_mapCamera.VerticalPanningEnabled == false) {
 			// If we don't need to pan vertically,
 			// just lock it in place.
 			validatedPosition.y = m_map.WorldCamera.transform.position.y;
@@ -92,15 +92,15 @@ public class MapPanning : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDr
 	public void OnBeginDrag (PointerEventData eventData)
 	{
 		m_lastVelocity = Vector3.zero;
-		m_params.Dragging = true;
+		m_mapCamera.Dragging = true;
 	}
 
 	public void OnEndDrag (PointerEventData eventData)
 	{
 		// AddForce multiplies by deltaTime, so this division lets the fling begin at the last drag
 		// velocity.
-		m_params.AddForce(m_lastVelocity / Time.deltaTime);
-		m_params.Dragging = false;
+		m_mapCamera.AddForce(m_lastVelocity / Time.deltaTime);
+		m_mapCamera.Dragging = false;
 	}
 
 	public static void ZoomToWorldPosition (WorldMap.ZoomLevel zoomLevel, Vector3 position)

@@ -40,21 +40,21 @@ public class MapParticlesManager : SingletonBehaviour<MapParticlesManager>
 		if (m_objects == null) {
 			m_objects = new HashSet<GameObject>();
 		}
-		SpriteRenderer r = obj.GetComponent<SpriteRenderer>();
+		SpriteRenderer spriteRenderer = obj.GetComponent<SpriteRenderer>();
 		// The particle prefab is chosen by sprite name; sprites without a config get no particles.
-		Config c = Particles.Find(x => x.Sprite.name == r.sprite.name);
-		if (c == null) return;
-		GameObject p = null;
+		Config config = Particles.Find(x => x.Sprite.name == spriteRenderer.sprite.name);
+		if (config == null) return;
+		GameObject particleObject = null;
 		// An existing first child is reused as the particle object, so adding twice does not
 		// instantiate twice.
 		if (obj.transform.childCount > 0)
 		{
-			p = obj.transform.GetChild(0).gameObject;
+			particleObject = obj.transform.GetChild(0).gameObject;
 		} else {
-			p = Instantiate(c.Particles);
-			p.transform.SetParent(obj.transform, false);
+			particleObject = Instantiate(config.Particles);
+			particleObject.transform.SetParent(obj.transform, false);
 		}
-		m_objects.Add(p);
+		m_objects.Add(particleObject);
 	}
 
 	public void Remove (GameObject obj)
@@ -87,9 +87,9 @@ public class MapParticlesManager : SingletonBehaviour<MapParticlesManager>
 	}
 
 	private bool IsVisible (GameObject o) {
-		Vector2 v = m_camera.WorldToViewportPoint(o.transform.position);
+		Vector2 viewportPoint = m_camera.WorldToViewportPoint(o.transform.position);
 		// Includes a 10% margin beyond each viewport edge, so particles start just before coming
 		// into view.
-		return v.x > -.1 && v.x < 1.1 && v.y > -.1 && v.y < 1.1;
+		return viewportPoint.x > -.1 && viewportPoint.x < 1.1 && viewportPoint.y > -.1 && viewportPoint.y < 1.1;
 	}
 }

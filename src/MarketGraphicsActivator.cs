@@ -88,7 +88,7 @@ public class MarketGraphicsActivator : MarketUIComponent
 	/// </summary>
 	private void Show()
 	{
-		bool flag = false;
+		bool soundPlayed = false;
 		if (m_hidden)
 		{
 			foreach (Transform item in base.transform)
@@ -110,12 +110,12 @@ public class MarketGraphicsActivator : MarketUIComponent
 					if (Economy.Model.BusinessCount(Market) > 0)
 					{
 						item.gameObject.SetActive(true);
-						GameObject obj = Object.Instantiate(SingletonPersistentBehaviour<CommonPrefabs>.Instance.ProgressUpgradeEffect);
-						obj.transform.SetParent(item, false);
-						if (!flag)
+						GameObject effect = Object.Instantiate(SingletonPersistentBehaviour<CommonPrefabs>.Instance.ProgressUpgradeEffect);
+						effect.transform.SetParent(item, false);
+						if (!soundPlayed)
 						{
 							SingletonBehaviour<Audio>.Instance.Event("ui/general/ui_building");
-							flag = true;
+							soundPlayed = true;
 						}
 					}
 				}
@@ -167,7 +167,7 @@ public class MarketGraphicsActivator : MarketUIComponent
 		else
 		{
 			m_tier = GetTier();
-			if (currentTier())
+			if (IsCurrentTier())
 			{
 				Show();
 			}
@@ -184,7 +184,7 @@ public class MarketGraphicsActivator : MarketUIComponent
 	/// when its tier equals the major level of the lowest business level. Buildings_I (8) also
 	/// covers every major level above 8.
 	/// </summary>
-	private bool currentTier()
+	private bool IsCurrentTier()
 	{
 		if (Economy.Model.BusinessCount(Market) == 0)
 		{

@@ -70,15 +70,15 @@ public class MarketInfoManager : MonoBehaviour
 	/// </summary>
 	private void PlaceholderContent(string placeholderName, GameObject prefab, bool reverse)
 	{
-		Transform transform = base.transform.FindChild(placeholderName);
-		if (transform != null)
+		Transform placeholder = base.transform.FindChild(placeholderName);
+		if (placeholder != null)
 		{
-			GameObject gameObject = Object.Instantiate(prefab);
-			gameObject.transform.SetParent(transform, false);
+			GameObject instance = Object.Instantiate(prefab);
+			instance.transform.SetParent(placeholder, false);
 			if (reverse)
 			{
-				gameObject.transform.SetParent(base.transform, true);
-				transform.transform.SetParent(gameObject.transform, true);
+				instance.transform.SetParent(base.transform, true);
+				placeholder.transform.SetParent(instance.transform, true);
 			}
 		}
 	}

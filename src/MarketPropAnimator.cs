@@ -45,8 +45,8 @@ public class MarketPropAnimator : MonoBehaviour
 	/// </summary>
 	public void TriggerUnlockOnChildren()
 	{
-		GameObject gameObject = Object.Instantiate(SingletonPersistentBehaviour<CommonPrefabs>.Instance.MapPropEffect);
-		m_ps = gameObject.GetComponent<ParticleSystem>();
+		GameObject effect = Object.Instantiate(SingletonPersistentBehaviour<CommonPrefabs>.Instance.MapPropEffect);
+		m_ps = effect.GetComponent<ParticleSystem>();
 		m_ps.transform.SetParent(base.transform, false);
 		foreach (Transform item in base.transform)
 		{
@@ -63,16 +63,16 @@ public class MarketPropAnimator : MonoBehaviour
 	/// to MaxStartDelay. On landing it emits 10 particles at its spot and shakes the world camera.
 	/// The colour fade runs on its own timer, not in the sequence.
 	/// </summary>
-	public void TriggerUnlockingAnimation(GameObject obj)
+	public void TriggerUnlockingAnimation(GameObject prop)
 	{
-		Vector3 original = obj.transform.localPosition;
-		ImageColorAnimator imageColorAnimator = obj.gameObject.AddComponent<ImageColorAnimator>();
+		Vector3 original = prop.transform.localPosition;
+		ImageColorAnimator imageColorAnimator = prop.gameObject.AddComponent<ImageColorAnimator>();
 		Vector3 localPosition = original;
 		localPosition.y += LiftPropBy;
-		obj.transform.localPosition = localPosition;
+		prop.transform.localPosition = localPosition;
 		Sequence s = DOTween.Sequence();
 		s.AppendInterval(Random.Range(0f, MaxStartDelay));
-		s.Append(obj.transform.DOLocalMove(original, DropTime).SetEase(Ease.InQuad));
+		s.Append(prop.transform.DOLocalMove(original, DropTime).SetEase(Ease.InQuad));
 		s.AppendCallback(delegate
 		{
 			m_ps.transform.localPosition = original;

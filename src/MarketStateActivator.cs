@@ -76,60 +76,60 @@ public class MarketStateActivator : MarketUIComponent
 	/// </summary>
 	protected override void OnEconomyUpdate()
 	{
-		int num = 0;
+		int total = 0;
 		if (Owned && Data != null)
 		{
-			num++;
+			total++;
 		}
 		if (NotOwnedCanPurchase && Data == null && Economy.Model.CanPurchase(Market) && Economy.Model.GetConnectionToArea(Market.Code) != ConnectionType.None)
 		{
-			num++;
+			total++;
 		}
 		if (NotOwnedCannotPurchase && Data == null && !Economy.Model.CanPurchase(Market) && Economy.Model.GetConnectionToArea(Market.Code) != ConnectionType.None)
 		{
-			num++;
+			total++;
 		}
 		if (NotOwnedTooFarToPurchase && Data == null && Economy.Model.GetConnectionToArea(Market.Code) == ConnectionType.None)
 		{
-			num++;
+			total++;
 		}
 		if (UpgradesAvailable && Data != null && Economy.Model.CountAvailableUpgrades(Market) > 0)
 		{
-			num++;
+			total++;
 		}
 		if (NoUpgradesAvailable && (Data == null || Economy.Model.CountAvailableUpgrades(Market) == 0))
 		{
-			num++;
+			total++;
 		}
 		if (NoLevelUpsOrUpgradesAvailable && (Data == null || Economy.Model.CountAvailableUpgradesOrLevelUps(Market) == 0))
 		{
-			num++;
+			total++;
 		}
 		if (LevelUpsAvailable && Data != null && Economy.Model.CountAvailableLevelUps(Market) > 0)
 		{
-			num++;
+			total++;
 		}
 		if (NoLevelUpsAvailable && (Data == null || Economy.Model.CountAvailableLevelUps(Market) == 0))
 		{
-			num++;
+			total++;
 		}
 		if (HideOnLevelUpsAvailable && Data != null && Economy.Model.CountAvailableLevelUps(Market) > 0)
 		{
-			num--;
+			total--;
 		}
 		if (MaxedOut && Data != null && Economy.Model.IsAtMaxLevel(Data))
 		{
-			num++;
+			total++;
 		}
 		if (NotMaxedOut && (Data == null || !Economy.Model.IsAtMaxLevel(Data)))
 		{
-			num++;
+			total++;
 		}
-		if (num <= 0)
+		if (total <= 0)
 		{
 			HideAll();
 		}
-		if (num > 0)
+		if (total > 0)
 		{
 			ShowAll();
 		}

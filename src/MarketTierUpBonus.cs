@@ -12,7 +12,7 @@ public class MarketTierUpBonus : MarketUIComponent
 	/// </summary>
 	protected override void OnStart()
 	{
-		int num = Economy.Model.EarningsPerMinuteMarketTierUpgradeWas(Data);
-		GetComponent<TextMeshProUGUI>().text = "+" + num + "%";
+		int bonus = Economy.Model.EarningsPerMinuteMarketTierUpgradeWas(Data);
+		GetComponent<TextMeshProUGUI>().text = "+" + bonus + "%";
 	}
 }

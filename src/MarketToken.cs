@@ -73,9 +73,9 @@ public class MarketToken : MonoBehaviour
 		{
 			int playerRankingForArea = SingletonBehaviour<PlayerRankings>.Instance.GetPlayerRankingForArea(m_area.Code);
 			AreaData areaData = GameProgress.Current.GetAreaData(m_area);
-			int num = ((areaData != null) ? areaData.LastRanking : 999);
-			string text = ((playerRankingForArea > num) ? "-" : ((playerRankingForArea < num) ? "+" : string.Empty));
-			SetText(m_ranking, playerRankingForArea + text);
+			int lastRanking = ((areaData != null) ? areaData.LastRanking : 999);
+			string trend = ((playerRankingForArea > lastRanking) ? "-" : ((playerRankingForArea < lastRanking) ? "+" : string.Empty));
+			SetText(m_ranking, playerRankingForArea + trend);
 		}
 		else
 		{
@@ -167,11 +167,11 @@ public class MarketToken : MonoBehaviour
 	/// </summary>
 	private void RefreshEconomy()
 	{
-		State state = m_state;
+		State previousState = m_state;
 		if (GameProgress.Current.IsMarketOwned(m_area.Code))
 		{
-			int num = Economy.Model.CountAvailableUpgradesOrLevelUps(m_area);
-			if (num > 0)
+			int available = Economy.Model.CountAvailableUpgradesOrLevelUps(m_area);
+			if (available > 0)
 			{
 				m_state = State.UnlockedWithUpgrades;
 			}
@@ -179,7 +179,7 @@ public class MarketToken : MonoBehaviour
 			{
 				m_state = State.UnlockedNoUpgrades;
 			}
-			UpdateBadge(num);
+			UpdateBadge(available);
 		}
 		else if (Economy.Model.CanPurchase(m_area))
 		{
@@ -189,7 +189,7 @@ public class MarketToken : MonoBehaviour
 		{
 			m_state = State.LockedNoMoney;
 		}
-		if (m_state != state)
+		if (m_state != previousState)
 		{
 			ShowElements();
 		}
@@ -223,9 +223,9 @@ public class MarketToken : MonoBehaviour
 		}
 	}
 
-	private void RefreshBusiness(BusinessData obj)
+	private void RefreshBusiness(BusinessData business)
 	{
-		if (obj.MarketCode == m_area.Code)
+		if (business.MarketCode == m_area.Code)
 		{
 			RefreshEconomy();
 			ShowElements();

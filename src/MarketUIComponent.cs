@@ -65,19 +65,19 @@ public class MarketUIComponent : MonoBehaviour
 	{
 	}
 
-	private void OnMarketUpdateWrapper(AreaData obj)
+	private void OnMarketUpdateWrapper(AreaData area)
 	{
 		// Compares by reference, so only a purchase delivering this market's own data object
 		// triggers it. An unowned market has null Data and never matches.
-		if ((object)obj == (object)Data)
+		if (area == Data)
 		{
 			SetMarketColor();
 		}
 	}
 
-	private void OnBusinessUpdateWrapper(BusinessData obj)
+	private void OnBusinessUpdateWrapper(BusinessData business)
 	{
-		if (obj.MarketCode == Market.Code)
+		if (business.MarketCode == Market.Code)
 		{
 			OnBusinessUpdate();
 		}

@@ -63,8 +63,6 @@ public class MarketView : MarketUIComponent
         });
     }
 
-    private static TweenCallback ht;
-
     public void ShowBusinessList()
     {
         // The detail panel is reset offscreen and hidden, so the list always opens in its list

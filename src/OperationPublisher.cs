@@ -149,11 +149,10 @@ class OperationPublisher : SingletonBehaviour<OperationPublisher>, IOperationPub
 			if (Economy.Model.Player.ServerAuthority && EnvironmentSettings.Instance.ServerAuthority) {
 				// A null response means the request itself failed. If the error is not ServerError
 				// it is reported as a timeout.
-				var explination = response != null ? response.info : (error == GameRequestError.ServerError ? "Server error" : "Server timeout");
+				var explanation = response != null ? response.info : (error == GameRequestError.ServerError ? "Server error" : "Server timeout");
 				m_stopPublishing = true;
 
-				var popuplFactory = PopupFactory.Instance as PopupFactory;
-				popuplFactory.ShowServerErrorDialog (explination);
+				PopupFactory.Instance.ShowServerErrorDialog (explanation);
 			}
 		} else {
 			GameProgress.Instance.SetServerTime (response.epochMilliseconds);
@@ -250,11 +249,11 @@ class OperationPublisher : SingletonBehaviour<OperationPublisher>, IOperationPub
 	/// Find the right operationinfo that were returned from the server by posting
 	/// Remove it (else we will end up with tons of operationinfos)
 	/// </summary>
-	public SYRIVO.GameShared.OperationInfo FindAndRemoveOperationInfo(long op)
+	public SYRIVO.GameShared.OperationInfo FindAndRemoveOperationInfo(long operationId)
 	{
 		foreach(SYRIVO.GameShared.OperationInfo info in m_operationInfos)
 		{
-			if (info.Id == op)
+			if (info.Id == operationId)
 			{
 				m_operationInfos.Remove(info);
 				return info;

@@ -55,7 +55,7 @@ public class PerkDetailView : MonoBehaviour
         {
             // A perk the player does not own is previewed at level 1, so its effects show the
             // amounts for a single level.
-            m_level = (1);
+            m_level = 1;
 
             LevelText.text = string.Empty;
             m_currentFillAmount = 0.0f;

@@ -45,16 +45,16 @@ public class PlayerRankings : SingletonBehaviour<PlayerRankings> {
     /// </summary>
     public int GetPlayerRankingForArea(int areaCode) {
 
-        int ret = 1;
+        int rank = 1;
 
         foreach (var a in m_areaRankings[areaCode]) {
             if (a.Player.UID == GameProgress.Current.UID) {
-                return ret;
+                return rank;
             }
-            ret++;
+            rank++;
         }
 
-        return ret;
+        return rank;
     }
 
     public int GetPlayerRanking() {
@@ -63,13 +63,13 @@ public class PlayerRankings : SingletonBehaviour<PlayerRankings> {
 
     public int GetPlayerRanking(string uid) {
 
-        int ret = 1;
+        int rank = 1;
 
         foreach (var a in m_rankedPlayers) {
             if (a.Player.UID == uid) {
-                return ret;
+                return rank;
             }
-            ret++;
+            rank++;
         }
 
         // 999 marks a player not in the rankings.
@@ -157,8 +157,8 @@ public class PlayerRankings : SingletonBehaviour<PlayerRankings> {
     /// <summary>
     /// Sorts by earnings per second, descending; ties keep no fixed order.
     /// </summary>
-    void SortRankingList(List<RankingEntry> l) {
-        l.Sort (
+    void SortRankingList(List<RankingEntry> rankings) {
+        rankings.Sort (
             (RankingEntry a, RankingEntry b) => {
                 if (a.EarningsPerSecond > b.EarningsPerSecond) {
                     return -1;

@@ -18,8 +18,8 @@ public class PlayerRow : MonoBehaviour {
 	/// Clears and re-sets the name text every frame, which forces TextMesh Pro to rebuild the name.
 	/// </summary>
 	void Update () {
-		string n = NameText.text;
+		string text = NameText.text;
 		NameText.text = string.Empty;
-		NameText.text = n;
+		NameText.text = text;
 	}
 }

@@ -65,7 +65,7 @@ public class PopupFactory : SingletonPersistentBehaviour<PopupFactory>
 
 	public void ShowFacebookErrorPopup()
 	{
-		GameObject obj = Instantiate(FacebookErrorPopup);
+		Instantiate(FacebookErrorPopup);
 	}
 
 	/// <summary>
@@ -86,12 +86,12 @@ public class PopupFactory : SingletonPersistentBehaviour<PopupFactory>
 
 	public void ShowAvatarSelectionPopup()
 	{
-		GameObject obj = Instantiate(AvatarSelectionPopup);
+		Instantiate(AvatarSelectionPopup);
 	}
 
 	public void ShowChangeAvatarPopup()
 	{
-		GameObject obj = Instantiate(ChangeAvatarPopup);
+		Instantiate(ChangeAvatarPopup);
 	}
 
 	public void ShowInfoPopup(string text)
@@ -125,8 +125,7 @@ public class PopupFactory : SingletonPersistentBehaviour<PopupFactory>
 
 	public MainMenu ShowMainMenuView()
 	{
-		MainMenu obj = Instantiate(MainMenuView);
-		return obj;
+		return Instantiate(MainMenuView);
 	}
 
 	public GameObject ShowStealPopup()
@@ -146,8 +145,7 @@ public class PopupFactory : SingletonPersistentBehaviour<PopupFactory>
 
 	public YesNoPopup CreateYesNoPopup()
 	{
-		YesNoPopup obj = Instantiate(YesNoPopup);
-		return obj;
+		return Instantiate(YesNoPopup);
 	}
 
 	public ClientUpdateRequired CreateUpdateRequiredDialog()

@@ -14,9 +14,9 @@ public class PvPCheatMenu : MonoBehaviour
 	public TMP_InputField Score;
 	public TextMeshProUGUI Response;
 
-	private void Msg(string t)
+	private void Msg(string message)
 	{
-		Response.text = t;
+		Response.text = message;
 	}
 
 	void Start()

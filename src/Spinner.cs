@@ -129,8 +129,7 @@ public class Spinner : SingletonBehaviour<Spinner>
         // negative once that time has passed.
         DateTime then = TimeUtility.FromEpochSeconds(GameProgress.Current.LastSpinsRewarded);
         DateTime next = then + TimeSpan.FromMinutes(SingletonPersistentBehaviour<GameData>.Instance.Data.GameConfiguration.SpinRewardIntervalMinutes);
-        int seconds = (int)(next - DateTime.UtcNow).TotalSeconds;
-        return seconds;
+        return (int)(next - DateTime.UtcNow).TotalSeconds;
     }
 
     void OnEnable()
@@ -139,9 +138,9 @@ public class Spinner : SingletonBehaviour<Spinner>
         // against the live flag to detect a boost starting or ending.
         m_boostActive = GameProgress.Current.SpinnerBoostActive;
 
-        // Remember whether the flag-128 glove state was already set, so RewardingFinished can
+        // Remember whether the shield-found flag was already set, so RewardingFinished can
         // start the BoxingGlove tutorial exactly once when it first appears.
-        m_boxingGloveWasAvailable = GameProgress.Current.IsFlagSet(128L);
+        m_boxingGloveWasAvailable = GameProgress.Current.IsFlagSet(PlayerFlags.StealTargetShieldFound);
 
         CreateSpinnerSectors();
 
@@ -296,12 +295,12 @@ public class Spinner : SingletonBehaviour<Spinner>
         SpokeConfiguration config = FindConfig(data);
 
         // Throws if no Spokes entry matches data.Sector, since FindConfig returns null.
-        GameObject obj = GameObject.Instantiate(config.Prefab);
-        obj.name = "RewardHandler";
-        m_spokeObjects[sector].SetRewardHandler(obj.GetComponent<ISpinnerSector>());
+        GameObject rewardHandler = GameObject.Instantiate(config.Prefab);
+        rewardHandler.name = "RewardHandler";
+        m_spokeObjects[sector].SetRewardHandler(rewardHandler.GetComponent<ISpinnerSector>());
         m_spokeObjects[sector].SetConfig(data, 0);
 
-        obj.transform.SetParent(m_spokeObjects[sector].transform, false);
+        rewardHandler.transform.SetParent(m_spokeObjects[sector].transform, false);
     }
 
     private SpokeConfiguration FindConfig(SpinnerDataRow data)
@@ -473,7 +472,7 @@ public class Spinner : SingletonBehaviour<Spinner>
                 if (!GameProgress.Current.IsFlagSet(1024L))
                 {
                     GameProgress.Current.SetFlag(1024L);
-                    long ready = Economy.Engine.AddOperation(
+                    Economy.Engine.AddOperation(
                         SYRIVO.GameShared.Operation.OperationType.SetAttribute, 
                         Operation.Attribute_Flag, 1024L);
 
@@ -507,7 +506,7 @@ public class Spinner : SingletonBehaviour<Spinner>
 
                 GameProgress.Current.SetFlag(512L);
 
-                long ready = Economy.Engine.AddOperation(
+                Economy.Engine.AddOperation(
                     SYRIVO.GameShared.Operation.OperationType.SetAttribute, 
                     Operation.Attribute_Flag, 512L);
 
@@ -613,7 +612,7 @@ public class Spinner : SingletonBehaviour<Spinner>
 			{
 				GameProgress.Current.SetFlag(32L);
 
-				long ready = Economy.Engine.AddOperation(
+				Economy.Engine.AddOperation(
                     SYRIVO.GameShared.Operation.OperationType.SetAttribute, 
                     Operation.Attribute_Flag, 
                     32L);
@@ -628,7 +627,7 @@ public class Spinner : SingletonBehaviour<Spinner>
                     {
                         // Either answer sets the flag, so the question is never repeated.
                         GameProgress.Current.SetFlag(32L);
-                        long ready = Economy.Engine.AddOperation(SYRIVO.GameShared.Operation.OperationType.SetAttribute, Operation.Attribute_Flag, 32L);
+                        Economy.Engine.AddOperation(SYRIVO.GameShared.Operation.OperationType.SetAttribute, Operation.Attribute_Flag, 32L);
 
                         switch (result)
                         {
@@ -937,9 +936,9 @@ public class Spinner : SingletonBehaviour<Spinner>
     {
         int i = 0;
 
-        // While shields are below max and flag 128 is set, the shield sectors stay. Otherwise they
-        // become customer rewards.
-        if(GameProgress.Current.Shields < GameData.Config.MaxShields && GameProgress.Current.IsFlagSet(128L))
+        // While shields are below max and the shield-found flag is set, the shield sectors stay.
+        // Otherwise they become customer rewards.
+        if(GameProgress.Current.Shields < GameData.Config.MaxShields && GameProgress.Current.IsFlagSet(PlayerFlags.StealTargetShieldFound))
         {
             return;
         }
@@ -1030,7 +1029,7 @@ public class Spinner : SingletonBehaviour<Spinner>
         // Throws if nobody has subscribed to OnRewardingFinished.
         OnRewardingFinished();
 
-        if(!m_boxingGloveWasAvailable && GameProgress.Current.IsFlagSet(128L))
+        if(!m_boxingGloveWasAvailable && GameProgress.Current.IsFlagSet(PlayerFlags.StealTargetShieldFound))
         {
             m_boxingGloveWasAvailable = true;
 

@@ -88,9 +88,9 @@ public class StealPopup : MonoBehaviour
 		m_stealTargets = targets;
 	}
 
-	StealTarget GetShuffledTarget(int t)
+	StealTarget GetShuffledTarget(int slot)
 	{
-		return m_stealTargets[m_shuffled[t]];
+		return m_stealTargets[m_shuffled[slot]];
 	}
 
 	/// <summary>
@@ -134,7 +134,7 @@ public class StealPopup : MonoBehaviour
 	void Start()
 	{
 		// Read once here. It decides whether HurryUp may cut the shield animation short.
-		m_allowBoxingGloveSkipping = GameProgress.Current.IsFlagSet(128L);
+		m_allowBoxingGloveSkipping = GameProgress.Current.IsFlagSet(PlayerFlags.StealTargetShieldFound);
 		if(TestMode)
 		{
 			PrepareTestTargets();
@@ -335,10 +335,10 @@ public class StealPopup : MonoBehaviour
 	}
 
 	/// <summary>
-	/// p is a screen slot from 0 to 2. It locks top bar refresh and task completion, and Close
+	/// slot is a screen slot from 0 to 2. It locks top bar refresh and task completion, and Close
 	/// releases the TaskCompletion lock taken here.
 	/// </summary>
-	public void SelectPlayer(int p)
+	public void SelectPlayer(int slot)
 	{
 		SingletonPersistentBehaviour<UIEventHandler>.Instance.LockTopBarRefresh();
 		SingletonPersistentBehaviour<UIEventHandler>.Instance.Lock(UIEventHandler.LockType.TaskCompletion);
@@ -358,19 +358,19 @@ public class StealPopup : MonoBehaviour
 		
 		HideFriendPanel();
 
-		if (p == 0)
+		if (slot == 0)
 		{
 			m_flipanimation = true;
 		}
-		else if (p == 1)
+		else if (slot == 1)
 		{
 			m_middleAnimation = true;
 		}
 
-		m_selectedTarget = p;
-		StealTarget target = GetShuffledTarget(p);
+		m_selectedTarget = slot;
+		StealTarget target = GetShuffledTarget(slot);
 
-		RevealNonSelectedTargets(p);
+		RevealNonSelectedTargets(slot);
 
 		GuyAnimation.SetActive(false);
 
@@ -429,7 +429,7 @@ public class StealPopup : MonoBehaviour
 		if (!TestMode)
 		{
 			// The server gets the index into the full target list, not the screen slot.
-			Economy.Steal.StealFromTarget(m_shuffled[p]);
+			Economy.Steal.StealFromTarget(m_shuffled[slot]);
 		}
 	}
 
@@ -599,7 +599,7 @@ public class StealPopup : MonoBehaviour
 	/// </summary>
 	static StealTarget CreateDummyStealTarget(int i)
 	{
-		StealTarget t = new StealTarget()
+		return new StealTarget()
 		{
 			Avatar = "",
 			Customers = 10000,
@@ -612,7 +612,6 @@ public class StealPopup : MonoBehaviour
 			Shield = false,
 			Uid = "" + i,
 		};
-		return t;
 	}
 
 	/// <summary>
@@ -637,7 +636,7 @@ public class StealPopup : MonoBehaviour
 	{
 		List<string> placeholderNames = new List<string>(m_placeholderNames);
 
-		long bestTarget = 0;
+		long bestTargetCustomers = 0;
 		// A sentinel so the first non-friend target sets the minimum.
 		m_lowestNonFriendCustomers = 999999999;
 		m_friendTargets = 0;
@@ -657,8 +656,8 @@ public class StealPopup : MonoBehaviour
 			}
 			else
 			{
-				if (t.Customers > bestTarget)
-					bestTarget = t.Customers;
+				if (t.Customers > bestTargetCustomers)
+					bestTargetCustomers = t.Customers;
 				if (t.Customers < m_lowestNonFriendCustomers)
 					m_lowestNonFriendCustomers = t.Customers;
 
@@ -690,7 +689,7 @@ public class StealPopup : MonoBehaviour
 
 		// The headline uses the largest friend count in friend mode, otherwise the largest
 		// non-friend count.
-		CustomersAvailableText.text = Localization.Get("One of these competitors has ") + Format.Customers(m_showingFriendTargets ? m_friendKingCustomers : bestTarget) + " " + Localization.Get("<sprite=\"iconCustomer\" index=0> to steal");
+		CustomersAvailableText.text = Localization.Get("One of these competitors has ") + Format.Customers(m_showingFriendTargets ? m_friendKingCustomers : bestTargetCustomers) + " " + Localization.Get("<sprite=\"iconCustomer\" index=0> to steal");
 		ShowTargetNames();
 	}
 	//On clicking outside of the popup or the closed button

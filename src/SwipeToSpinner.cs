@@ -136,33 +136,32 @@ public class SwipeToSpin : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
      * Helper Functions
      */
 
-    private float GetSpinnerAngleAtTime(List<float> velocities, float maxTime, float currentTime)
+    private float GetSpinnerAngleAtTime(List<float> positions, float maxTime, float currentTime)
     {
         // Positions are played from the end of the list back to its start, since the list was
         // built from the target angle backwards.
-        float timePerUnit = (float)maxTime / (float)velocities.Count;
+        float timePerUnit = maxTime / positions.Count;
 
         int index = (int)(currentTime / timePerUnit);
         float currentUnitTime = currentTime % timePerUnit;
-        float lerpValue = (float)currentUnitTime / (float)timePerUnit;
+        float lerpValue = currentUnitTime / timePerUnit;
 
-        index = velocities.Count - index;
+        index = positions.Count - index;
 
         if (index < 0)
         {
-            return velocities[0];
+            return positions[0];
         }
-        else if (index + 1 >= velocities.Count)
+        else if (index + 1 >= positions.Count)
         {
-            return velocities[velocities.Count - 1];
+            return positions[positions.Count - 1];
         }
         else
         {
-            float top = velocities[index + 1];
-            float bottom = velocities[index];
+            float top = positions[index + 1];
+            float bottom = positions[index];
 
-            float lerp = Mathf.Lerp(top, bottom, lerpValue);
-            return lerp;
+            return Mathf.Lerp(top, bottom, lerpValue);
         }
     }
 
@@ -247,9 +246,7 @@ public class SwipeToSpin : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
         float deltaTime = Time.time - m_startTime;
         float angle = GetSpinnerAngleAtTime(m_positions, m_currentSpinTime, deltaTime);
 
-        Quaternion targetrotation = Quaternion.Euler(new Vector3(0, 0, angle));
-
-        Hub.transform.rotation = targetrotation;
+        Hub.transform.rotation = Quaternion.Euler(new Vector3(0, 0, angle));
 
         if (deltaTime >= m_currentSpinTime)
         {
@@ -330,11 +327,11 @@ public class SwipeToSpin : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
     {
         //Pass in result of math function -> Get Back angle for current time on domain
 
-        float timePerUnit = (float)maxTime / (float)velocities.Length;
+        float timePerUnit = maxTime / velocities.Length;
 
-        float index = (float)currentTime / (float)timePerUnit;
-        float currentUnitTime = (float)(currentTime % timePerUnit);
-        float lerpValue = (float)currentUnitTime / (float)timePerUnit;
+        float index = currentTime / timePerUnit;
+        float currentUnitTime = currentTime % timePerUnit;
+        float lerpValue = currentUnitTime / timePerUnit;
 
         if (index >= velocities.Length - 1)
         {
@@ -346,8 +343,7 @@ public class SwipeToSpin : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndD
         float bottom = velocities[(int)index + 1];
 
         //Velocity = lerp between top and bottom using time distance to both
-        float lerp = Mathf.Lerp(top, bottom, lerpValue);
-        return lerp;
+        return Mathf.Lerp(top, bottom, lerpValue);
     }
 
     /*

@@ -36,22 +36,22 @@ public class SynergyLevelTokens : BusinessUIComponent
         int i = 0;
         for(; i < nextLevel; ++i)
         {
-            GameObject g = GameObject.Instantiate(Unlocked);
-            g.transform.SetParent(transform, false);
-            g.transform.localPosition = position;
+            GameObject token = GameObject.Instantiate(Unlocked);
+            token.transform.SetParent(transform, false);
+            token.transform.localPosition = position;
             position += Padding;
             // Each token is moved to the front of the sibling order, so the last one created is
             // drawn first.
-            g.transform.SetAsFirstSibling();
+            token.transform.SetAsFirstSibling();
         }
 
         for(; i < maxLevel; ++i)
         {
-            GameObject g = GameObject.Instantiate(Locked);
-            g.transform.SetParent(transform, false);
-            g.transform.localPosition = position;
+            GameObject token = GameObject.Instantiate(Locked);
+            token.transform.SetParent(transform, false);
+            token.transform.localPosition = position;
             position += Padding;
-            g.transform.SetAsFirstSibling();
+            token.transform.SetAsFirstSibling();
         }
     }
 }

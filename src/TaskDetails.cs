@@ -124,7 +124,7 @@ public class TaskDetails : MonoBehaviour
 		if (m_reward != null)
 		{
 			if (m_reward.Customers > 0)
-				CreateRewardEffect(pos, TopBar.IconType.Customer, Format.Customers(m_reward.Customers), (long) m_reward.Customers);
+				CreateRewardEffect(pos, TopBar.IconType.Customer, Format.Customers(m_reward.Customers), m_reward.Customers);
 			if (m_reward.Cash > 0)
 				CreateRewardEffect(pos, TopBar.IconType.Cash, Format.Money(m_reward.Cash), m_reward.Cash);
 			if (m_reward.RevenueMinutes > 0)
@@ -134,7 +134,7 @@ public class TaskDetails : MonoBehaviour
 				CreateRewardEffect(pos, TopBar.IconType.Cash, Format.Money(cash), cash);
 			}
 			if (m_reward.HardCurrency > 0)
-				CreateRewardEffect(pos, TopBar.IconType.HardCurrency, Format.Customers(m_reward.HardCurrency), (long) m_reward.HardCurrency);
+				CreateRewardEffect(pos, TopBar.IconType.HardCurrency, Format.Customers(m_reward.HardCurrency), m_reward.HardCurrency);
 			if (m_reward.Spins > 0)
 				CreateRewardEffect(pos, TopBar.IconType.Spins, Format.Customers(m_reward.Spins), (long) m_reward.Spins);
 		}

@@ -61,17 +61,16 @@ public class TestTaskTracker : ITaskTracker
 
 public class TaskTester : MonoBehaviour
 {
-    TaskOverlay m_ovr;
+    TaskOverlay m_overlay;
     TestTaskTracker m_test;
 
     public int TaskValue;
     
     void Awake()
     {
-        var taskOverlay = GameObject.Find("TaskOverlay");
-        m_ovr = SingletonBehaviour<TaskOverlay>.Instance;
+        m_overlay = SingletonBehaviour<TaskOverlay>.Instance;
 
-        m_ovr.TestMode = true;
+        m_overlay.TestMode = true;
 
         SetupTasks();
     }
@@ -82,7 +81,7 @@ public class TaskTester : MonoBehaviour
         // Claiming clears the list and rebuilds a fresh task four seconds later, looping the test.
         m_test.ClaimCallback = () =>
         {
-            m_ovr.SetTestTaskList(null, null);
+            m_overlay.SetTestTaskList(null, null);
             // Invoke finds the method by name, so renaming SetupTasks breaks this call.
             Invoke("SetupTasks", 4f);
         };
@@ -92,15 +91,15 @@ public class TaskTester : MonoBehaviour
         taskTrackerList.Add(m_test);
 
         var rewardConfigLookup = new Dictionary<string, RewardConfigurationRow>();
-        var r1 = new RewardConfigurationRow() { Name = "REWARD_1", Cash = 1000 * 1000, Customers = 10*1000, HardCurrency = 10, InnovationTokens = 0, Spins = 5 };
+        var reward = new RewardConfigurationRow() { Name = "REWARD_1", Cash = 1000 * 1000, Customers = 10*1000, HardCurrency = 10, InnovationTokens = 0, Spins = 5 };
 
-        rewardConfigLookup[r1.Name] = r1;
+        rewardConfigLookup[reward.Name] = reward;
 
-        m_ovr.SetTestTaskList(
+        m_overlay.SetTestTaskList(
             taskTrackerList,
             rewardConfigLookup
             );
-        m_ovr.InitializeTaskDetails();
+        m_overlay.InitializeTaskDetails();
     }
 
     void Update()

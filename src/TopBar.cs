@@ -277,10 +277,10 @@ public class TopBar : SingletonBehaviour<TopBar>
 
     private FullScreenView FindView(string name)
     {
-        GameObject gameObject = GameObject.Find(name);
-        if (gameObject != null)
+        GameObject viewObject = GameObject.Find(name);
+        if (viewObject != null)
         {
-            return gameObject.GetComponent<FullScreenView>();
+            return viewObject.GetComponent<FullScreenView>();
         }
         return null;
     }
@@ -320,14 +320,14 @@ public class TopBar : SingletonBehaviour<TopBar>
     {
         if (LastCustomers != CurrentCustomers)
         {
-            long num = CurrentCustomers - LastCustomers;
+            long delta = CurrentCustomers - LastCustomers;
             // A negative delta fader appears only for drops of 500 or more customers; smaller
             // drops and all gains just update the number.
-            if (num < 0 && Math.Abs(num) > 499L)
+            if (delta < 0 && Math.Abs(delta) > 499L)
             {
-                // num is negative here, so -num gives the positive amount and the sign is added by
-                // hand.
-                CustomersTextNegativeDelta.CreateFader("-"+Format.Customers(-num));
+                // delta is negative here, so -delta gives the positive amount and the sign is added
+                // by hand.
+                CustomersTextNegativeDelta.CreateFader("-"+Format.Customers(-delta));
             }
             CustomersText.SetValue(CurrentCustomers, string.Empty);
             LastCustomers = CurrentCustomers;
@@ -338,11 +338,11 @@ public class TopBar : SingletonBehaviour<TopBar>
     {
         if (LastCash.Compare(CurrentCash) != 0)
         {
-            BigInt a = CurrentCash - LastCash;
+            BigInt delta = CurrentCash - LastCash;
             // A negative cash fader appears for every decrease; increases show no fader.
-            if (!(a > 0L))
+            if (!(delta > 0L))
             {
-                CashTextNegativeDelta.CreateCashFader(a);
+                CashTextNegativeDelta.CreateCashFader(delta);
             }
             CashText.SetValue(CurrentCash, string.Empty);
             LastCash = CurrentCash;
@@ -473,11 +473,11 @@ public class TopBar : SingletonBehaviour<TopBar>
     }
 
 
-    private void setButtonHighlight(Button button, bool hl)
+    private void setButtonHighlight(Button button, bool highlighted)
     {
         // Each tab button must have a child named "selection", or FindChild returns null and this
         // throws.
-        button.transform.FindChild("selection").gameObject.SetActive(hl);
+        button.transform.FindChild("selection").gameObject.SetActive(highlighted);
     }
 
     public void EnableMapButton()
@@ -629,8 +629,7 @@ public class TopBar : SingletonBehaviour<TopBar>
         // The cash text pivot in world space, converted to screen pixels through the top bar
         // camera.
         var trans=CashText.transform.TransformPoint(Vector3.zero); //local -> world
-        Vector3 camSpace = TopBarCamera.WorldToScreenPoint(trans);
-        return camSpace;
+        return TopBarCamera.WorldToScreenPoint(trans);
     }
 
     public Vector3 IconScreenPosition(IconType iconType)
@@ -660,8 +659,6 @@ public class TopBar : SingletonBehaviour<TopBar>
                 break;
         }
 
-        var trans = iconPlacement.position;
-        Vector3 camSpace = TopBarCamera.WorldToScreenPoint(trans);
-        return camSpace;
+        return TopBarCamera.WorldToScreenPoint(iconPlacement.position);
     }
 }

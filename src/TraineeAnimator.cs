@@ -19,7 +19,7 @@ public class TraineeAnimator : MonoBehaviour
     /// </summary>
     public void Hide(bool hidePermanent, bool transition)
     {
-        var oldPosition = HiddenPosition.anchoredPosition;
+        var targetPosition = HiddenPosition.anchoredPosition;
         m_permaHidden = hidePermanent;
 
         // Any running slide is completed first so two tweens never drive MovingItem together.
@@ -31,7 +31,7 @@ public class TraineeAnimator : MonoBehaviour
 
         m_sequence = DOTween.Sequence();
         m_sequence.Append(
-            MovingItem.DOAnchorPos(oldPosition, transition ? Duration : 0)
+            MovingItem.DOAnchorPos(targetPosition, transition ? Duration : 0)
             .SetEase(Ease));
     }
 
@@ -41,7 +41,7 @@ public class TraineeAnimator : MonoBehaviour
         // it.
         if (force || !m_permaHidden)
         {
-            var oldPosition = ShowingPosition.anchoredPosition;
+            var targetPosition = ShowingPosition.anchoredPosition;
 
             if (m_sequence != null)
             {
@@ -51,7 +51,7 @@ public class TraineeAnimator : MonoBehaviour
 
             m_sequence = DOTween.Sequence();
             m_sequence.Append(
-                MovingItem.DOAnchorPos(oldPosition, Duration)
+                MovingItem.DOAnchorPos(targetPosition, Duration)
                 .SetEase(Ease));
             m_permaHidden = false;
         }

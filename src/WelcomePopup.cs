@@ -79,7 +79,6 @@ public class WelcomePopup : MonoBehaviour, IPopup
 
 					var now = TimeUtility.EpochSeconds();
 					long elapsedTime = now - s.Timestamp;
-					long elapsedTimeDisplayed = elapsedTime;
 
 
 					if (!string.IsNullOrEmpty(s.CountryCode))
@@ -101,7 +100,7 @@ public class WelcomePopup : MonoBehaviour, IPopup
 						if (s.StealerFacebookUID != 0)
 							row.PlayerAvatar.SetFacebookUid(s.StealerFacebookUID.ToString());
 					}
-					row.ShowPlayerDetail(SYRIVO.GameShared.Format.ElapsedTime(elapsedTimeDisplayed));
+					row.ShowPlayerDetail(SYRIVO.GameShared.Format.ElapsedTime(elapsedTime));
 
                     if (s.Shield)
                     {

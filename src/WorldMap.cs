@@ -141,19 +141,19 @@ public class WorldMap : SingletonBehaviour<WorldMap>
 
     private Vector3 GetCameraPosition(RectTransform rect)
     {
-        Vector3[] v = new Vector3[4];
-        rect.GetWorldCorners(v);
+        Vector3[] corners = new Vector3[4];
+        rect.GetWorldCorners(corners);
 
         // Figure out what distance we need from the camera in order to fill the entire rect
         // if height of the camera (or width depending on rotation of the chapter, take the biggest)
-        float diff1 = v[1].y - v[0].y;
-        float diff2 = (v[2].x - v[1].x)/WorldCamera.aspect;
+        float rectHeight = corners[1].y - corners[0].y;
+        float heightForWidth = (corners[2].x - corners[1].x)/WorldCamera.aspect;
 
         float heightNeeded;
-        if (diff1 > diff2) {
-            heightNeeded = diff1 * 1.1f;
+        if (rectHeight > heightForWidth) {
+            heightNeeded = rectHeight * 1.1f;
         } else {
-            heightNeeded = diff2;
+            heightNeeded = heightForWidth;
         }
 
         // Distance at which the frustum height equals heightNeeded: (h/2)/tan(fov/2). For example,
@@ -161,10 +161,10 @@ public class WorldMap : SingletonBehaviour<WorldMap>
         float distFromCamera = heightNeeded * 0.5f / Mathf.Tan(WorldCamera.fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         // Find the middle point of the chapter rect and take the camera direction to find the new camera position
-        Vector3 middle = (v[0] + v[2])/2;
+        Vector3 middle = (corners[0] + corners[2])/2;
         // Places the camera in front of the rect along -z, so this assumes the camera looks along
         // +z.
-        middle.z = v[0].z - distFromCamera;
+        middle.z = corners[0].z - distFromCamera;
 
         // Returned in the parent's local space because SetCameraPosition moves the camera with
         // DOLocalMove.
@@ -210,10 +210,10 @@ public class WorldMap : SingletonBehaviour<WorldMap>
     {
         // Both child names must exist under this object, or Awake throws.
         var markers = TransformCategory.FindChildRecursively(transform, "CanvasMarketTokens").gameObject;
-        var marketInfo = TransformCategory.FindChildRecursively(transform, "Regions").gameObject;
+        var regions = TransformCategory.FindChildRecursively(transform, "Regions").gameObject;
         MarketObjects = new Dictionary<int, GameObject>();
         MarketTokens = new Dictionary<int, GameObject>();
-        foreach (MarketInfoManager m in marketInfo.GetComponentsInChildren<MarketInfoManager>()) {
+        foreach (MarketInfoManager m in regions.GetComponentsInChildren<MarketInfoManager>()) {
             // If two markets share a code, the later one overwrites the earlier.
             MarketObjects[m.MarketCode] = m.gameObject;
         }
@@ -243,7 +243,7 @@ public class WorldMap : SingletonBehaviour<WorldMap>
             int current = EventSystem.current.pixelDragThreshold;
             // Scales by dpi/160. For example, 5 px at 320 dpi becomes 10. Max keeps the value when
             // Screen.dpi is low or 0 (unknown).
-            EventSystem.current.pixelDragThreshold = Mathf.Max(current, (int)((float)current * Screen.dpi / 160.0f));
+            EventSystem.current.pixelDragThreshold = Mathf.Max(current, (int)(current * Screen.dpi / 160.0f));
         }
     }
 
@@ -271,10 +271,10 @@ public class WorldMap : SingletonBehaviour<WorldMap>
         // Find the background & make sure it fades in
         var regionBackground = MarketObjects[market].transform.FindChild("RegionBackground");
         var background = regionBackground.FindChild("bg").gameObject;
-        var iam = background.GetComponent<ImageColorAnimator>();
-        if(iam == null)
+        var colorAnimator = background.GetComponent<ImageColorAnimator>();
+        if(colorAnimator == null)
         {
-            iam = background.AddComponent<ImageColorAnimator>();
+            colorAnimator = background.AddComponent<ImageColorAnimator>();
         }
 
         // Find decorations and make sure they fade in
@@ -297,7 +297,7 @@ public class WorldMap : SingletonBehaviour<WorldMap>
         // 2. Show marker, ground and expand market view
         unlockSequence.AppendCallback(() =>
         {
-            iam.AnimateHighLight(1.0f, 0.5f);
+            colorAnimator.AnimateHighLight(1.0f, 0.5f);
             propAnimator.TriggerUnlockOnChildren();
             openingEffect.SetActive(true);
         });
@@ -320,7 +320,7 @@ public class WorldMap : SingletonBehaviour<WorldMap>
             if (!GameProgress.Current.IsFlagSet(Flags.MarketUnlockTutorialSeen))
             {
                 GameProgress.Current.SetFlag(Flags.MarketUnlockTutorialSeen);
-                var opIdSeenTutorial = Economy.Engine.AddOperation(Operation.OperationType.SetAttribute, Operation.Attribute_Flag, (long)Flags.MarketUnlockTutorialSeen);
+                Economy.Engine.AddOperation(Operation.OperationType.SetAttribute, Operation.Attribute_Flag, Flags.MarketUnlockTutorialSeen);
                 Economy.Engine.Tutorial.StartSequence("NewMarketTutorial");
             }
         });
