@@ -108,7 +108,7 @@ public class ClientViewState : SingletonBehaviour<ClientViewState>, IViewState {
 
 #region IViewState Implementation
 
-    public void SetEngine(Engine e)
+    public void SetEngine(Engine engine)
     {
         // Not needed for client
     }

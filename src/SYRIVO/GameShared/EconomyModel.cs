@@ -118,7 +118,7 @@ namespace SYRIVO.GameShared
         public void UpdateEarnings(int marketCode)
         {
             Player.Earnings = CalculatePlayerEarningsPerSecond(Player);
-            Player.Earnings.Mult((long)60);
+            Player.Earnings.Mult(60L);
 
             AreaData ad = Player.GetAreaData(marketCode);
             ad.Earnings = EarningsPerMinute(ad);
@@ -286,9 +286,7 @@ namespace SYRIVO.GameShared
             BigInt minute = new BigInt(60L);
 
             BigInt after = minute.Mult(EarnRate(business, level + 1));
-            BigInt result = after.Sub(new BigInt(60L).Mult(EarnRate(business, level)));
-
-            return result;
+            return after.Sub(new BigInt(60L).Mult(EarnRate(business, level)));
         }
 
         public int EarningsPerMinuteMarketTierUpgradeWas(AreaData data)
@@ -298,9 +296,9 @@ namespace SYRIVO.GameShared
 
             if (lowestLevel > 1)
             {
-                int currentLevel = BusinessLevels.Levels[lowestLevel - 1].RevenueBonus;
-                int improvedLevel = BusinessLevels.Levels[lowestLevel].RevenueBonus;
-                upgradeAmount = improvedLevel - currentLevel;
+                int currentBonus = BusinessLevels.Levels[lowestLevel - 1].RevenueBonus;
+                int improvedBonus = BusinessLevels.Levels[lowestLevel].RevenueBonus;
+                upgradeAmount = improvedBonus - currentBonus;
             }
 
             return upgradeAmount;
@@ -308,11 +306,11 @@ namespace SYRIVO.GameShared
 
         public BigInt EarningsPerCycle(BusinessData business)
         {
-            return (new BigInt(EarnRate(business)).Mult((long)CycleTime(business))).Div(100);
+            return (new BigInt(EarnRate(business)).Mult(CycleTime(business))).Div(100);
         }
         public BigInt EarningsPerCycle(Business business, int level)
         {
-            return (new BigInt(EarnRate(business, level)).Mult((long)CycleTime(business, level))).Div(100);
+            return (new BigInt(EarnRate(business, level)).Mult(CycleTime(business, level))).Div(100);
         }
 
         public BigInt EarningsPerMinute(AreaData area)
@@ -342,13 +340,13 @@ namespace SYRIVO.GameShared
 
         private BigInt AreaCustomerCostMultiplierPercentage(BusinessData b)
         {
-            return new BigInt((long)GameConfiguration.CustomerCostMultiplierPercentagePerMarket).PercentagePow(Player.GetAreaData(b.MarketCode).PurchaseOrder);
+            return new BigInt(GameConfiguration.CustomerCostMultiplierPercentagePerMarket).PercentagePow(Player.GetAreaData(b.MarketCode).PurchaseOrder);
         }
 
         private BigInt AreaCustomerCostMultiplierPercentage(AreaData a)
         {
             int purchase_order = a != null ? a.PurchaseOrder : Player.Markets.Count;
-            return new BigInt((long)GameConfiguration.CustomerCostMultiplierPercentagePerMarket).PercentagePow(purchase_order);
+            return new BigInt(GameConfiguration.CustomerCostMultiplierPercentagePerMarket).PercentagePow(purchase_order);
         }
 
         public int BusinessCustomerPerkCostMultiplierPercentage(int key)
@@ -506,7 +504,7 @@ namespace SYRIVO.GameShared
                 Analytics.Session.CashSpent.Add(cashSpent);
                 Player.Cash.Sub(cashSpent);
                 AddPurchasedBusiness(area, business);
-                Economy.Engine.AddOperation(Operation.OperationType.PurchaseBusiness, (long)business.Key, 1L);
+                Economy.Engine.AddOperation(Operation.OperationType.PurchaseBusiness, business.Key, 1L);
                 return true;
             }
 
@@ -526,7 +524,7 @@ namespace SYRIVO.GameShared
                 Player.Customers -= customerCost;
 
                 AddPurchasedBusiness(area, business);
-                Economy.Engine.AddOperation(Operation.OperationType.PurchaseBusiness, (long)business.Key, 0L);
+                Economy.Engine.AddOperation(Operation.OperationType.PurchaseBusiness, business.Key, 0L);
 
                 return true;
             }
@@ -631,9 +629,9 @@ namespace SYRIVO.GameShared
 
         public bool CanUpgrade(BusinessData business)
         {
-            Business businessArea = GetBusiness(business);
+            Business businessSlot = GetBusiness(business);
 
-            if (business.Level >= MaxBusinessLevel(businessArea))
+            if (business.Level >= MaxBusinessLevel(businessSlot))
             {
                 return (false);
             }
@@ -685,7 +683,7 @@ namespace SYRIVO.GameShared
                 }
 
                 IncreaseBusinessLevel(business, customerCost);
-                Economy.Engine.AddOperation(Operation.OperationType.UpgradeBusiness, (long)business.Key, 0L);
+                Economy.Engine.AddOperation(Operation.OperationType.UpgradeBusiness, business.Key, 0L);
 
                 return true;
             }
@@ -711,7 +709,7 @@ namespace SYRIVO.GameShared
                 Player.Cash = new BigInt(0L);
                 Analytics.Session.BusinessUpgrades++;
                 IncreaseBusinessLevel(business, 0);
-                Economy.Engine.AddOperation(Operation.OperationType.UpgradeBusiness, (long)business.Key, 1L);
+                Economy.Engine.AddOperation(Operation.OperationType.UpgradeBusiness, business.Key, 1L);
                 return true;
             }
 
@@ -778,21 +776,15 @@ namespace SYRIVO.GameShared
 
         public int GetHurryHardCurrencyCost(int seconds)
         {
-            int price = 0;
-
             for (int i = 0; i < m_hurryTierLimits.Count; i++)
             {
                 if (seconds <= m_hurryTierLimits[i])
                 {
-                    price = m_hurryTierCosts[i];
-
-                    return price;
+                    return m_hurryTierCosts[i];
                 }
             }
 
-            price = m_hurryTierCosts[m_hurryTierCosts.Count - 1];
-
-            return price;
+            return m_hurryTierCosts[m_hurryTierCosts.Count - 1];
         }
 
 
@@ -851,7 +843,7 @@ namespace SYRIVO.GameShared
 
                     BigInt earnings = new BigInt(EarnRate(b));
                     earnings.Mult(cyclesCompleted);
-                    earnings.Mult((long)cycleSeconds);
+                    earnings.Mult(cycleSeconds);
 
                     b.LastProduction = (b.LastProduction + (cyclesCompleted * cycleSeconds));
 
@@ -928,7 +920,7 @@ namespace SYRIVO.GameShared
                 Analytics.AddParameter("product_id", product_id);
                 Analytics.AddParameter("offer_id", offer_id);
                 Analytics.AddParameter("transaction_id", transaction_id);
-                Analytics.AddParameter("discount", (long)discount);
+                Analytics.AddParameter("discount", discount);
                 Analytics.AddParameter("currency_id", "hardcurrency");
                 Analytics.AddParameter("total_amount", amount);
                 Analytics.AddParameter("free_amount", paid ? 0L : amount);
@@ -1195,9 +1187,9 @@ namespace SYRIVO.GameShared
             return (false);
         }
 
-        public void AddShields(int i)
+        public void AddShields(int reward)
         {
-            Player.Shields += i;
+            Player.Shields += reward;
             Player.Shields = Math.Min(GameConfiguration.MaxShields, Player.Shields);
 
             Engine.Distributor.OnEconomyUpdate();

@@ -6,7 +6,7 @@ namespace SYRIVO.GameShared
     /// </summary>
     public interface IViewState
     {
-        void SetEngine(Engine e);
+        void SetEngine(Engine engine);
         void ClearState();
         bool CanVerifyViews();
         bool IsCurrentView(string viewName);

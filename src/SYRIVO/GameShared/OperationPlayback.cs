@@ -44,29 +44,29 @@ namespace SYRIVO.GameShared
 
             for (var i = 0; i < m_ops.Count; i++)
             {
-                var o = m_ops[i];
+                var op = m_ops[i];
 
-                bool r = false;
+                bool stepped = false;
 
                 // Set before any checks, so a failure in StepTime is also reported at this index.
                 LastErrorAt = i;
 
                 // Every operation first advances time to its own timestamp, so out-of-order
                 // timestamps stop playback.
-                r = m_engine.StepTime(o.Timestamp);
+                stepped = m_engine.StepTime(op.Timestamp);
 
-                if (r == false)
+                if (stepped == false)
                 {
                     return false;
                 }
 
-                switch (o.Type)
+                switch (op.Type)
                 {
                     case Operation.OperationType.StepTime:
                         //Nothing to do, just advanced the simulation
                         break;
                     case Operation.OperationType.PurchaseMarket:
-                        if (m_engine.Economy.PurchaseMarket((int) o.Parameter1) == false)
+                        if (m_engine.Economy.PurchaseMarket((int) op.Parameter1) == false)
                         {
                             Explanation = "Cannot purchase market";
                             return false;
@@ -74,21 +74,21 @@ namespace SYRIVO.GameShared
                         break;
                     case Operation.OperationType.PurchaseBusiness:
                         // Parameter2 == 1 selects the alternate payment mode that was recorded.
-                        if (m_engine.Economy.PurchaseBusiness((int) o.Parameter1, o.Parameter2 == 1) == false)
+                        if (m_engine.Economy.PurchaseBusiness((int) op.Parameter1, op.Parameter2 == 1) == false)
                         {
                             Explanation = "Cannot purchase business";
                             return false;
                         }
                         break;
                     case Operation.OperationType.UpgradeBusiness:
-                        if (m_engine.Economy.UpgradeBusiness((int) o.Parameter1, o.Parameter2 == 1) == false)
+                        if (m_engine.Economy.UpgradeBusiness((int) op.Parameter1, op.Parameter2 == 1) == false)
                         {
                             Explanation = "Cannot upgrade business";
                             return false;
                         }
                         break;
                     case Operation.OperationType.SpinCheatUsed:
-                        m_engine.Spinner.SetCheatResult((int) o.Parameter1);
+                        m_engine.Spinner.SetCheatResult((int) op.Parameter1);
                         break;
                     case Operation.OperationType.Spin:
                         {
@@ -97,9 +97,9 @@ namespace SYRIVO.GameShared
 
                             // A non-negative Parameter2 carries a forced result, which is applied
                             // before spinning; -1 means there is none.
-                            if (o.Parameter2 >= 0)
+                            if (op.Parameter2 >= 0)
                             {
-                                m_engine.Spinner.SetCheatResult((int) o.Parameter2);
+                                m_engine.Spinner.SetCheatResult((int) op.Parameter2);
                             }
 
                             if (m_engine.Spinner.Spin(out result, out bonus) == false)
@@ -110,7 +110,7 @@ namespace SYRIVO.GameShared
 
                             // Parameter1 holds the result the client saw; server and client
                             // randomness must agree.
-                            if (result != o.Parameter1)
+                            if (result != op.Parameter1)
                             {
                                 Explanation = "Spinner results do not match";
                                 return false;
@@ -134,7 +134,7 @@ namespace SYRIVO.GameShared
                         m_engine.Steal.FindStealTargets();
                         break;
                     case Operation.OperationType.StealResult:
-                        if (m_engine.Steal.StealFromTarget((int) o.Parameter1) == false)
+                        if (m_engine.Steal.StealFromTarget((int) op.Parameter1) == false)
                         {
                             Explanation = "Stealing results do not match";
                             return false;
@@ -153,23 +153,23 @@ namespace SYRIVO.GameShared
                     case Operation.OperationType.IAPPurchase:
                         // Parameter1 selects between payment processing (Iap_Purchase) and
                         // consumption (Iap_Consume).
-                        if (o.Parameter1 == Operation.Iap_Purchase)
+                        if (op.Parameter1 == Operation.Iap_Purchase)
                         {
-                            m_engine.ServerData.ProcessPayments(o.Data);
+                            m_engine.ServerData.ProcessPayments(op.Data);
                             if (m_engine.Player.RecentPurchases != null && m_engine.Player.RecentPurchases.Count > 0)
                             {
                                 // Product ids are joined with ';'. Example: "a;b".
-                                var s = string.Empty;
+                                var productIds = string.Empty;
                                 foreach (var p in m_engine.Player.RecentPurchases)
                                 {
-                                    if (s.Length > 0)
-                                        s += ";";
-                                    s += p.ProductID;
+                                    if (productIds.Length > 0)
+                                        productIds += ";";
+                                    productIds += p.ProductID;
                                 }
-                                m_playbackInfo.Add(new OperationInfo(o.Id, OperationInfo.InfoFlag.RecentPurchases, s));
+                                m_playbackInfo.Add(new OperationInfo(op.Id, OperationInfo.InfoFlag.RecentPurchases, productIds));
                             }
                         }
-                        else if (o.Parameter1 == Operation.Iap_Consume)
+                        else if (op.Parameter1 == Operation.Iap_Consume)
                         {
                             m_engine.Economy.CheckPurchases();
                         }
@@ -178,7 +178,7 @@ namespace SYRIVO.GameShared
                         int id;
                         // Recorded as 1 for innovation tokens and 2 for hard currency; 1 maps to
                         // InnovationTokens and anything else to HardCurrency.
-                        if (m_engine.Perk.PurchaceRandomPerk(out id, (PerkModel.IndustryPerkCostType)(o.Parameter1 == 1 ? 0 : 1)) == false)
+                        if (m_engine.Perk.PurchaceRandomPerk(out id, op.Parameter1 == 1 ? PerkModel.IndustryPerkCostType.InnovationTokens : PerkModel.IndustryPerkCostType.HardCurrency) == false)
                         {
                             Explanation = "Cannot purchase perk";
                             return false;
@@ -192,7 +192,7 @@ namespace SYRIVO.GameShared
                         }
                         break;
                     case Operation.OperationType.PurchaseSpinnerDoubler:
-                        if (o.Parameter1 == 1)
+                        if (op.Parameter1 == 1)
                         {
                             if (m_engine.Spinner.PurchaseDoublerWithHardCurrency() == false)
                             {
@@ -215,7 +215,7 @@ namespace SYRIVO.GameShared
                     case Operation.OperationType.Tutorial:
                         // Tutorial mode in Parameter1: 1 starts the next step, 2 completes the
                         // current one, 3 resumes. Data holds the step id or key to compare.
-                        if (o.Parameter1 == 1)
+                        if (op.Parameter1 == TutorialModel.CommandStart)
                         {
                             if (m_engine.Tutorial.StartNextTutorialStep() == false)
                             {
@@ -227,25 +227,25 @@ namespace SYRIVO.GameShared
                             {
                                 // The step the server started must match the id the client
                                 // recorded.
-                                if (m_engine.Tutorial.CurrentTutorialStep.Config.Id != o.Data)
+                                if (m_engine.Tutorial.CurrentTutorialStep.Config.Id != op.Data)
                                 {
                                     Explanation = "Next tutorial step mismatch, server vs client: " +
-                                        m_engine.Tutorial.CurrentTutorialStep.Config.Id + " vs " + o.Data;
+                                        m_engine.Tutorial.CurrentTutorialStep.Config.Id + " vs " + op.Data;
                                     return false;
                                 }
                             }
                         }
-                        else if (o.Parameter1 == 3)
+                        else if (op.Parameter1 == TutorialModel.CommandResume)
                         {
                             m_engine.Tutorial.ResumeTutorial();
-                            if (m_engine.Player.TutorialKeyCompleted != o.Data)
+                            if (m_engine.Player.TutorialKeyCompleted != op.Data)
                             {
-                                Explanation = "Mismatch between tutorial resume, client/server: " + o.Data +
+                                Explanation = "Mismatch between tutorial resume, client/server: " + op.Data +
                                     "/" + m_engine.Player.TutorialKeyCompleted;
                                 return false;
                             }
                         }
-                        else if (o.Parameter1 == 2)
+                        else if (op.Parameter1 == TutorialModel.CommandEnd)
                         {
                             var curTutorial = m_engine.Tutorial.CurrentTutorialStep;
                             if (curTutorial == null)
@@ -253,9 +253,9 @@ namespace SYRIVO.GameShared
                                 Explanation = "There is no running tutorial step";
                                 return false;
                             }
-                            if (curTutorial.Config.Id != o.Data)
+                            if (curTutorial.Config.Id != op.Data)
                             {
-                                Explanation = "Mismatch between steps, client/server: " + o.Data + "/" + curTutorial.Config.Id;
+                                Explanation = "Mismatch between steps, client/server: " + op.Data + "/" + curTutorial.Config.Id;
                                 return false;
                             }
                             // The exit triggers must pass for the step to count as completed.
@@ -273,14 +273,14 @@ namespace SYRIVO.GameShared
                         break;
                     case Operation.OperationType.Task:
                         // The task model validates the operation and fills in Explanation itself.
-                        if (m_engine.Tasks.Playback(o, out Explanation) == false)
+                        if (m_engine.Tasks.Playback(op, out Explanation) == false)
                         {
                             return false;
                         }
 
                         break;
                     case Operation.OperationType.SetAttribute:
-                        if (SetAttribute(o, out Explanation) == false)
+                        if (SetAttribute(op, out Explanation) == false)
                         {
                             return false;
                         }

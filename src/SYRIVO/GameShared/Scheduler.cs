@@ -157,8 +157,7 @@ namespace SYRIVO.GameShared
 			
 			}
 			
-			long nextFirstHour = timestamp + SECSPERDAY + (hours[0] * 3600);
-			return nextFirstHour;
+			return timestamp + SECSPERDAY + (hours[0] * 3600);
 			
 		}
 		
@@ -181,8 +180,7 @@ namespace SYRIVO.GameShared
 			
 			}
 			
-			long nextFirstMinute = timestamp + SECSPERHOUR + (minutes[0] * 60);
-			return nextFirstMinute;
+			return timestamp + SECSPERHOUR + (minutes[0] * 60);
 			
 		}
 

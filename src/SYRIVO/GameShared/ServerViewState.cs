@@ -13,9 +13,9 @@ namespace SYRIVO.GameShared
 
 		}
 		
-		public void SetEngine(Engine e)
+		public void SetEngine(Engine engine)
 		{
-			m_engine = e;
+			m_engine = engine;
 		}
 
 		public void ClearState()

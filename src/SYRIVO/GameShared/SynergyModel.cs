@@ -146,7 +146,7 @@ namespace SYRIVO.GameShared
 
 			SynergyListRow synergyRow = GetBusinessSynergyListRow(key, out currentLevel);
 
-			int tmpBonus = -1;
+			int previousBonus = -1;
 
 			if (synergyRow == null)
 			{
@@ -163,10 +163,10 @@ namespace SYRIVO.GameShared
 					currentSynergyLevel = maxSynergyLevel;
 				}
 
-				if (synergyRow.Bonus[level] != tmpBonus)
+				if (synergyRow.Bonus[level] != previousBonus)
 				{
 					maxSynergyLevel++;
-					tmpBonus = synergyRow.Bonus[level];
+					previousBonus = synergyRow.Bonus[level];
 				}
 			}
 
@@ -180,10 +180,10 @@ namespace SYRIVO.GameShared
 
 			// nextBonusAt moves forward to the first index whose bonus is different. With {1,1,2}
 			// and level 0, the result is 2.
-			int cb = synergyRow.Bonus[currentLevel];
+			int currentBonus = synergyRow.Bonus[currentLevel];
 			nextBonusAt = currentLevel;
 
-			while(nextBonusAt < synergyRow.Bonus.Count && synergyRow.Bonus[nextBonusAt] == cb)
+			while(nextBonusAt < synergyRow.Bonus.Count && synergyRow.Bonus[nextBonusAt] == currentBonus)
 			{
 				nextBonusAt++;
 			}
@@ -299,11 +299,11 @@ namespace SYRIVO.GameShared
 		}
 
 
-        private List<int>       GetBusinessList(int index)
+        private List<int>       GetBusinessList(int groupId)
 		{
 			for(int i = 0; i < this.SynergyConfiguration.Synergies.Count; i++)
 			{
-				if (SynergyConfiguration.Synergies[i].Group == index)
+				if (SynergyConfiguration.Synergies[i].Group == groupId)
 				{
 					return SynergyConfiguration.Synergies[i].BusinessList;
 				}
