@@ -113,7 +113,7 @@ public class Analytics : SingletonBehaviour<Analytics>, IAnalyticsEventHandler
 		this.AddParameter ("doubler_hc", Session.DoublerActivatedWithHardCurrency);
 		this.AddParameter ("doubler_cash", Session.DoublerActivatedWithSoftCurrency);
 		this.AddParameter("purchases", Session.BusinessPurchases);
-		this.AddParameter("purchases_available", Economy.Model.CountBusinesPurchasesAvailable());
+		this.AddParameter("purchases_available", Economy.Model.CountBusinessPurchasesAvailable());
 		this.AddParameter("upgrades", Session.BusinessUpgrades);
 		this.AddParameter("upgrades_available", Economy.Model.CountBusinessUpgradesAvailable());
 		this.AddParameter("levelups", Session.BusinessLevelUps);

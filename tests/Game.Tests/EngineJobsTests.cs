@@ -219,9 +219,9 @@ namespace Game.Tests
             Buy(e, 100);
             Assert.Equal(6000, e.Economy.EarningsPerMinute(e.Economy.GetBusinessData(100)).LongValue());
             int id;
-            Assert.False(e.Perk.PurchaceRandomPerk(out id, PerkModel.IndustryPerkCostType.InnovationTokens));
+            Assert.False(e.Perk.PurchaseRandomPerk(out id, PerkModel.IndustryPerkCostType.InnovationTokens));
             e.Player.InnovationTokens = 3;
-            Assert.True(e.Perk.PurchaceRandomPerk(out id, PerkModel.IndustryPerkCostType.InnovationTokens));
+            Assert.True(e.Perk.PurchaseRandomPerk(out id, PerkModel.IndustryPerkCostType.InnovationTokens));
             Assert.Equal(0, e.Player.InnovationTokens);
             // perk seed 1 draws Global Marketing: +5 % revenue everywhere
             Assert.Equal(1, id);

@@ -40,26 +40,26 @@ namespace SYRIVO.GameShared
 			{
 				string str = M.ToString();
 
-				string num;
+				string scientific;
 				if (M >= 0)
 				{
-					num = str[0] + "." + str.Substring(1) + "E";
+					scientific = str[0] + "." + str.Substring(1) + "E";
 				}
 				else
 				{
-					num = "-" + str[1] + "." + str.Substring(2) + "E";
+					scientific = "-" + str[1] + "." + str.Substring(2) + "E";
 				}
 
 				int exp = E+DIGITS;
 				if (exp >= 0)
 				{
-					num += "+" +  exp;
+					scientific += "+" +  exp;
 				}
 				else
 				{
-					num += "-" + exp;
+					scientific += "-" + exp;
 				}
-				return num;
+				return scientific;
 			}
 			return LongValue().ToString();
 		}

@@ -8,10 +8,10 @@ namespace SYRIVO.GameShared
         public long Cost;
         public int Version;
 
-        public CostCache(long c, int v)
+        public CostCache(long cost, int version)
         {
-            Cost = c;
-            Version = v;
+            Cost = cost;
+            Version = version;
         }
     }
 }

@@ -134,7 +134,7 @@ namespace SYRIVO.GameShared
 
 		/// <summary>
 		/// Returns the index of the bucket that value falls in. For example, weights [1,3] with
-		/// value 2 give num 2, and the result is index 1. If all weights are zero, the result is 0.
+		/// value 2 give roll 2, and the result is index 1. If all weights are zero, the result is 0.
 		/// </summary>
 		public static int DistributedProbability(int value, List<int> probabilities) {
 			int probabilitySum = 0;
@@ -145,12 +145,12 @@ namespace SYRIVO.GameShared
 				return 0;
 			}
 
-			int num = value % probabilitySum;
+			int roll = value % probabilitySum;
 
 			int probs = 0;
 			int n = 0;
 			for (int i = 0; i < probabilities.Count; ++i) {
-				if (num < (probs + probabilities[i])){
+				if (roll < (probs + probabilities[i])){
 					break;
 				} else {
 					n++;

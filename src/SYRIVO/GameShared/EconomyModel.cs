@@ -1323,7 +1323,7 @@ namespace SYRIVO.GameShared
             return available;
         }
 
-        public int CountBusinesPurchasesAvailable()
+        public int CountBusinessPurchasesAvailable()
         {
             int available = 0;
             foreach (Area area in Markets.Areas)

@@ -1,7 +1,7 @@
 namespace SYRIVO.GameShared
 {
     /// <summary>
-    /// Emotion reported to analytics; src/ names no value.
+    /// Emotion reported to analytics; no value has a name.
     /// </summary>
     public enum EmotionType
     {

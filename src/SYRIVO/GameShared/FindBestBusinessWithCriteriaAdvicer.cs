@@ -17,9 +17,9 @@ namespace SYRIVO.GameShared
         /// </summary>
         private Dictionary<int, EconomyAdvice> m_cache;
 
-        public FindBestBusinessWithCriteriaAdvicer(EconomyModel m)
+        public FindBestBusinessWithCriteriaAdvicer(EconomyModel economy)
         {
-            m_economy = m;
+            m_economy = economy;
             m_cache = new Dictionary<int, EconomyAdvice>();
         }
 
@@ -27,8 +27,7 @@ namespace SYRIVO.GameShared
         {
             // Only purchases the player can pay for right now are considered, and buying a new
             // market wins over any business action.
-            EconomyAdvice advice = FindBusinessWithCriteria(PlayerCanPurchaseChecker, HighestEarningsUpgradeFinder);
-            return advice;
+            return FindBusinessWithCriteria(PlayerCanPurchaseChecker, HighestEarningsUpgradeFinder);
         }
 
         public EconomyShortageType GetShortageType()

@@ -61,9 +61,9 @@ namespace SYRIVO.GameShared
         /// </summary>
         public void CreateMapDrop(int id)
         {
-            foreach (var w in MapDrops)
+            foreach (var drop in MapDrops)
             {
-                if (w.Id == id)
+                if (drop.Id == id)
                 {
                     Engine.Player.MapDropCurrentId = id;
                 }
@@ -115,11 +115,11 @@ namespace SYRIVO.GameShared
 
         public MapDropItemRow GetItem(int id)
         {
-            foreach (var w in MapDrops)
+            foreach (var drop in MapDrops)
             {
-                if (w.Id == id)
+                if (drop.Id == id)
                 {
-                    return w;
+                    return drop;
                 }
             }
 

@@ -178,7 +178,7 @@ namespace SYRIVO.GameShared
                         int id;
                         // Recorded as 1 for innovation tokens and 2 for hard currency; 1 maps to
                         // InnovationTokens and anything else to HardCurrency.
-                        if (m_engine.Perk.PurchaceRandomPerk(out id, op.Parameter1 == 1 ? PerkModel.IndustryPerkCostType.InnovationTokens : PerkModel.IndustryPerkCostType.HardCurrency) == false)
+                        if (m_engine.Perk.PurchaseRandomPerk(out id, op.Parameter1 == 1 ? PerkModel.IndustryPerkCostType.InnovationTokens : PerkModel.IndustryPerkCostType.HardCurrency) == false)
                         {
                             Explanation = "Cannot purchase perk";
                             return false;

@@ -98,7 +98,7 @@ namespace SYRIVO.GameShared
             return id;
         }
 
-        public bool PurchaceRandomPerk(out int id, IndustryPerkCostType costType)
+        public bool PurchaseRandomPerk(out int id, IndustryPerkCostType costType)
         {
             id = -1;
             switch (costType)
@@ -218,10 +218,10 @@ namespace SYRIVO.GameShared
             var percentMultiplier = 100;
             foreach (var p in Player.Perks)
             {
-                var crop = GetPerkConfiguration(p.Id);
-                if (crop != null)
+                var perk = GetPerkConfiguration(p.Id);
+                if (perk != null)
                 {
-                    percentMultiplier += GetBoostForBusiness(crop, PerkEffect.REVENUE, businessKey);
+                    percentMultiplier += GetBoostForBusiness(perk, PerkEffect.REVENUE, businessKey);
                 }
             }
 
@@ -239,10 +239,10 @@ namespace SYRIVO.GameShared
             int percentMultiplier = 100;
             foreach (var p in Player.Perks)
             {
-                var etf = GetPerkConfiguration(p.Id);
-                if (etf != null)
+                var perk = GetPerkConfiguration(p.Id);
+                if (perk != null)
                 {
-                    percentMultiplier -= GetBoostForBusiness(etf, PerkEffect.CASHDISCOUNT, businessKey);
+                    percentMultiplier -= GetBoostForBusiness(perk, PerkEffect.CASHDISCOUNT, businessKey);
                 }
             }
 
@@ -258,10 +258,10 @@ namespace SYRIVO.GameShared
             var percentMultiplier = 100;
             foreach (var p in Player.Perks)
             {
-                var etf = GetPerkConfiguration(p.Id);
-                if (etf != null)
+                var perk = GetPerkConfiguration(p.Id);
+                if (perk != null)
                 {
-                    percentMultiplier -= GetBoostForBusiness(etf, PerkEffect.CUSTOMERDISCOUNT, businessKey);
+                    percentMultiplier -= GetBoostForBusiness(perk, PerkEffect.CUSTOMERDISCOUNT, businessKey);
                 }
             }
 

@@ -262,7 +262,7 @@ namespace SYRIVO.GameShared
         /// sectors and the Cash rewards of the Chance sector, weighted by Probability and by the
         /// chance rows the player's level can draw.
         /// </summary>
-        public void         CalculateAwerageReward(out long customers, out BigInt cash)
+        public void         CalculateAverageReward(out long customers, out BigInt cash)
         {
             long        probabilitySum  = 0;
             long        customerSum     = 0;
@@ -411,15 +411,15 @@ namespace SYRIVO.GameShared
         }
 
 
-        private bool GiveReward(int reward)
+        private bool GiveReward(int winSector)
         {
             // A sector of -1 means no spin took place, so there is no reward.
-            if (reward == -1)
+            if (winSector == -1)
             {
                 return false;
             }
 
-            SpinnerDataRow      sector      = SpinnerConfig.Data[reward];
+            SpinnerDataRow      sector      = SpinnerConfig.Data[winSector];
             string              type        = sector.Sector;
 
             switch (type)
@@ -490,15 +490,15 @@ namespace SYRIVO.GameShared
         }
 
 
-        public void         AddSpins(int reward, bool notify)
+        public void         AddSpins(int spins, bool notify)
         {
             // Negative amounts are ignored.
-            if (reward < 0)
+            if (spins < 0)
             {
                 return;
             }
 
-            Player.Spins += reward;
+            Player.Spins += spins;
 
             if (notify)
             {

@@ -263,7 +263,7 @@ namespace SYRIVO.GameShared
 		public override void StepTo(long timestamp)
 		{
 			List<string> taskData = new List<string>();
-			if (Player.IsFlagSet(64L))
+			if (Player.IsFlagSet(PlayerFlags.InitialTaskComplete))
 			{
 				CheckScheduledTasks(TaskCategory.ScheduledEasy, Config.GameConfiguration.DailyEasyTasks);
 				CheckScheduledTasks(TaskCategory.ScheduledHard, Config.GameConfiguration.DailyHardTasks);
@@ -387,13 +387,13 @@ namespace SYRIVO.GameShared
 
 				BigInt avgReward;
 				long cust;
-				Engine.Spinner.CalculateAwerageReward(out cust, out avgReward);
+				Engine.Spinner.CalculateAverageReward(out cust, out avgReward);
 				int spinsPerHour = Engine.Spinner.CalculateSpinsPerHour();
 				// Example: spinsPerHour 120, avgReward 10 and Earnings 5 give 120*10 + 5*60 =
 				// 1500, and minutes 30 gives targetCash 1500/60*30 = 750.
-				BigInt cashPerMinute =  new BigInt(spinsPerHour).Mult(avgReward).Add(new BigInt(Player.Earnings).Mult(60));
+				BigInt cashPerHour =  new BigInt(spinsPerHour).Mult(avgReward).Add(new BigInt(Player.Earnings).Mult(60));
 				long custsPerHour = spinsPerHour * cust;
-				BigInt targetCash = new BigInt(cashPerMinute).Div(60).Mult(minutes);
+				BigInt targetCash = new BigInt(cashPerHour).Div(60).Mult(minutes);
 				// Integer division truncates, so 50 customers per hour gives a target of 0.
 				long targetCust = (custsPerHour/60) * minutes;
 				BigInt totalCash;
@@ -413,7 +413,7 @@ namespace SYRIVO.GameShared
 				
 				if (Engine.ClientEnvironment)
 				{
-					Engine.Debug.Log("Tasks", "CashPerHour: " + Format.Money(cashPerMinute) + 
+					Engine.Debug.Log("Tasks", "CashPerHour: " + Format.Money(cashPerHour) + 
 						" CustPerHour:" + Format.Customers(custsPerHour) +
 						"Business " + bd.Key + " " + bd.Level +"->"+ targetUpgradeLevel + " minutes:"+minutes +
 						"targetCash:" +	Format.Money(targetCash) + " cashDeficit:" + cashDeficit + 
@@ -424,7 +424,7 @@ namespace SYRIVO.GameShared
 				Player.ScheduleTaskSeed = r.GetSeed();
 				// Zero or negative when the target level is not above the current level, which
 				// rejects this candidate.
-				upgrades = (int) (targetUpgradeLevel - bd.Level);
+				upgrades = targetUpgradeLevel - bd.Level;
 				key = bd.Key;
 				if (upgrades > 0)
 				{

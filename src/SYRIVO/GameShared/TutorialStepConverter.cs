@@ -122,12 +122,12 @@ namespace SYRIVO.GameShared
 		/// </summary>
 		public static TutorialStep Convert (TutorialModel model, TutorialStepConfiguration config)
 		{
-			TutorialStep newTutorial = new TutorialStep(config);
-			ConvertActionList(model, config.OnEnterActions, newTutorial.OnEnterActions);
-			ConvertActionList(model, config.OnExitActions, newTutorial.OnExitActions);
-			ConvertTriggerList(model, config.ActivationTriggers, newTutorial.ActivationTriggers);
-			ConvertTriggerList(model, config.DeactivationTriggers, newTutorial.DeactivationTriggers);
-			return newTutorial;
+			TutorialStep step = new TutorialStep(config);
+			ConvertActionList(model, config.OnEnterActions, step.OnEnterActions);
+			ConvertActionList(model, config.OnExitActions, step.OnExitActions);
+			ConvertTriggerList(model, config.ActivationTriggers, step.ActivationTriggers);
+			ConvertTriggerList(model, config.DeactivationTriggers, step.DeactivationTriggers);
+			return step;
 		}
 
 		/// <summary>
@@ -141,8 +141,7 @@ namespace SYRIVO.GameShared
 			}
 			foreach(TutorialActionConfiguration c in configs)
 			{
-				TutorialAction a = ConvertAction(model, c);
-				actions.Add(a);
+				actions.Add(ConvertAction(model, c));
 			}
 		}
 
@@ -157,8 +156,7 @@ namespace SYRIVO.GameShared
 			}
 			foreach(TutorialTriggerConfiguration c in configs)
 			{
-				Trigger a = ConvertTrigger(model, c);
-				triggers.Add(a);
+				triggers.Add(ConvertTrigger(model, c));
 			}
 		}
 	}
