@@ -17,8 +17,6 @@ public class AvatarInfo
     public int MouthId;
     public int ClothesId;
 
-    static Dictionary<string, int> gj;
-
     public AvatarInfo()
     {
         FacebookProfilePicture = false;

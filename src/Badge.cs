@@ -32,7 +32,7 @@ public class Badge : MonoBehaviour
         switch (BadgeType)
         {
             case Display.LeaderboardChange:
-                GameProgress.OnViewLeadeboard += ViewLeaderboard;
+                GameProgress.OnViewLeaderboard += ViewLeaderboard;
                 GameProgress.OnLeaderboardUpdate += RefreshLeaderboard;
                 break;
             case Display.Spins:
@@ -54,7 +54,7 @@ public class Badge : MonoBehaviour
         // Removes every handler regardless of type; removing one that was never added is a no-op
         // for C# events.
         GameProgress.OnEconomyUpdate -= RefreshEconomy;
-        GameProgress.OnViewLeadeboard -= ViewLeaderboard;
+        GameProgress.OnViewLeaderboard -= ViewLeaderboard;
         GameProgress.OnLeaderboardUpdate -= RefreshLeaderboard;
         UIEventHandler.OnRefreshSpins -= RefreshSpins;
     }

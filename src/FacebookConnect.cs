@@ -255,7 +255,7 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
         }
     }
 
-    public string GetBeaconCreadentialToken()
+    public string GetBeaconCredentialToken()
     {
         // Requires a current access token, which is only present after a login.
         return FacebookNetworkCredentialsBuilder.Create(AccessToken.CurrentAccessToken.TokenString).GetCredentials();
@@ -278,7 +278,7 @@ public class FacebookConnect : SingletonBehaviour<FacebookConnect>
             {
                 Logging.Log("Beacon add network credentials failure, error: " + err.ToString());
                 // On failure the token is saved to the account and the main scene is reloaded.
-                GameProgress.Instance.GetCurrentAccount().BeaconFBToken = Instance.GetBeaconCreadentialToken();
+                GameProgress.Instance.GetCurrentAccount().BeaconFBToken = Instance.GetBeaconCredentialToken();
                 GameProgress.Instance.SaveSettings();
                 GameProgress.Instance.ReloadMainScene();
             });

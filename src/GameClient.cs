@@ -61,7 +61,6 @@ public class GameClient : SingletonBehaviour<GameClient> {
 	}
 
 	private string m_sessionToken;
-	private static Rcs.Session.FailureCallback fn;
 
 	public string FacebookAccessToken;
 

@@ -31,7 +31,7 @@ public class GameProgress : SingletonPersistentBehaviour<GameProgress> {
     public static BusinessEvent OnFBStatusChanged;
     public static BusinessEvent OnGameResumedFromPause;
     public static BusinessEvent OnGamePaused;
-    public static BusinessEvent OnViewLeadeboard;
+    public static BusinessEvent OnViewLeaderboard;
     public static BusinessEvent OnLeaderboardUpdate;
     public static BusinessEvent OnCampaignStatusChange;
     public static BusinessEvent OnCameraZoom;
@@ -121,7 +121,7 @@ public class GameProgress : SingletonPersistentBehaviour<GameProgress> {
         OnIndustryPerkUpdated = new BusinessEvent<PerkData>();
         OnGameResumedFromPause = new BusinessEvent();
         OnGamePaused = new BusinessEvent();
-        OnViewLeadeboard = new BusinessEvent();
+        OnViewLeaderboard = new BusinessEvent();
         OnLeaderboardUpdate = new BusinessEvent();
         OnInitializationComplete = new BusinessEvent();
         OnPvPEventDataLoaded = new BusinessEvent();

@@ -15,7 +15,7 @@ public class LeaderboardData : SingletonBehaviour<LeaderboardData> {
 
     bool m_initialized = false;
     long m_resetTime;
-    long m_lastFecthTime;
+    long m_lastFetchTime;
 
     public class LeaderBoardInfo{
         public int Percentage;
@@ -106,7 +106,7 @@ public class LeaderboardData : SingletonBehaviour<LeaderboardData> {
     /// forces.
     /// </summary>
     public void RefreshRankings(bool forceRefresh) {
-        if (!forceRefresh && TimeUtility.EpochSeconds() < m_lastFecthTime + GameData.Instance.Data.GameConfiguration.LeaderboardFetchCooldown) {
+        if (!forceRefresh && TimeUtility.EpochSeconds() < m_lastFetchTime + GameData.Instance.Data.GameConfiguration.LeaderboardFetchCooldown) {
             return;
         }
 
@@ -240,6 +240,6 @@ public class LeaderboardData : SingletonBehaviour<LeaderboardData> {
     }
 
     private void ResetFetchCooldown() {
-        m_lastFecthTime = TimeUtility.EpochSeconds();
+        m_lastFetchTime = TimeUtility.EpochSeconds();
     }
 }

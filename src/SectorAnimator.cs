@@ -22,7 +22,7 @@ public class SectorAnimator : MonoBehaviour
     private bool m_hideDirection;
     private bool m_reverseDirection;
     
-    private Vector3 m_visibleEulern;
+    private Vector3 m_visibleEuler;
     private Vector3 m_hiddenEuler;
     
     private float m_visibleAngle;
@@ -72,7 +72,7 @@ public class SectorAnimator : MonoBehaviour
                     m_timer = 0;
                     m_state = AnimationState.Idle;
                     // Snap to the exact end angle, because the lerp stops before t reaches 0.
-                    RotationRoot.transform.localEulerAngles = m_hideDirection ? m_hiddenEuler : m_visibleEulern;
+                    RotationRoot.transform.localEulerAngles = m_hideDirection ? m_hiddenEuler : m_visibleEuler;
                     
                     if(OnComplete != null)
                     {
@@ -87,12 +87,12 @@ public class SectorAnimator : MonoBehaviour
                     {
                         // m_timer / AnimationTime falls from 1 to 0, so this moves from visible to
                         // hidden.
-                        RotationRoot.transform.localEulerAngles = Vector3.Lerp(m_hiddenEuler, m_visibleEulern, m_timer / AnimationTime);
+                        RotationRoot.transform.localEulerAngles = Vector3.Lerp(m_hiddenEuler, m_visibleEuler, m_timer / AnimationTime);
                     }
                     else
                     {
                         // Showing enters from the mirrored hidden angle and ends at visible.
-                        RotationRoot.transform.localEulerAngles = Vector3.Lerp(m_visibleEulern, -m_hiddenEuler, m_timer / AnimationTime);
+                        RotationRoot.transform.localEulerAngles = Vector3.Lerp(m_visibleEuler, -m_hiddenEuler, m_timer / AnimationTime);
                     }
                 }
                 
@@ -114,7 +114,7 @@ public class SectorAnimator : MonoBehaviour
         // reverse moves the hidden position to the opposite side.
         m_hiddenAngle = m_reverseDirection ? -HiddenAngle : HiddenAngle;
         
-        m_visibleEulern = new Vector3(0f, 0f, m_visibleAngle);
+        m_visibleEuler = new Vector3(0f, 0f, m_visibleAngle);
         m_hiddenEuler = new Vector3(0f, 0f, m_hiddenAngle);
     }
 

@@ -309,7 +309,7 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
     {
         while (true)
         {
-            UpdateVisilibity();
+            UpdateVisibility();
             // Visibility is rechecked ten times a second.
             yield return new WaitForSeconds(0.1f);
         }
@@ -317,7 +317,7 @@ public class TaskOverlay : SingletonBehaviour<TaskOverlay>
     }
 
         
-    private void UpdateVisilibity()
+    private void UpdateVisibility()
     {
         if (GameProgress.Instance == null || !GameProgress.Instance.IsInitialized)
             return;

@@ -587,7 +587,7 @@ public class TopBar : SingletonBehaviour<TopBar>
         LeaderboardButton.interactable = false;
         SelectedTab = TopBar.TabType.League;
         SingletonBehaviour<Audio>.Instance.Event("ambiences/amb_leaderboard");
-        GameProgress.OnViewLeadeboard.Invoke();
+        GameProgress.OnViewLeaderboard.Invoke();
         highlightButton(LeaderboardButton);
     }
 

@@ -14,7 +14,7 @@ public class TrafficRoute : MonoBehaviour {
     public float Duration = 0f;
     public TrafficManager.VehicleType Vehicle = TrafficManager.VehicleType.Car;
 
-    List<Vehicle> m_vechicles = new List<Vehicle>();
+    List<Vehicle> m_vehicles = new List<Vehicle>();
 
     iTweenPath m_tweenPath;
 
@@ -36,10 +36,10 @@ public class TrafficRoute : MonoBehaviour {
         bool direction = false;
         // Direction follows the oldest vehicle still on the route. Once RouteCompleted empties the
         // list, the next vehicle picks a new random direction.
-        if(m_vechicles.Count > 0)
+        if(m_vehicles.Count > 0)
         {
             // Make sure that vehicles going on this route are always going in the same direction
-            direction = m_vechicles[0].DirectionReversed;
+            direction = m_vehicles[0].DirectionReversed;
         }
         else
         {
@@ -48,12 +48,12 @@ public class TrafficRoute : MonoBehaviour {
         }
 
         v.Send(this, m_tweenPath.pathName, Duration, direction);
-        m_vechicles.Add(v);
+        m_vehicles.Add(v);
     }
 
     public void RouteCompleted(Vehicle v)
     {
-        m_vechicles.Remove(v);
+        m_vehicles.Remove(v);
     }
 
     // Use this for initialization
